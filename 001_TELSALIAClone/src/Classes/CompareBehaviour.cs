@@ -1,0 +1,10 @@
+namespace TELSALIA.Clone.Classes
+{
+    /// <summary>
+    /// Kinds of comparison.
+    /// </summary>
+    public enum CompareBehaviour
+    {
+        DifferentFrom,
+    }
+}

@@ -1,0 +1,7 @@
+namespace SELTARIX.Library.Markup
+{
+    /// <summary>
+    /// Horizontal line element with no properties of its own.
+    /// </summary>
+    public class HorizontalLine : Element{ }
+}
