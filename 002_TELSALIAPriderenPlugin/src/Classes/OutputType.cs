@@ -1,0 +1,10 @@
+namespace TELSALIA.Prideren.Plugin.Classes
+{
+    public enum OutputType
+    {
+        Picture,
+        Pdf,
+        Thumbnail,
+        Status
+    }
+}

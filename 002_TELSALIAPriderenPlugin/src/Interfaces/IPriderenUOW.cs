@@ -1,0 +1,8 @@
+using System;
+
+namespace TELSALIA.Prideren.Plugin.Interfaces
+{
+    public interface IPriderenUOW : IDisposable
+    {
+    }
+}
