@@ -266,7 +266,7 @@ namespace TELSALIA.Prideren.Plugin
 
         public void HideSplash()
         {
-            if (splash.Visible)
+            if (splash != null && splash.Visible)
                 splash.Hide();
 
             Application.DoEvents();
