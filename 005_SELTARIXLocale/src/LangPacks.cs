@@ -12,7 +12,7 @@ namespace SELTARIX.Locale
 		{
             foreach (LangPack langPack in this)
 			{
-				if (string.Compare(culture, langPack.CultureInfo.Name, true) == 0)
+				if (langPack.CultureInfo != null && string.Compare(culture, langPack.CultureInfo.Name, true) == 0)
 				{
 					return langPack;
 				}

@@ -2,7 +2,15 @@ using System;
 
 namespace SELTARIX.Locale
 {
-    public enum TextQuantifier { Single, Multiple }
+    public enum TextQuantifier { Single, Multiple, None }
+
+    /// <summary>
+    /// The C# source parser; the tokenizer and locale extraction are RazorSourceFileParser's.
+    /// </summary>
+    public class SourceFileParser : RazorSourceFileParser
+    {
+        public SourceFileParser(string filename) : base(filename) { }
+    }
 
     /// <summary>
     /// Token classes produced by the tokenizer. EndOfString marks the end of the input, and parsers

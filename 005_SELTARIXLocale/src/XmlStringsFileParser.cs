@@ -16,7 +16,7 @@ namespace SELTARIX.Locale
 				xmlElement.Attributes["name"] != null &&
 				!string.IsNullOrEmpty(xmlElement.InnerText))
 			{
-				LangText text = foundText("xml.strings." + xmlElement.Attributes["name"].Value, xmlElement.InnerText, null);
+				SourceText text = foundText("xml.strings." + xmlElement.Attributes["name"].Value, xmlElement.InnerText, null);
 				text.Tag = xmlElement.Attributes["name"].Value;
 			}
 
