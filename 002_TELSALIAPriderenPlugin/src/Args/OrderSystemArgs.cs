@@ -1,0 +1,6 @@
+namespace TELSALIA.Prideren.Plugin.Args
+{
+    public class OrderSystemArgs
+    {
+    }
+}
