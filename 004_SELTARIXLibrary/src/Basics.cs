@@ -514,8 +514,6 @@ namespace SELTARIX.Library
             {
                 if (node is XmlElement)
                 {
-                    // The point light is built but never attached, so only the ambient colour
-                    // reaches the layer.
                     attributeReader myChildAttrReader = new attributeReader(node as XmlElement, attrReader.Param);
                     if (string.Compare(node.Name, "point") == 0)
                     {
@@ -523,6 +521,7 @@ namespace SELTARIX.Library
                             myChildAttrReader.GetInt("x", 0), myChildAttrReader.GetInt("y", 0)),
                             myChildAttrReader.GetInt("inner-radius", 0), myChildAttrReader.GetInt("outer-radius", 0), 
                             myChildAttrReader.GetColor("color", Color.White));
+                        lightLayer.Lights.Add(pointLight);
                     }
                 }
             }

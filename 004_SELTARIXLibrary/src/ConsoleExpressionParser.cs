@@ -12,6 +12,8 @@ using System.Globalization;
 using SELTARIX.Locale;
 using System.Xml.Serialization;
 
+using Token = SELTARIX.Library.Tokens.Token;
+using TokenType = SELTARIX.Library.Tokens.TokenType;
 namespace SELTARIX.Library
 {
     public class ConsoleExpressionParser : SELTARIX.Library.Tokens.Parser
@@ -885,9 +887,9 @@ namespace SELTARIX.Library
             }
             private string getDescription(MethodInfo method)
             {
-                var attribs = method.GetCustomAttributes(typeof(DescriptionAttribute), true);
+                var attribs = method.GetCustomAttributes(typeof(System.ComponentModel.DescriptionAttribute), true);
                 if (attribs.Any())
-                    return (attribs.First() as DescriptionAttribute).Description;
+                    return (attribs.First() as System.ComponentModel.DescriptionAttribute).Description;
                 return null;
             }
         }

@@ -204,7 +204,7 @@ namespace SELTARIX.Library
             }
             // Double.TryParse uses the current culture, so the decimal separator depends on the
             // machine settings.
-            if(Double.TryParse(this.value, out result))
+            if(double.TryParse(this.value, out result))
             {
                 done = 2;
                 return;

@@ -276,8 +276,7 @@ namespace SELTARIX.Library
         public static bool sendMail(string senderAddress, string senderName, string recipientTo, string recipientBcc, string subject
             , string body,bool isHTML, ref String error)
         {
-            // isHTML is not passed on; true is always forwarded.
-            return sendMail(senderAddress, senderName, recipientTo, recipientBcc, subject, body , true, "", ref error);
+            return sendMail(senderAddress, senderName, recipientTo, recipientBcc, subject, body , isHTML, "", ref error);
         }
         /// <summary>
         /// Diese Funktion kann auch als extra Wert benutzt werden und für bestimmte mails die gleichen informationen (kaufanfrage z.B.) an nochmal Zwei Personen zu schicken.
@@ -298,10 +297,10 @@ namespace SELTARIX.Library
             error = "";
             char[] split = ";".ToCharArray();
             string[] splits;
-            // Builds an EMail, not a GMail, so server and login come from that class.
-            EMail email = new EMail(senderAddress,  senderName,  subject, body);
+            GMail email = new GMail(senderAddress,  senderName,  subject, body);
             // With an empty To, the Bcc addresses are all added as To recipients and no Bcc is
             // set.
+            email.IsHtml = isHTML;
             if (recipientTo == "")
             {
                 // Addresses are separated by ';'. Empty entries, for example from a trailing ';',

@@ -276,13 +276,12 @@ namespace SELTARIX.Library {
 		}
 
 		/// <summary>
-		/// The rectangle and blurSize parameters are not used here. The blur always uses radius 4.0
-		/// over the whole image.
+		/// The rectangle parameter is not used here. The blur covers the whole image.
 		/// </summary>
 		public static Image Blur(Bitmap image, Rectangle rectangle, int blurSize) {
 			ImageProcessor imageProcessor = new ImageProcessor();
 			imageProcessor.SetImage(image);
-			imageProcessor.ApplyGaussianBlur(4.0);
+			imageProcessor.ApplyGaussianBlur(blurSize);
 			// return the blurred bitmap
 			return imageProcessor.GetImage();
 		}

@@ -9,6 +9,8 @@ using System.Reflection;
 using SELTARIX.Library.Tokens;
 using SELTARIX.Locale;
 
+using Token = SELTARIX.Library.Tokens.Token;
+using TokenType = SELTARIX.Library.Tokens.TokenType;
 namespace SELTARIX.Library
 {
     public class ODataExpressionParser : Parser

@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using SELTARIX.Locale;
 using SELTARIX.Library.Tokens;
 
+using Token = SELTARIX.Library.Tokens.Token;
+using TokenType = SELTARIX.Library.Tokens.TokenType;
 namespace SELTARIX.Library {
 
     //
@@ -1083,7 +1085,7 @@ namespace SELTARIX.Library {
             else if (peekNextNonSpacesToken(code, pos).type == TokenType.QuotationMarks) {
                 getNextNonSpacesToken(code, ref pos);
                 string literal = null;
-                if (!parseString(parseContext, code, ref pos, out literal, keep: true, inQuotationMarks: true)) return null;
+                if (!parseString(parseContext, code, ref pos, out literal, true, true)) return null;
                 operand = new LiteralOperandNode(literal);
             }
             else {

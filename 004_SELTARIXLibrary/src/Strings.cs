@@ -13,7 +13,7 @@ namespace SELTARIX.Library
     /// Stateless helpers; the only shared state is the static Regex instances, which the methods
     /// only use for matching and replacing.
     /// </summary>
-    public class Strings
+    public static class Strings
     {
         /// <summary>
         /// remove any leading and trailing spaces
@@ -23,7 +23,7 @@ namespace SELTARIX.Library
         /// </summary>
         /// <param name="value">the string to operate on</param>
         /// <returns>the cut string</returns>
-        public static string cutRandStr(string value)
+        public static string cutRandStr(this string value)
         {
             return cutRandStrSB(value).ToString();
         }
@@ -273,7 +273,7 @@ namespace SELTARIX.Library
             return enc.ToArray();
         }
 
-        public static string strCombine(string s1, string s2, string divider)
+        public static string strCombine(this string s1, string s2, string divider)
         {
             StringBuilder sb = new StringBuilder();
 
@@ -292,7 +292,7 @@ namespace SELTARIX.Library
         public static string strListCombine(string[] ss, string divider)
         {
             StringBuilder sb = new StringBuilder();
-            foreach (string s in ss.Where(m => ss != null))
+            foreach (string s in ss.Where(m => m != null))
             {
                 if (sb.Length > 0)
                     sb.Append(divider);
@@ -731,7 +731,7 @@ namespace SELTARIX.Library
             return char.ToUpper(value[0]) + value.Substring(1);
         }
 
-        public static string MakeFirstCharLower(string value)
+        public static string MakeFirstCharLower(this string value)
         {
             if (string.IsNullOrEmpty(value)) return value;
             return value.Substring(0, 1).ToLower() + value.Substring(1);
@@ -796,7 +796,7 @@ namespace SELTARIX.Library
             if (value.Length > length) return value.Substring(0, length - ppp.Length) + ppp;
             return value;
         }
-        public static string ListStringCombine<T>(IEnumerable<T> list, Func<T, string> toString, string divider)
+        public static string ListStringCombine<T>(this IEnumerable<T> list, Func<T, string> toString, string divider = ", ")
         {
             string ret = null;
             if (list == null) return null;
@@ -1129,7 +1129,7 @@ namespace SELTARIX.Library
                 (!string.IsNullOrEmpty(p.AreaCode) ? p.AreaCode + "/" : "") +
                 p.Telephone;
         }
-        public static string ToDialInternational(string phone, string country = "0049")
+        public static string ToDialInternational(this string phone, string country = "0049")
         {
             PhoneParser p = new PhoneParser();
             if (!p.Parse(phone, country))

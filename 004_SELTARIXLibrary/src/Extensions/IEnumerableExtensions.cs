@@ -225,7 +225,7 @@ namespace SELTARIX.Library.Extensions
            => source.Select((v, i) => new KeyValuePair<int, TSource>(i, v));
 
         public static IEnumerable<TSource> Flatten<TSource>(
-            TSource root,
+            this TSource root,
             Func<TSource, IEnumerable<TSource>> selector,
             Func<TSource, bool> predicate = null)
             => Flatten(root, defaultFlattenCyclicOption, selector, predicate);

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using RestSharp.Portable;
+using RestSharp;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,6 +7,11 @@ namespace SELTARIX.Library.Extensions
 {
     public static class TypesExtensions
     {
+        public static System.Collections.Generic.IEnumerable<T> Attributes<T>(this Type type, bool inherit) where T : Attribute
+        {
+            return type.GetCustomAttributes(typeof(T), inherit).Cast<T>();
+        }
+
         /// <summary>
         /// Uses the Description without a quantifier and falls back to the type name. Inherited
         /// attributes are included.
