@@ -189,9 +189,9 @@ namespace TELSALIA.Prideren.Plugin {
 					if (this.form.OpenNewWindow.Keys.Any(m => request.Url.ToString().ToLower().Contains(m.ToLower())) && this.form.url != request.Url.ToString() || this.form.OpenNewWindow.ContainsKey("*")) {
 						var key = this.form.OpenNewWindow.Keys.SingleOrDefault(m => request.Url.ToString().ToLower().Contains(m.ToLower())) ?? "*";
 						var child = new PluginController(this.controller);
-						FormBrowser browser = new FormBrowser(this.form, child);
-						child.Browser = browser;
-						browser.Execute(request.Url.ToString(), this.form.OpenNewWindow[key]);
+						FormBrowser childForm = new FormBrowser(this.form, child);
+						child.Browser = childForm;
+						childForm.Execute(request.Url.ToString(), this.form.OpenNewWindow[key]);
 						return true;
 					}
 				}
