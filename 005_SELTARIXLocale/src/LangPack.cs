@@ -148,6 +148,7 @@ namespace SELTARIX.Locale
 				// the entries.
 				foreach (XmlNode xmlNode in xmlElement.ChildNodes)
 				{
+					if (!(xmlNode is XmlElement)) continue;
 					LangText text = new LangText();
 					text.LoadFromXml(xmlNode as XmlElement);
 					texts.Add(text);
@@ -213,6 +214,8 @@ namespace SELTARIX.Locale
 			xmlElement.SetAttribute("application", application);
 			xmlElement.SetAttribute("version", version);
 			xmlElement.SetAttribute("comment", comment);
+			xmlElement.SetAttribute("countryname", countryName);
+			xmlElement.SetAttribute("languagename", languageName);
 
 			if (URL != null) xmlElement.SetAttribute("url", URL);
 

@@ -343,7 +343,7 @@ namespace SELTARIX.Locale {
                         setLastError("Unexpected end of string", code, pos);
                     return false;
                 }
-                if (((t.type & endToken) == endToken) && (endToken != type)) {
+                if ((t.type == endToken) && (endToken != type)) {
                     if (setError)
                         setLastError("Missing token", code, pos);
                     return false;
@@ -398,7 +398,7 @@ namespace SELTARIX.Locale {
                 return false;
             
             var sb = new StringBuilder();
-            while (t.type != TokenType.QuotationMarks) {
+            while (true) {
                 switch (t.type) {
                     case TokenType.QuotationMarks:
                         int pos1 = pos;
@@ -407,17 +407,19 @@ namespace SELTARIX.Locale {
                                 if (getNextNonSpacesToken(code, ref pos1).type == TokenType.QuotationMarks) {
                                     pos = pos1;
                                     t = getNextToken(code, ref pos);
-                                    break;
+                                    continue;
                                 }
-                                break;
+                                s = sb.ToString();
+                                return true;
                             
                             case TokenType.QuotationMarks:
                                 sb.Append('"');
                                 t = getNextToken(code, ref pos);
                                 t = getNextToken(code, ref pos);
-                                break;
+                                continue;
                         }
-                        break;
+                        s = sb.ToString();
+                        return true;
 
                     case TokenType.EndOfLine:
                         if (setError)
@@ -451,8 +453,6 @@ namespace SELTARIX.Locale {
                     sb.Append(t.s);
                 t = getNextToken(code, ref pos);
             }
-            s = sb.ToString();
-            return true;
         }
 
         // ====================================================================
@@ -702,7 +702,7 @@ namespace SELTARIX.Locale {
 
         // ====================================================================
         protected virtual bool parseFile(string filename) {
-            using (var sr = new StreamReader(filename, Encoding.GetEncoding(1252))) {
+            using (var sr = new StreamReader(filename, Encoding.UTF8)) {
                 var result = parseSourceCode(sr.ReadToEnd());
                 sr.Close();
                 return result;

@@ -431,7 +431,7 @@ namespace SELTARIX.Locale
 				}
 
 				// The bitwise test only holds if TokenType values can be combined as flags.
-				if ((token.type & endToken) == endToken
+				if (token.type == endToken
 					&& endToken != type)
 				{
 					if (setError) setLastError("Missing token", code, pos);
@@ -621,9 +621,9 @@ namespace SELTARIX.Locale
 							return false;
 						}
 
-						// Only Environment.NewLine pairs become spaces; a lone "\r" or "\n" in a
+						// CRLF and Environment.NewLine pairs become spaces; a lone "\r" in a
 						// file with other line endings stays in the text.
-						s = s.Replace(Environment.NewLine, " ");
+						s = s.Replace("\r\n", " ").Replace(Environment.NewLine, " ");
 						// Replacing repeatedly brings any run of spaces down to one, for example
 						// five spaces turn into three, then two, then one.
 						while (s.Contains("  "))
@@ -638,6 +638,20 @@ namespace SELTARIX.Locale
 					{
 						output.Append(token.s);
 					}
+				}
+				else if (token.type == TokenType.QuotationMarks || token.type == TokenType.Apostrophe)
+				{
+					// A normal string or char is copied as it is, up to its closing mark, so an @
+					// inside it starts no verbatim string.
+					TokenType close = token.type;
+					output.Append(token.s);
+					do
+					{
+						token = getNextToken(code, ref pos, true);
+						output.Append(token.s);
+						if (token.type == TokenType.Backslash) output.Append(getNextToken(code, ref pos, true).s);
+					}
+					while (token.type != close && token.type != TokenType.EndOfString && token.type != TokenType.EndOfLine);
 				}
 				else
 				{
@@ -672,7 +686,7 @@ namespace SELTARIX.Locale
 		{
 			// The file is read as code page 1252, so characters outside that code page are not
 			// read back as written.
-			using (StreamReader streamReader = new StreamReader(filename, System.Text.Encoding.GetEncoding(1252)))
+			using (StreamReader streamReader = new StreamReader(filename, System.Text.Encoding.UTF8))
 			{
 				bool res = parseSourceCode(streamReader.ReadToEnd());
 				streamReader.Close();

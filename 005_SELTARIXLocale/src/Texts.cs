@@ -51,7 +51,7 @@ namespace SELTARIX.Locale
 	}
 
 	/// <summary>
-	/// Answers from the language pack of the culture (or its parent) among the LangPack XML files in langPath.
+	/// Answers from the language pack of the culture among the LangPack XML files in langPath.
 	/// </summary>
 	public class LangpackLocaleManager : LocaleManager
 	{
@@ -63,7 +63,7 @@ namespace SELTARIX.Locale
 			if (Directory.Exists(langPath))
 				foreach (var file in Directory.GetFiles(langPath, "*.xml"))
 					langPacks.Add(new LangPack(file));
-			langPack = langPacks.FindCulture(culture.Name) ?? langPacks.FindCulture(culture.Parent.Name);
+			langPack = langPacks.FindCulture(culture.Name);
 		}
 
 		public override string Translate(string id, string original)

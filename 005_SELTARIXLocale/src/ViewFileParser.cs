@@ -31,10 +31,9 @@ namespace SELTARIX.Locale
                 switch (token.type)
                 {
                     case TokenType.EndOfString:
-                        // Execution continues after this call. If it does not throw, the loop
-                        // keeps reading past the end of the string.
+                        // Unless it throws, the block ends here unparsed.
                         setLastError("Unexpected end of string", code, pos);
-                        break;
+                        return false;
                     case TokenType.Percent:
                         // % ?
                         if (peekNextToken(code, pos).type == TokenType.Larger) // >
@@ -96,7 +95,7 @@ namespace SELTARIX.Locale
                         // <
                         if (isNextToken(code, ref pos, TokenType.Percent, false)) // %
                         {
-                            var token2 = getNextToken(code, ref pos);
+                            var token2 = peekNextToken(code, pos);
                             // Directives such as "<%@ ... %>" are skipped. Their body is then read
                             // as markup.
                             if (token2.type != TokenType.At) // Skip tokens like <%@
