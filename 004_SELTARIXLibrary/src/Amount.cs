@@ -219,8 +219,8 @@ namespace SELTARIX.Library
 
         /// <summary>
         /// The "£" case puts the symbol first and always uses a single space, ignoring whiteSpace.
-        /// If showCurrency is false, it returns an empty string instead of the bare number. For
-        /// other currencies, "EUR" is shown as "€".
+        /// If showCurrency is false, it returns the bare number. For other currencies, "EUR" is
+        /// shown as "€".
         /// </summary>
         public string ToString(string whiteSpace)
         {
@@ -232,7 +232,7 @@ namespace SELTARIX.Library
             {
                 if (!showCurrency)
                 {
-                    return "";
+                    return string.Format("{0:n}", value);
                 }
                 return currency.Name + " " + string.Format("{0:n}", value);
             }            
@@ -260,16 +260,20 @@ namespace SELTARIX.Library
 		}
 
 		/// <summary>
-		/// The number needs a decimal separator ("12,50 €"). A comma is normalised to a dot and
-		/// parsed as en-US. The currency text captured by the regex is not used; the result takes
-		/// this instance's currency. Returns null when there is no match.
+		/// The number needs a decimal separator ("12,50 €"); the last "," or "." is the decimal
+		/// separator and earlier ones group thousands ("1.234,50 €"). The currency text captured
+		/// by the regex is not used; the result takes this instance's currency. Returns null when
+		/// there is no match.
 		/// </summary>
 		public Amount Parse(string s)
 		{
-			Regex reEuro = new Regex("(\\d+[,.]\\d+)\\s?(\\D{1,3})");				
+			Regex reEuro = new Regex("(\\d[\\d.,]*[,.]\\d+)\\s?(\\D{1,3})");				
 			if(reEuro.IsMatch(s))
 			{
-				return new Amount(Convert.ToDouble(reEuro.Match(s).Groups[1].Value.Replace(",", "."), new CultureInfo("en-US")), currency, true); ;
+				string number = reEuro.Match(s).Groups[1].Value;
+				int separator = number.LastIndexOfAny(new[] { ',', '.' });
+				number = number.Substring(0, separator).Replace(",", "").Replace(".", "") + "." + number.Substring(separator + 1);
+				return new Amount(Convert.ToDouble(number, new CultureInfo("en-US")), currency, true); ;
 			}
 			return null;
 		}

@@ -97,11 +97,7 @@ namespace SELTARIX.Library
                     // Null children, such as a missing operand, are skipped.
                     foreach (EvalNode node in Nodes.Where(m => m != null))
                     {
-                        // Each child is added here and again as the first element of its own
-                        // AllNodes, so every node below the root appears twice or more. This is
-                        // why Single in GetProperty and GetMethod throws for any node that is not
-                        // the root.
-                        ret.Add(node);
+                        // A child's own AllNodes starts with the child itself.
                         ret.AddRange(node.AllNodes);
                     }
                     return ret.ToArray();

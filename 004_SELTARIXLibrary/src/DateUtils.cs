@@ -737,11 +737,11 @@ namespace SELTARIX.Library
 			if (rest < 0.25)
 				return MonthName((int)month, lowerCase);
 			else if (rest < 0.5)
-				return Texts.FormatContext("SELTARIX.Library.monthname.beginning", "Anfang {0}", MonthName((int)month), lowerCase);
+				return Texts.FormatContext("SELTARIX.Library.monthname.beginning", "Anfang {0}", MonthName((int)month, lowerCase));
 			else if (rest < 0.75)
-				return Texts.FormatContext("SELTARIX.Library.monthname.middle", "Mitte {0}", MonthName((int)month), lowerCase);
+				return Texts.FormatContext("SELTARIX.Library.monthname.middle", "Mitte {0}", MonthName((int)month, lowerCase));
 			else
-				return Texts.FormatContext("SELTARIX.Library.monthname.end", "Ende {0}", MonthName((int)month), lowerCase);
+				return Texts.FormatContext("SELTARIX.Library.monthname.end", "Ende {0}", MonthName((int)month, lowerCase));
 		}
 
 		/// <summary>

@@ -94,7 +94,6 @@ namespace SELTARIX.Library
                     nodeList.Add(this);
                     foreach (EvalNode n in Nodes.Where(m => m != null))
                     {
-                        nodeList.Add(n);
                         nodeList.AddRange(n.AllNodes);
                     }
                     return nodeList.ToArray();

@@ -58,16 +58,19 @@ namespace SELTARIX.Library
             }
 
             // A leading "00" is another way to write an international prefix; the second zero is
-            // consumed and the following digits become the country code without the "00".
+            // consumed and the following digits become the country code, stored with "00" as above.
             if (token.s == "0" && this.peekNextNonSpacesToken(code, pos).s == "0")
             {
                 token = this.getNextNonSpacesToken(code, ref pos);
 
                 token = getNextNonSpacesTokenGreedy(code, ref pos, 2);
-                this.CountryCode = token.s;
+                this.CountryCode = "00" + token.s;
 
                 isUSA = true;
             }
+
+            // Without a prefix only a trunk zero is skipped; any other first digit is read again.
+            if (isUSA == false && token.s != "0") pos = token.pos;
 
             // After an international prefix, a trunk zero written as "(0)", "0" or "0)" is skipped
             // so it does not end up in the area code.
@@ -145,7 +148,7 @@ namespace SELTARIX.Library
                 // this means two or three digits.
                 if (CountryCode.Length == 4 || CountryCode.Length == 5)
                 {
-                    if (String.IsNullOrEmpty(AreaCode) || AreaCode.Length >= 3)
+                    if (String.IsNullOrEmpty(AreaCode) || AreaCode.Length >= 2)
                     {
                         if (Telephone.Length >= 4)
                             return true;

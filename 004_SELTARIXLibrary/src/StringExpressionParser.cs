@@ -120,10 +120,8 @@ namespace SELTARIX.Library {
                 get {
                     List<EvalNode> nodes = new List<EvalNode>();
                     nodes.Add(this);
-                    // Null children are skipped. Each child is added and then its own AllNodes is
-                    // added too, so descendants below the first level appear more than once.
+                    // Null children are skipped. A child's own AllNodes starts with the child itself.
                     foreach (EvalNode node in Nodes.Where(m => m != null)) {
-                        nodes.Add(node);
                         nodes.AddRange(node.AllNodes);
                     }
                     return nodes.ToArray();

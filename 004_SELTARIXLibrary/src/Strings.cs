@@ -1136,8 +1136,7 @@ namespace SELTARIX.Library
                 return phone;
             // The first two characters of CountryCode are dropped, so "0049" becomes "+49".
             return "+" + p.CountryCode.Substring(2, p.CountryCode.Length - 2) +
-                (!string.IsNullOrEmpty(p.AreaCode) ? p.AreaCode + "/" : "") +
-                p.Telephone;
+                p.AreaCode + p.Telephone;
         }
         public static string[] SplitPhones(string phone)
         {

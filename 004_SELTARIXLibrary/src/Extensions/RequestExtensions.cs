@@ -19,7 +19,7 @@ namespace SELTARIX.Library.Extensions
             try
             {
                 l.Add("curl");
-                l.Add("-request");
+                l.Add("--request");
                 l.Add(request.Method.ToString());
                 foreach (var p in resultingParameters)
                 {
