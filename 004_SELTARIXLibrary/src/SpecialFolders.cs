@@ -85,7 +85,9 @@ namespace SELTARIX.Library
             var spidl = IntPtr.Zero;
             // The returned status is ignored; failure is detected only through the pointer staying
             // zero.
-            SHGetSpecialFolderLocation(IntPtr.Zero, (int)csidl, out spidl);
+            try { SHGetSpecialFolderLocation(IntPtr.Zero, (int)csidl, out spidl); }
+            // Without shell32 (Mono on Linux) the managed lookup answers; its enum holds the CSIDL numbers.
+            catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException) { return Environment.GetFolderPath((Environment.SpecialFolder)csidl); }
             if (spidl == IntPtr.Zero)
             {
                 throw new Exception("Zero Pointer");

@@ -73,7 +73,7 @@ namespace SELTARIX.Library
                 // key.
                 this.regKey = null;
                 // Removes the whole key and its subkeys; throws if the key is missing.
-                Registry.CurrentUser.DeleteSubKey(this.regKeyName, true);
+                Registry.CurrentUser.DeleteSubKeyTree(this.regKeyName, true);
             }
         }
 

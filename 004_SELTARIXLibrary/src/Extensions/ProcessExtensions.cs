@@ -41,10 +41,13 @@ namespace SELTARIX.Library.Extensions
 
             // Flag 0x2 asks for a process snapshot; a process id of 0 means the snapshot covers
             // every process.
-            var h = CreateToolhelp32Snapshot(0x00000002, 0);
+            IntPtr h;
+            try { h = CreateToolhelp32Snapshot(0x00000002, 0); }
+            // Without kernel32 (Mono on Linux) the parent id is the second field after the name in /proc/<pid>/stat.
+            catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException) { h = IntPtr.Zero; var stat = System.IO.File.ReadAllText("/proc/" + pPid + "/stat"); parentPid = int.Parse(stat.Substring(stat.LastIndexOf(')') + 2).Split(' ')[1]); }
 
             if (h == IntPtr.Zero)
-                return null;
+                return parentPid > 0 ? Process.GetProcessById(parentPid) : null;
 
             // dwSize must be set to the struct size before Process32First, or the call fails.
             var pe = new PROCESSENTRY32 { dwSize = (uint)Marshal.SizeOf(typeof(PROCESSENTRY32)) };
