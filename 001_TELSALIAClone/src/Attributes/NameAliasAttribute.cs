@@ -3,6 +3,7 @@ namespace TELSALIA.Clone.Attributes
     /// <summary>
     /// Gives one or more other names a value can be matched under.
     /// </summary>
+    [System.AttributeUsage(System.AttributeTargets.All, AllowMultiple = true)]
     public class NameAliasAttribute : System.Attribute
     {
         public string[] Names { get; set; }

@@ -53,7 +53,7 @@ namespace TELSALIA.Clone.Classes
             AssignTo(newObject, null,null, null, AssignBehaviour.Set, null, options);
             
             //set clone from id
-            setClonedFromID(newObject, getClonedFromID(this) ?? (long?)getID(this));
+            setClonedFromID(newObject, this);
             
             //return new object
             return newObject;
@@ -273,13 +273,15 @@ namespace TELSALIA.Clone.Classes
         }
 
         /// <summary>
-        /// Does nothing on types without ClonedFromID.
+        /// Does nothing on types without ClonedFromID; only then is the source's key read (and
+        /// widened to long).
         /// </summary>
-        protected static void setClonedFromID(object o, long? id)
+        protected static void setClonedFromID(object o, object source)
         {
             var fromPI = o.GetType().GetProperty("ClonedFromID");
             if (fromPI == null) return;
-            fromPI.SetValue(o, id);
+            var id = getClonedFromID(source) ?? getID(source);
+            fromPI.SetValue(o, id == null ? null : (long?)Convert.ToInt64(id));
         }
 
         public virtual object CloneEx(IDataSettings dataSettings, ILogger logger = null, AssignBehaviour behaviour = AssignBehaviour.Set, ICloneListener listener = null, CloneOptions options=null)
@@ -293,7 +295,7 @@ namespace TELSALIA.Clone.Classes
 
             AssignTo(newObject, null, dataSettings, newLogger, behaviour, listener, options);
             // Same origin rule as Clone(options).
-            setClonedFromID(newObject, getClonedFromID(this) ?? (long?)getID(this));
+            setClonedFromID(newObject, this);
             return newObject;
 
         }

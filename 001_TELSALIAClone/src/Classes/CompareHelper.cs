@@ -158,7 +158,7 @@ namespace TELSALIA.Clone.Classes
 				var compareInfoAttr = fi.GetCustomAttribute<CompareInfoAttribute>();
 				
 				//----------------------------------------------
-				if (compareInfoAttr != null)
+				if (compareInfoAttr != null && compareInfoAttr.Compare)
 				{
 					//----------------------------------------------
 					object fromValue = getValue(fi, from);

@@ -16,6 +16,10 @@ namespace TELSALIA.Clone.Classes
         /// <summary>
         /// Force is even working, if the attribute 'Copy' is not set
         /// </summary>
-        Force
+        Force,
+        /// <summary>
+        /// The property is not copied.
+        /// </summary>
+        Skip
     }
 }

@@ -341,6 +341,8 @@ namespace TELSALIA.Clone.Classes
             {
                 DataContext = dataContext,
                 DataSettings = dataSettings,
+                From = from,
+                To = to,
             };
 
             foreach (var toFi in toProperties)
@@ -372,7 +374,7 @@ namespace TELSALIA.Clone.Classes
 
                 // Properties marked as flowing only from the supplier are never written back to
                 // the source.
-                if (direction != null && direction.Direction == Direction.FromSupplier)
+                if (direction != null && direction.Direction == SyncDirection.FromSource)
                     continue;
 
                 if (sync == null)
@@ -443,7 +445,7 @@ namespace TELSALIA.Clone.Classes
                     // Items are matched by CompareFunc when set, otherwise by GetID compared as
                     // Int64; the callbacks then update matched items, handle source items with no
                     // match in the target, and add target items with no match in the source.
-                    SELTARIX.Library.CollectionUpdater.Update(toItems, fromItems, (f, t) => CompareFunc != null ? CompareFunc(f, t) : (Convert.ToInt64(f.GetID()) == Convert.ToInt64(t.GetID())), (f, t) =>
+                    SELTARIX.Library.CollectionUpdater.Update(toItems, fromItems, (f, t) => CompareFunc != null ? CompareFunc(f, t) : (Convert.ToInt64(Cloneable.GetID(f)) == Convert.ToInt64(Cloneable.GetID(t))), (f, t) =>
                     {
                         new CopyHelper(t, f, dataSettings, dataContext)
                         {
@@ -463,7 +465,7 @@ namespace TELSALIA.Clone.Classes
                             // The item is flagged deleted before it is removed, so the flag is set
                             // on the object as it leaves the list.
                             case RemoveBehaviour.RemoveAndSetDeleted:
-                                t.SetDeleted(true);
+                                Cloneable.SetDeleted(t, true);
                                 fromFi.PropertyType.GetMethod("Remove").Invoke(fromValue, new object[] { t });
                                 break;
 
@@ -472,7 +474,7 @@ namespace TELSALIA.Clone.Classes
                                 break;
 
                             case RemoveBehaviour.SetDeleted:
-                                t.SetDeleted(true);
+                                Cloneable.SetDeleted(t, true);
                                 break;
 
 

@@ -51,6 +51,7 @@ namespace TELSALIA.Clone.Classes
                 else
                 {
                     PropertyInfo result = null;
+                    object start = instance;
 
 					// Alias names form a chain: each name after the first is looked up on the
 					// value of the previous one, and instance is moved along by ref.
@@ -94,6 +95,10 @@ namespace TELSALIA.Clone.Classes
 						}
                     }
 
+					// A result found along an alias chain moved instance; it is not cached, so the
+					// chain is walked again on the next call.
+					if (instance != start)
+						return result;
 					propertyInfoCache.Add(key, result);
 				}
             }

@@ -16,6 +16,18 @@ namespace TELSALIA.Clone.Classes
         /// <summary>
         /// Force is even working, if the attribute 'Behaviour' is not set
         /// </summary>
-        Force
+        Force,
+        /// <summary>
+        /// The property is never synced.
+        /// </summary>
+        Never,
+        /// <summary>
+        /// The property is skipped when written back to the source.
+        /// </summary>
+        Skip,
+        /// <summary>
+        /// The property is only copied; the default when no Sync attribute is set.
+        /// </summary>
+        OnlyCopy
     }
 }

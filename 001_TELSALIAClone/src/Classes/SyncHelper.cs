@@ -341,7 +341,7 @@ namespace TELSALIA.Clone.Classes
             PropertyInfo[] toProperties = to.GetType().GetProperties().Where((m) => { return m.CanWrite; }).ToArray();
 
             var newLogger=Logger.CreateChildLogger(logger, this, "FromSource(" + to.GetType().Name + ")");
-            ConvertArgs args = new ConvertArgs() { DataContext = dataContext, DataSettings = dataSettings, Converters = Converters.ToArray() };
+            ConvertArgs args = new ConvertArgs() { DataContext = dataContext, DataSettings = dataSettings, Converters = Converters.ToArray(), From = from, To = to };
 
             foreach (PropertyInfo toFi in toProperties)
             {
@@ -388,17 +388,35 @@ namespace TELSALIA.Clone.Classes
         /// </summary>
         public object Execute(string name, object value)
         {
+            // A dotted path (as SyncHelper<T>.Execute builds it) sets the rest of the path on the
+            // object its first member holds, with the same handlers.
+            string path = null;
+            if (name.Contains("."))
+            {
+                path = name.Substring(name.IndexOf('.') + 1);
+                name = name.Substring(0, name.IndexOf('.'));
+            }
             PropertyInfo toFi = to.GetType().GetProperty(name);
             if(toFi==null)
                 throw new Exception(string.Format("Property '{0}' not found on '{1}'", name, to.GetTypeNoProxy().Namespace + "." + to.GetTypeNoProxy().Name));
             
+            if (path != null)
+            {
+                var inner = new SyncHelper(from, toFi.GetValue(to), dataSettings, dataContext, logger) { Converters = Converters, NotAllowedTypes = NotAllowedTypes };
+                inner.NeedForeignKey = NeedForeignKey;
+                inner.UpdateForeignKey = UpdateForeignKey;
+                inner.IgnoreForeignKey = IgnoreForeignKey;
+                inner.Execute(path, value);
+                return to;
+            }
+
             if (value == null)
             { 
                 setValue(toFi, to, value);
             }
             else
             {
-                ConvertArgs args = new ConvertArgs() { DataContext = dataContext, DataSettings = dataSettings, Converters = Converters.ToArray() };
+                ConvertArgs args = new ConvertArgs() { DataContext = dataContext, DataSettings = dataSettings, Converters = Converters.ToArray(), From = from, To = to };
 
                 CloneAttribute cloneAttribute = toFi.GetCustomAttribute<CloneAttribute>();
                 SyncAttribute syncAttribute = toFi.GetCustomAttribute<SyncAttribute>();
@@ -426,7 +444,7 @@ namespace TELSALIA.Clone.Classes
         public object Get(object value, Type toType)
         {
             MyPropertyInfo fromFi = new MyPropertyInfo("bla", toType, null);
-            ConvertArgs args = new ConvertArgs() { DataContext = dataContext, DataSettings = dataSettings, Converters = Converters.ToArray() };
+            ConvertArgs args = new ConvertArgs() { DataContext = dataContext, DataSettings = dataSettings, Converters = Converters.ToArray(), From = from, To = to };
 
             CloneAttribute cloneAttribute = new CloneAttribute(CloneBehaviour.Copy, false);
             

@@ -27,34 +27,19 @@ namespace TELSALIA.Clone.Classes
                 valueConverterAttributes.AddRange(args.Converters.ToList().ConvertAll(m => new ValueConverterAttribute(m)));
             }
 
+            // [ValueConverter] may be repeated, so every one declared is read.
             foreach (PropertyInfo pi in properties)
             {
-                ValueConverterAttribute valueConverterAttribute = pi.GetCustomAttribute<ValueConverterAttribute>();
-                if (valueConverterAttribute != null)
-                {
-                    valueConverterAttributes.Add(valueConverterAttribute);
-                }
+                valueConverterAttributes.AddRange(pi.GetCustomAttributes<ValueConverterAttribute>());
 
-                valueConverterAttribute = pi.PropertyType.GetCustomAttribute<ValueConverterAttribute>();
-                if (valueConverterAttribute != null)
-                {
-                    valueConverterAttributes.Add(valueConverterAttribute);
-                }
+                valueConverterAttributes.AddRange(pi.PropertyType.GetCustomAttributes<ValueConverterAttribute>());
             }
 
-            ValueConverterAttribute valueConverterAttribute2 = toType.GetCustomAttribute<ValueConverterAttribute>();
-            if (valueConverterAttribute2 != null)
-            {
-                valueConverterAttributes.Add(valueConverterAttribute2);
-            }
+            valueConverterAttributes.AddRange(toType.GetCustomAttributes<ValueConverterAttribute>());
 
             // The value must not be null here, since its runtime type is read for a class-level
             // converter.
-            valueConverterAttribute2 = value.GetType().GetCustomAttribute<ValueConverterAttribute>();
-            if (valueConverterAttribute2 != null)
-            {
-                valueConverterAttributes.Add(valueConverterAttribute2);
-            }
+            valueConverterAttributes.AddRange(value.GetType().GetCustomAttributes<ValueConverterAttribute>());
 
             // With no candidates at all the caller gets null, the same result as every converter
             // declining.

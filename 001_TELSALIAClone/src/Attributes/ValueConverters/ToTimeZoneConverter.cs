@@ -14,9 +14,13 @@ namespace TELSALIA.Clone.Attributes.ValueConverters
         protected string timezone;
 
         /// <summary>
-        /// This converter has no parameterless constructor, so ValueConverterManager cannot create
-        /// it through Activator.
+        /// ValueConverterManager creates converters through Activator with this constructor; the
+        /// zone then comes from the attribute's Parameters (first entry).
         /// </summary>
+        public ToTimezoneConverter()
+        {
+        }
+
         public ToTimezoneConverter(string timezone)
         {
             this.timezone = timezone;
@@ -26,6 +30,7 @@ namespace TELSALIA.Clone.Attributes.ValueConverters
         {
             if (value is DateTime)
             {
+                var timezone = args?.Parameters?.Length > 0 ? (string)args.Parameters[0] : this.timezone;
                 // A string target gets the shifted time's default string form; any other target
                 // gets the DateTime itself.
                 if (toType == typeof(string))
