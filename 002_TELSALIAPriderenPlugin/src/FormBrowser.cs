@@ -8,7 +8,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using SELTARIX.Components;
-using SELTARIX.Components.Tasks;
 using Cursors = System.Windows.Forms.Cursors;
 
 namespace TELSALIA.Prideren.Plugin {

@@ -72,12 +72,13 @@ namespace SELTARIX.Components.Classes
 				(component as Button).FlatStyle = FlatStyle.Flat;
 			}
 			else
-			if (component is TextBox)
+			if (component is System.Windows.Forms.TextBox)
 			{
 				component.BackColor = scheme.TextBoxBG;
 				component.ForeColor = scheme.TextBoxFG;
 			}
 			else
+#if CRUDLISTVIEW
 			if (component is CRUDListView)
 			{
 
@@ -105,6 +106,7 @@ namespace SELTARIX.Components.Classes
 				};
 			}
 			else
+#endif
 			if (component != null)
 			{
 				component.BackColor = scheme.ControlBG;
@@ -140,9 +142,11 @@ namespace SELTARIX.Components.Classes
 				// explicitly.
 				if (component is Form && (component as Form).MainMenuStrip != null)
 					GuiProvider.ComponentCreated(sender, (component as Form).MainMenuStrip, 0);
+#if CRUDLISTVIEW
 				if (component is CRUDListView)
 					foreach (ColumnHeader c in (component as CRUDListView).Columns.Cast<ColumnHeader>())
 						c.Width = scaleWidth(c, c.Width);
+#endif
 				if (component is Control)
 				{
 					(component as Control).Font = scale((component as Control).Font);

@@ -8,7 +8,7 @@ using SELTARIX.Components.Components;
 using SELTARIX.Components.Interfaces;
 using SELTARIX.Components.Args;
 using SELTARIX.Components.Extensions;
-using SELTARIX.Components.Types;
+using static SELTARIX.Components.Classes.Types;
 using System.Linq;
 using SELTARIX.Components.Collections;
 
@@ -634,6 +634,7 @@ namespace SELTARIX.Components.Classes {
         /// at call time, so a wrong type throws InvalidCastException then, not here.
         /// </summary>
         public InputField Bind<E, T>(Func<E, T> get, Action<E, T> set ) where E:class {
+            this.BoundType = typeof(T);
             this.getFunc = (object model) => {
                     return get((E)model);
                 };
@@ -676,6 +677,12 @@ namespace SELTARIX.Components.Classes {
 
         private Func<object, object> getFunc;
         private Action<object,object> setFunc;
+
+        /// <summary>
+        /// The value type given to Bind, so that the input table can convert a control's value
+        /// to it before Set casts it.
+        /// </summary>
+        public Type BoundType { get; private set; }
 
         /// <summary>
         /// Throws NullReferenceException if no write accessor was bound; check BoundSet first.
@@ -896,7 +903,7 @@ namespace SELTARIX.Components.Classes {
                 Label ctl = c as Label;
 
                 switch(dir) {
-                    case UpdateDirection.DataSourceToControl: {
+                    case UpdateDirection.Read: {
                         ctl.Text = Convert.ToString(o);
                         break;
                     }
@@ -926,7 +933,7 @@ namespace SELTARIX.Components.Classes {
 
             this.ControlCreated = (Control c) => {
                 if(font != null)
-                    (c as TextBox).Font = font;
+                    (c as System.Windows.Forms.TextBox).Font = font;
             };
 
             UpdateVar = (UpdateDirection dir, object o, Control c, UpdateVarArgs args, string slot) => {
@@ -935,10 +942,10 @@ namespace SELTARIX.Components.Classes {
                 if(o != null)
                     o = getFunc((T)o);
 
-                TextBox ctl = c as TextBox;
+                System.Windows.Forms.TextBox ctl = c as System.Windows.Forms.TextBox;
  
                 switch(dir) {
-                    case UpdateDirection.DataSourceToControl: {
+                    case UpdateDirection.Read: {
                         ctl.Text = Convert.ToString(o);
                         break;
                     }

@@ -1,6 +1,6 @@
 using System.Linq;
 using System.Collections.ObjectModel;
-using SELTARIX.Components.FontAwesome;
+using SELTARIX.Components.Classes.FontAwesome;
 using System.Drawing;
 
 namespace SELTARIX.Components.Classes

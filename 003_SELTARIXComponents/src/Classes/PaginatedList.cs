@@ -1,4 +1,3 @@
-using SELTARIX.Components.Paging;
 using System;
 using System.Collections.Generic;
 using System.Linq;

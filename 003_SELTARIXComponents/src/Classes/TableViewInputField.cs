@@ -71,10 +71,10 @@ namespace SELTARIX.Components.Classes
         public bool CreateOnPlus { get; set; }
 
         public Action<IDialogInPlace, object[], CreateDialogArgs> CreateDialogInPlace;
-        public Func<SELTARIX.Components.Types.UpdateDirection, object[], UpdateVarArgs, object[]> UpdateVarInplace;
+        public Func<Types.UpdateDirection, object[], UpdateVarArgs, object[]> UpdateVarInplace;
         public Action<ListViewItem, object, ListItemArgs> ListItem;
-        public Action<SELTARIX.Components.Types.CRUDMode, object[], BeginModeArgs> BeginMode;
-        public Action<SELTARIX.Components.Types.CRUDMode, ModeEventArgs, object[]> UpdateMode;
+        public Action<Types.CRUDMode, object[], BeginModeArgs> BeginMode;
+        public Action<Types.CRUDMode, ModeEventArgs, object[]> UpdateMode;
         public Func<CRUDListView, string> ListviewToText;
     }
 

@@ -4,21 +4,16 @@ using System.Windows.Forms;
 using SELTARIX.Library;
 using SELTARIX.Locale;
 using SELTARIX.Components.Interfaces;
-using SELTARIX.Components.Types;
 using SELTARIX.Components.Args;
 using SELTARIX.Components.Classes;
 using SELTARIX.Components.Controls;
-using SELTARIX.Components.Classes.DataSources;
 using SELTARIX.Components.Delegates;
 using System.Collections.Generic;
 using System.IO;
 using SELTARIX.Components.Extensions;
 using SELTARIX.Components.Forms;
 using static System.Windows.Forms.ListView;
-using SELTARIX.Components.Classes.Db;
-using SELTARIX.Components.Tools;
-using SELTARIX.Components.Classes.Types;
-using SELTARIX.Components.Classes.Input;
+using static SELTARIX.Components.Classes.Types;
 using System.Linq;
 
 namespace SELTARIX.Components.Components
@@ -48,12 +43,12 @@ namespace SELTARIX.Components.Components
 					},
 					SelectedDataItems);
 			ButtonCreate.Enabled = modeIsEnabled(CRUDMode.Create);
-			ButtonEdit.Enabled = modeIsEnabled(CRUDMode.Edit);
+			ButtonEdit.Enabled = modeIsEnabled(CRUDMode.Update);
 			ButtonView.Enabled = modeIsEnabled(CRUDMode.View);
 			ButtonDelete.Enabled = modeIsEnabled(CRUDMode.Delete);
 			ButtonCreate.Visible = modeIsVisible(CRUDMode.Create);
 			ButtonView.Visible = modeIsVisible(CRUDMode.View);
-			ButtonEdit.Visible = modeIsVisible(CRUDMode.Edit);
+			ButtonEdit.Visible = modeIsVisible(CRUDMode.Update);
 			ButtonDelete.Visible = modeIsVisible(CRUDMode.Delete);
 			btnAdvancedSearch.Visible = inputTable1.Inputs.Count > 0;
 			btnSaveAdvancedSearch.Visible = inputTable1.Inputs.Count > 0 && SaveSearch != null;
@@ -63,7 +58,7 @@ namespace SELTARIX.Components.Components
 			// nothing is selected.
 			btnDeleteCheckbox.Enabled = cbCheckBoxes.SelectedItem != null && !(cbCheckBoxes.SelectedItem as ListCheckboxes).Default;
 			var isListView = (listView1.Tag as IPaginatedList) != null;
-			PagesSeparator.Visible = (modeIsVisible(CRUDMode.Create) || modeIsVisible(CRUDMode.Edit) || modeIsVisible(CRUDMode.Delete)) && isListView;
+			PagesSeparator.Visible = (modeIsVisible(CRUDMode.Create) || modeIsVisible(CRUDMode.Update) || modeIsVisible(CRUDMode.Delete)) && isListView;
 			PagesSeparator2.Visible = isListView;
 			PagesSeparator3.Visible = isListView;
 			pagesLabel.Visible = isListView;
@@ -78,8 +73,8 @@ namespace SELTARIX.Components.Components
 			totalCountLabel.Enabled = isListView && (listView1.Tag as IPaginatedList).TotalCount > 0;
 			ButtonNextPage.Enabled = isListView && (listView1.Tag as IPaginatedList).HasNextPage;
 			ButtonPrevPage.Enabled = isListView && (listView1.Tag as IPaginatedList).HasPreviousPage;
-			toolStrip1.Visible = ShowToolBar && (modeIsVisible(CRUDMode.Create) || modeIsVisible(CRUDMode.Edit) || modeIsVisible(CRUDMode.Delete) || PopulateToolStrip != null || isListView);
-			deleteSeparator.Visible = (modeIsVisible(CRUDMode.Create) || modeIsVisible(CRUDMode.Edit)) && modeIsVisible(CRUDMode.Delete);
+			toolStrip1.Visible = ShowToolBar && (modeIsVisible(CRUDMode.Create) || modeIsVisible(CRUDMode.Update) || modeIsVisible(CRUDMode.Delete) || PopulateToolStrip != null || isListView);
+			deleteSeparator.Visible = (modeIsVisible(CRUDMode.Create) || modeIsVisible(CRUDMode.Update)) && modeIsVisible(CRUDMode.Delete);
 			if (MarkupViewer != null)
 				MarkupViewer.CanReload = SelectedDataItems.Length > 0;
 			OnUpdateEnabled();
@@ -204,10 +199,10 @@ namespace SELTARIX.Components.Components
 			}
 			// Enter edits the selection unless Ctrl is held. The inMode check keeps a repeated key
 			// from opening a second edit while one is running.
-			if (e.KeyChar == '\r' && modeIsEnabled(CRUDMode.Edit) && !Control.ModifierKeys.HasFlag(Keys.Control))
+			if (e.KeyChar == '\r' && modeIsEnabled(CRUDMode.Update) && !Control.ModifierKeys.HasFlag(Keys.Control))
 			{
 				e.Handled = true;
-				if (!inMode[(int)CRUDMode.Edit])
+				if (!inMode[(int)CRUDMode.Update])
 					Edit(null, false, false);
 			}
 			if (e.KeyChar == '+' && listView1.Tag is IPaginatedList)
@@ -323,7 +318,7 @@ namespace SELTARIX.Components.Components
 			// then the ItemActivate event, with opening the path as the last fallback.
 			if (Activate(null))
 				return;
-			if (modeIsEnabled(CRUDMode.Edit) && !Control.ModifierKeys.HasFlag(Keys.Control))
+			if (modeIsEnabled(CRUDMode.Update) && !Control.ModifierKeys.HasFlag(Keys.Control))
 			{
 				Edit(null, true, false);
 				return;

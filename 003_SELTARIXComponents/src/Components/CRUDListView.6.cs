@@ -8,7 +8,7 @@ using SELTARIX.Library;
 using SELTARIX.Library.Classes;
 using SELTARIX.Library.Logging;
 using SELTARIX.Components.Classes;
-using SELTARIX.Components.Classes.Types;
+using static SELTARIX.Components.Classes.Types;
 using SELTARIX.Components.Forms;
 using SELTARIX.Components.Interfaces;
 using System.IO;

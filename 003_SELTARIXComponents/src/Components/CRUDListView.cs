@@ -11,7 +11,7 @@ using SELTARIX.Library;
 using SELTARIX.Library.Extensions;
 
 using SELTARIX.Components.Classes;
-using SELTARIX.Components.Classes.Types;
+using static SELTARIX.Components.Classes.Types;
 
 using SELTARIX.Components;
 using SELTARIX.Components.Args;
@@ -23,14 +23,10 @@ using SELTARIX.Components.Extensions;
 
 using SELTARIX.Library.Logging;
 
-using SELTARIX.Library.Config;
-using SELTARIX.Library.Optimize;
 using System.Reflection;
 using SELTARIX.Components.Interfaces;
-using SELTARIX.Components.Utils;
 using PagedList;
 using TELSALIA.Clone;
-using SELTARIX.Library.Security;
 
 namespace SELTARIX.Components.Components {
     public partial class CRUDListView : UserControl, SELTARIX.Components.Interfaces.IModifyable {

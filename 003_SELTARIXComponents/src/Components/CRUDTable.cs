@@ -9,7 +9,7 @@ using SELTARIX.Components.Classes;
 using System.Collections.Generic;
 using SELTARIX.Library.Logging;
 using System.Reflection;
-using SELTARIX.Components.Classes.Types;
+using static SELTARIX.Components.Classes.Types;
 using SELTARIX.Components.Args;
 using SELTARIX.Components.Forms;
 using SELTARIX.Components.Delegates;
@@ -17,7 +17,7 @@ using System.Linq;
 using System.Text;
 using SELTARIX.Components.Interfaces;
 using SELTARIX.Library.Classes;
-using SELTARIX.Library.Delegates;
+using static SELTARIX.Library.Delegates;
 using SELTARIX.Components.Properties;
 using SELTARIX.Components.Extensions;
 
@@ -1803,7 +1803,7 @@ namespace SELTARIX.Components.Components
         {
             if (GetData != null && item.Tag != null)
             {
-                return GetData(this, DataDirection.From, item.Tag, new GetDataArgs { Context = context });
+                return GetData(this, DataDirection.FromListItem, item.Tag, new GetDataArgs { Context = context });
             }
 
 

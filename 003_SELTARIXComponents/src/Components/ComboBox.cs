@@ -1,13 +1,10 @@
 namespace SELTARIX.Components.Components {
-	using Adapters;
 	using Args;
 	using Classes;
-	using Classes.Synchronization;
-	using Classes.Types;
+	using static Classes.Types;
 	using Delegates;
 	using Extensions;
 	using Interfaces;
-	using PagedList;
 	using System;
 	using System.Collections.Generic;
 	using System.ComponentModel;

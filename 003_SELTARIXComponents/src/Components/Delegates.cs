@@ -96,7 +96,7 @@ namespace SELTARIX.Components.Delegates
 
     public delegate void UndoHandler(object sender, object[] data, CRUDEventArgs args);
 
-    public delegate void UpdateColumnsHandler(object sender, object[] data, ListView.ColumnHeaderCollection columns,
+    public delegate void UpdateColumnsHandler(object sender, object[] data, System.Windows.Forms.ListView.ColumnHeaderCollection columns,
         EventArgs args);
 
     public delegate void UpdateFilterHandler(object sender, object filter, object component);

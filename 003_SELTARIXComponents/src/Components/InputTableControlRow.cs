@@ -299,7 +299,7 @@ namespace SELTARIX.Components.Components
                     {
                         // Hover is shown as light gray. Otherwise a row with any input not in
                         // Normal mode is Silver, and all other rows take the table's colour.
-                        this.BackColor = (this.IsMouseOver ? System.Drawing.Color.FromArgb(200, 200, 200) : (Inputs.Any(t => t.Mode != InputFieldMode.Normal) ? System.Drawing.Color.Silver : table.BackColor));
+                        this.BackColor = (this.IsMouseOver ? System.Drawing.Color.FromArgb(200, 200, 200) : (Inputs.Any(t => t.Mode != InputMode.Standard) ? System.Drawing.Color.Silver : table.BackColor));
                     }
 
                     // The hand cursor appears only where clicking the row does something: rows

@@ -84,6 +84,15 @@ namespace SELTARIX.Components.Components
         public Rectangle EffectiveBounds { get; set; }
 
         /// <summary>
+        /// Lays out the row for the given width and shared label column and returns the area its
+        /// controls cover. The control and group rows override it.
+        /// </summary>
+        public virtual Rectangle AlignInputControls(int width, int labelWidth, int offset, bool filtered, MultiNullableSelect nullableSelect, bool ignoreVisible)
+        {
+            return Rectangle.Empty;
+        }
+
+        /// <summary>
         /// Updates the enabled state of the inputs and labels based on the current state in the IBaseObject. This mothod is virtual to optimise performance by only updating singular rows when changes occur.
         /// </summary>
         public virtual void UpdateEnabled(InputTable table)

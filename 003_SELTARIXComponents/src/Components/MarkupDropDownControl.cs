@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using SELTARIX.Components.Args;
-using SELTARIX.Components.Classes.Types;
+using static SELTARIX.Components.Classes.Types;
 using SELTARIX.Components.Delegates;
 using SELTARIX.Locale;
 

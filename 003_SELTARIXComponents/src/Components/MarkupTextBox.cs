@@ -10,6 +10,7 @@ using SELTARIX.Components.Args;
 using SELTARIX.Components.Delegates;
 using SELTARIX.Components.Classes;
 using SELTARIX.Components.Interfaces;
+using SELTARIX.Components.Forms;
 
 namespace SELTARIX.Components.Components {
 	/// <summary>

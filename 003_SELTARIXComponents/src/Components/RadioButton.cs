@@ -4,14 +4,12 @@ using System.Windows.Forms;
 
 using SELTARIX.Components.Args;
 using SELTARIX.Components.Classes;
-using SELTARIX.Components.Classes.Locale;
-using SELTARIX.Components.Classes.Types;
+using static SELTARIX.Components.Classes.Types;
 using SELTARIX.Components.Delegates;
 using SELTARIX.Components.Extensions;
 using SELTARIX.Components.Interfaces;
 
 using SELTARIX.Library;
-using SELTARIX.Library.Locale;
 
 namespace SELTARIX.Components.Components {
 	

@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using SELTARIX.Components.Forms;
-using SELTARIX.Library.File;
 
 namespace SELTARIX.Components.Extensions {
 	/// <summary>

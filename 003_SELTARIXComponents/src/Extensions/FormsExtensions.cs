@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using SELTARIX.Library.Logging;
-using SELTARIX.Library.File;
 using SELTARIX.Components.Components;
 
 namespace SELTARIX.Components.Extensions {

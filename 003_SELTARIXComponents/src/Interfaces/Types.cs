@@ -41,18 +41,6 @@ namespace SELTARIX.Components.Classes
 {
     public delegate void FinishedEventHandler(object sender, FinishedEventArgs e);
 
-    public enum GuiMode
-    {
-        Normal,
-        Touch
-    }
-
-    public enum GuiTheme
-    {
-        Default,
-        Dark
-    }
-
     /// <summary>
     /// A page of items together with the paging totals of the full result set.
     /// </summary>
@@ -131,7 +119,10 @@ namespace SELTARIX.Components.Classes
             Update,
             Delete,
             View,
-            OpenPath
+            OpenPath,
+            None,
+            Activate,
+            Count
         }
 
         /// <summary>

@@ -1,0 +1,11 @@
+using System;
+
+namespace SELTARIX.Components.Args
+{
+    /// <summary>
+    /// Passed with PathChangedHandler.
+    /// </summary>
+    public class ExplorerTreeviewPathEvent : EventArgs
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace SELTARIX.Components.Args
+{
+    /// <summary>
+    /// Passed with the Modified event of an input.
+    /// </summary>
+    public class ModifiedArgs : EventArgs
+    {
+    }
+}
