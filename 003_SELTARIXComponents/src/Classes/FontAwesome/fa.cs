@@ -4,40 +4,42 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 
 namespace SELTARIX.Components.Classes.FontAwesome
 {
     /// <summary>
     /// Draws FontAwesome 4.7 glyphs, named as in its style sheet ("pencil", "window_close" or
-    /// "window-close"), as images. The font and the names come from Debian's fonts-font-awesome
-    /// package; where it is not installed, or a name is unknown, the image stays blank.
+    /// "window-close"), as images. The installed font "FontAwesome" and the names come from
+    /// Debian's fonts-font-awesome package; where it is not installed, or a name is unknown, the
+    /// image stays blank.
     /// </summary>
     public static class fa
     {
-        public static string FontFile = "/usr/share/fonts/truetype/font-awesome/fontawesome-webfont.ttf";
         public static string CssFile = "/usr/share/fonts-font-awesome/css/font-awesome.css";
 
-        private static PrivateFontCollection fonts;
+        private static FontFamily family;
         private static Dictionary<string, string> glyphs;
 
         private static void load()
         {
             if (glyphs != null)
                 return;
-            glyphs = new Dictionary<string, string>();
-            if (!File.Exists(FontFile) || !File.Exists(CssFile))
-                return;
-            fonts = new PrivateFontCollection();
-            fonts.AddFontFile(FontFile);
-            // A rule lists one or more names (aliases) for one code point:
-            // .fa-remove:before, .fa-times:before { content: "\f00d"; }
-            foreach (Match rule in Regex.Matches(File.ReadAllText(CssFile), @"((?:\.fa-[\w-]+:before\s*,?\s*)+)\{\s*content:\s*""\\([0-9a-f]+)"""))
+            var names = new Dictionary<string, string>();
+            if (File.Exists(CssFile) && new InstalledFontCollection().Families.Any(m => m.Name == "FontAwesome"))
             {
-                string ch = char.ConvertFromUtf32(Convert.ToInt32(rule.Groups[2].Value, 16));
-                foreach (Match name in Regex.Matches(rule.Groups[1].Value, @"\.fa-([\w-]+):before"))
-                    glyphs[name.Groups[1].Value] = ch;
+                family = new FontFamily("FontAwesome");
+                // A rule lists one or more names (aliases) for one code point:
+                // .fa-remove:before, .fa-times:before { content: "\f00d"; }
+                foreach (Match rule in Regex.Matches(File.ReadAllText(CssFile), @"((?:\.fa-[\w-]+:before\s*,?\s*)+)\{\s*content:\s*""\\([0-9a-f]+)"""))
+                {
+                    string ch = char.ConvertFromUtf32(Convert.ToInt32(rule.Groups[2].Value, 16));
+                    foreach (Match name in Regex.Matches(rule.Groups[1].Value, @"\.fa-([\w-]+):before"))
+                        names[name.Groups[1].Value] = ch;
+                }
             }
+            glyphs = names;
         }
 
         /// <summary>
@@ -54,7 +56,7 @@ namespace SELTARIX.Components.Classes.FontAwesome
 
         private static Font glyphFont(float size, FontStyle style)
         {
-            return new Font(fonts.Families[0], size, style, GraphicsUnit.Pixel);
+            return new Font(family, size, style, GraphicsUnit.Pixel);
         }
 
         private static Graphics prepare(Image image)
