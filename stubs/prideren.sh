@@ -9,13 +9,13 @@ here=$(cd "$(dirname "$0")" && pwd)
 exe="${PRIDEREN_EXE:-$here/../002_TELSALIAPriderenPlugin/bin/Debug/net48/TELSALIA.Prideren.Plugin.exe}"
 export MONO_IOMAP=all
 export MONO_REGISTRY_PATH="$here/registry"
-export LANG="${LANG:-de_DE.UTF-8}"
+export LANG=de_DE.UTF-8
 args=("$@")
 if ! printf '%s\n' "${args[@]+"${args[@]}"}" | grep -qiE '^[/-]?host='; then
   port="${PRIDEREN_PORT:-5123}"
   mono "$here/PriderenService/bin/Debug/net48/PriderenService.exe" "$port" >/dev/null &
   server=$!
-  trap 'kill $server 2>/dev/null' EXIT
+  trap 'kill $server 2>/dev/null || true' EXIT
   for _ in $(seq 50); do (echo >/dev/tcp/127.0.0.1/"$port") 2>/dev/null && break; sleep 0.1; done
   args+=("host=http://127.0.0.1:$port/")
 fi
