@@ -455,9 +455,11 @@ namespace SELTARIX.Components.Components
         public void Relayout(bool ignoreVisible)
         {
             int width = ClientSize.Width;
+            // Filtering starts with the first letter in the filter box.
+            bool filtered = filter && FilterTextBox.Text.Trim() != "";
             var topRows = rows.OfType<InputTableControlRow>().ToList();
             // Visible are the rows with a visible field, and while filtering a matched one.
-            topRows.ForEach(m => m.VisibleInt = m.Inputs.Any(mm => mm.Visible && (!filter || mm.Matched)));
+            topRows.ForEach(m => m.VisibleInt = m.Inputs.Any(mm => mm.Visible && (!filtered || mm.Matched)));
             int labelWidth = topRows.Where(m => m.VisibleInt && m.TextLabel != null).Select(m => m.TextLabel.Width).DefaultIfEmpty(0).Max();
             var selectorRow = topRows.FirstOrDefault(m => m.NullableSelector != null);
             MultiNullableSelect nullableSelect = selectorRow != null ? selectorRow.NullableSelector : null;
@@ -473,13 +475,13 @@ namespace SELTARIX.Components.Components
                 {
                     var groupRow = row as InputTableGroupRow;
                     groupRow.Width = width;
-                    r = groupRow.AlignInputControls(width, labelWidth, Offset, filter, nullableSelect, ignoreVisible);
+                    r = groupRow.AlignInputControls(width, labelWidth, Offset, filtered, nullableSelect, ignoreVisible);
                     groupRow.Height = r.Height + (groupRow.Height - groupRow.ClientSize.Height);
                     groupRow.VisibleInt = groupRow.Group.Visible && groupRow.Rows.Any(m => m.VisibleInt);
                 }
                 else
                 {
-                    r = row.AlignInputControls(width, labelWidth, Offset, filter, nullableSelect, ignoreVisible);
+                    r = row.AlignInputControls(width, labelWidth, Offset, filtered, nullableSelect, ignoreVisible);
                     row.ClientSize = new Size(width, r.Height);
                 }
                 row.EffectiveBounds = r;
