@@ -27,10 +27,11 @@ namespace TELSALIA.Clone.Classes
                 valueConverterAttributes.AddRange(args.Converters.ToList().ConvertAll(m => new ValueConverterAttribute(m)));
             }
 
-            // [ValueConverter] may be repeated, so every one declared is read.
+            // [ValueConverter] may be repeated, so every one declared is read (SyncHelper's
+            // in-memory MyPropertyInfo gives null here).
             foreach (PropertyInfo pi in properties)
             {
-                valueConverterAttributes.AddRange(pi.GetCustomAttributes<ValueConverterAttribute>());
+                valueConverterAttributes.AddRange(pi.GetCustomAttributes<ValueConverterAttribute>() ?? new ValueConverterAttribute[0]);
 
                 valueConverterAttributes.AddRange(pi.PropertyType.GetCustomAttributes<ValueConverterAttribute>());
             }
