@@ -243,6 +243,10 @@ namespace Prideren.Tests.Library
             Assert.Equal(new Size(40, 20), bitmap.Size);
             Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(30, 5).ToArgb());
             Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(30, 15).ToArgb());
+            xml.LoadXml("<bitmap width='20' height='20'><rectangle width='20' height='20' brush='Gray'/>" +
+                "<light ambient='Black'><point x='10' y='10' inner-radius='3' outer-radius='8' color='White'/></light></bitmap>");
+            bitmap = new BitmapFactory(null, new Dictionary<string, XmlElement>(), new Dictionary<string, ImageInfo>()).Execute(xml.DocumentElement);
+            Assert.True(bitmap.GetPixel(10, 10).R > 200 && bitmap.GetPixel(1, 1).R < 10);
 
             var sharp = new Bitmap(9, 9);
             sharp.SetPixel(4, 4, Color.White);
