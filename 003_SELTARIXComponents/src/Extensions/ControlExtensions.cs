@@ -18,6 +18,16 @@ namespace SELTARIX.Components.Extensions {
 		[DllImport("user32.dll")]
 		private static extern IntPtr GetFocus();
 
+		// Without user32 (Mono on Linux) the innermost ActiveControl of the control's form holds the focus.
+		private static Control focused(Control control) {
+			try { return Control.FromChildHandle(GetFocus()); }
+			catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException) {
+				Control c = control.FindForm() ?? control;
+				while (c is ContainerControl && (c as ContainerControl).ActiveControl != null) c = (c as ContainerControl).ActiveControl;
+				return c.ContainsFocus ? c : null;
+			}
+		}
+
 		/// <summary>
 		/// Walks up the parent chain and returns the first Form ancestor, or null when the control
 		/// has no Form above it. A control that is itself a Form is not returned.
@@ -73,7 +83,7 @@ namespace SELTARIX.Components.Extensions {
 		/// Forms does not expose as ActiveControl.
 		/// </summary>
 		public static bool IsFocusedOrChild(this Control control) {
-			Control parent = Control.FromChildHandle(GetFocus());
+			Control parent = focused(control);
 			while (parent != null) {
 				if (parent == control) {
 					return true;
@@ -86,7 +96,7 @@ namespace SELTARIX.Components.Extensions {
 		}
 
 		public static Control GetFocusedControl(this Control control) {
-			return Control.FromChildHandle(GetFocus());
+			return focused(control);
 		}
 
 		/// <summary>
