@@ -1,6 +1,7 @@
-// Example of the Components part: an edit form built by an InputTable from InputFields bound to
-// an object. It reads the object into the inputs; OK writes them back (an age below 0 is
-// refused) and prints the object. With the argument "auto" it edits and writes by itself.
+// Example of the Components part: an edit dialog (FormDialog) around an InputTable built from
+// InputFields bound to an object. It reads the object into the inputs; OK writes them back (an
+// age below 0 is refused and listed), Abbruch leaves it; Ctrl+F filters the fields, a change
+// marks the title with "*". With the argument "auto" it edits and writes by itself.
 using System;
 using System.Drawing;
 using System.Linq;
@@ -9,6 +10,7 @@ using SELTARIX.Components.Args;
 using SELTARIX.Components.Classes;
 using SELTARIX.Components.Collections;
 using SELTARIX.Components.Components;
+using SELTARIX.Components.Forms;
 using static SELTARIX.Components.Classes.Types;
 
 class Person
@@ -29,7 +31,7 @@ static class Program
     static void Main(string[] args)
     {
         var person = new Person();
-        var form = new Form { Text = "Person", Size = new Size(480, 360) };
+        var form = new FormDialog { Text = "Person", Size = new Size(480, 400) };
         var table = new InputTable { Dock = DockStyle.Fill };
         var details = table.Groups.Add("details", "Details", null, glyph: "user");
         table.Inputs.Add(new InputField { Name = "Name", Text = "Name", InputType = InputType.TextBox, Width = 200 }.Bind<Person, string>(p => p.Name, (p, v) => p.Name = v));
@@ -40,38 +42,33 @@ static class Program
         table.Inputs.Add(new InputField { Name = "Birthday", Text = "Geburtstag", InputType = InputType.DateTimePicker, Group = details }.Bind<Person, DateTime>(p => p.Birthday, (p, v) => p.Birthday = v));
         table.Inputs.Add(new InputField { Name = "Age", Text = "Alter", InputType = InputType.TextBox, Group = details }.Bind<Person, int>(p => p.Age, (p, v) => p.Age = v)
             .Constraint(c => c.Add(new InputConstraint(v => (int)v >= 0, "Das Alter darf nicht negativ sein."))));
-        table.Filter = true;
 
-        var ok = new Button { Text = "OK", Dock = DockStyle.Bottom };
-        ok.Click += (s, e) =>
-        {
-            var result = new UpdateVarArgs();
-            if (table.UpdateVar(UpdateDirection.Write, person, result))
-                Console.WriteLine("written: " + person);
-            else
-                Console.WriteLine("refused: " + string.Join("; ", result.Errors.Select(m => m.Text)));
-        };
         form.Controls.Add(table);
-        form.Controls.Add(ok);
+        table.BringToFront();
         table.Realize();
-        table.UpdateVar(UpdateDirection.Read, person, new UpdateVarArgs());
+        form.UpdateVar += (object s, UpdateDirection d, ref object[] data, UpdateVarArgs a) => table.UpdateVar(d, data[0], a);
         Console.WriteLine("read:    " + person);
 
         if (args.Contains("auto"))
         {
+            // The list of refused inputs is printed and closed.
+            var closer = new Timer { Interval = 200 };
+            closer.Tick += (s, e) => Application.OpenForms.OfType<FormUpdateVarErrors>().ToList().ForEach(f => { Console.WriteLine("refused: " + string.Join("; ", f.Errors.Cast<string>())); f.Close(); });
             form.Shown += (s, e) =>
             {
+                closer.Start();
                 ((Control)table[table.Inputs.First(m => m.Name == "Age")]).Text = "-3";
-                ok.PerformClick();
+                form.ButtonOK.PerformClick();
                 ((Control)table[table.Inputs.First(m => m.Name == "Age")]).Text = "35";
                 ((Control)table[table.Inputs.First(m => m.Name == "Name")]).Text = "Berta";
                 ((DropDownControl)table[table.Inputs.First(m => m.Name == "Owner")]).Browse();
-                ok.PerformClick();
+                Console.WriteLine("modified: " + form.Text);
+                table.Filter = true;
                 table.FilterTextBox.Text = "alter";
                 Console.WriteLine("filter 'alter' shows: " + string.Join(", ", table.Inputs.Where(m => ((Control)m.Control).Parent is InputTableRow r && r.VisibleInt).Select(m => m.Name)));
-                form.Close();
+                form.ButtonOK.PerformClick();
             };
         }
-        Application.Run(form);
+        Console.WriteLine(form.Execute(CRUDMode.Update, new object[] { person }) != null ? "written: " + person : "aborted");
     }
 }
