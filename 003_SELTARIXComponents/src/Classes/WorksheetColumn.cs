@@ -47,5 +47,11 @@ namespace SELTARIX.Components.Classes
 		{
 			return Header.HtmlAttributes(columns);
 		}
+
+		// The list and its grid show a cell by its text.
+		public override string ToString()
+		{
+			return Value == null ? string.Empty : Value.ToString();
+		}
 	}
 }
