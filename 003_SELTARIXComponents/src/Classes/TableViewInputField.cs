@@ -34,6 +34,7 @@ namespace SELTARIX.Components.Classes
             orientation = InputOrientation.Vertical;
             width = 500;
             height = 200;
+            View = View.Details;
             Columns = new InputFieldColumnCollection();
             CreateOnPlus = true;
             

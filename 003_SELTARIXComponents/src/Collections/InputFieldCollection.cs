@@ -1,3 +1,4 @@
+using System;
 using System.Collections.ObjectModel;
 using SELTARIX.Components.Classes;
 using SELTARIX.Components.Components;
@@ -45,6 +46,31 @@ namespace SELTARIX.Components.Collections
             field.Nullable = nullable;
             field.Group = group;
             field.Visible = !hidden;
+            Add(field);
+            return field;
+        }
+
+        /// <summary>
+        /// Adds a button field that calls click; its column is given by columnIndex.
+        /// </summary>
+        public InputField AddButton(string name, string text, string buttonText, EventHandler click, int width = 100, int height = 20, string hint = null, string extension = null, string row = null, int columnIndex = 0, InputGroup group = null, string key = null, System.Windows.Forms.FlatStyle flatStyle = System.Windows.Forms.FlatStyle.Standard, string glyph = null)
+        {
+            var field = new InputField();
+            field.InputType = InputType.Button;
+            field.Name = name;
+            field.Text = text;
+            field.ButtonText = buttonText;
+            field.ButtonClicked = (sender, control, input, e) => click?.Invoke(sender, e);
+            field.Width = width;
+            field.Height = height;
+            field.Hint = hint;
+            field.Extension = extension;
+            field.Row = row;
+            field.ColumnIndex = columnIndex;
+            field.Group = group;
+            field.Key = key;
+            field.Glyph = glyph;
+            field.ControlCreated = control => (control as System.Windows.Forms.Button).FlatStyle = flatStyle;
             Add(field);
             return field;
         }

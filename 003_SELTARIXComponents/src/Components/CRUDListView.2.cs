@@ -787,7 +787,7 @@ namespace SELTARIX.Components.Components
 				cm.AddMenuItem(Texts._("Kopieren in Zwischenablage"), copyClipboard_Click);
 			}
 
-			if (this.copyClipboard != null && this.modeIsEnabled(Classes.Types.CRUDMode.Create))
+			if (copyClipboard != null && this.modeIsEnabled(Classes.Types.CRUDMode.Create))
 			{
 				cm.AddMenuItem(Texts._("Einfügen aus Zwischenablage"), pasteClipboardCopy_Click);
 			}
@@ -826,7 +826,7 @@ namespace SELTARIX.Components.Components
 				}
 			}
 
-			if (!this.Empty && this.AutoExport && this.Exporter.Count > 0)
+			if (!this.Empty && AutoExport && Exporter.Count > 0)
 			{
 				cm.AddSeparator();
 				cm.AddMenuItem(Texts._("Exportieren"), contextExport_Click);

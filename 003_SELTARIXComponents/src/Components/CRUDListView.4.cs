@@ -6,7 +6,6 @@ using SELTARIX.Locale;
 using SELTARIX.Components.Interfaces;
 using SELTARIX.Components.Args;
 using SELTARIX.Components.Classes;
-using SELTARIX.Components.Controls;
 using SELTARIX.Components.Delegates;
 using System.Collections.Generic;
 using System.IO;

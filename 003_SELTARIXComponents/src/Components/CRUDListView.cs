@@ -104,7 +104,7 @@ namespace SELTARIX.Components.Components {
         private bool immediatePopulate = true;
         private int pageSize = 60;
         private List<CachedDialog> dialogCache = new List<CachedDialog>();
-        protected System.Windows.Forms.View listView = View.Details;
+        protected System.Windows.Forms.View listView = System.Windows.Forms.View.Details;
 
         protected Boolean multiDelete = true;
 

@@ -260,6 +260,8 @@ namespace SELTARIX.Components.Components
         /// TableViewInputField's part of this class, which builds with CRUDListView.
         /// </summary>
         partial void createTableControl(InputField field, ref Control control);
+        partial void getTableValue(Control control, ref object value);
+        partial void setTableValue(Control control, object value, ref bool done);
 
         protected virtual Control createControl(InputField field)
         {
@@ -580,6 +582,10 @@ namespace SELTARIX.Components.Components
 
         protected virtual object getValue(Control control)
         {
+            object tableValue = null;
+            getTableValue(control, ref tableValue);
+            if (tableValue != null)
+                return tableValue;
             if (control is CheckBox)
                 return (control as CheckBox).Checked;
             if (control is System.Windows.Forms.RadioButton)
@@ -600,6 +606,10 @@ namespace SELTARIX.Components.Components
 
         protected virtual void setValue(Control control, object value)
         {
+            bool tableSet = false;
+            setTableValue(control, value, ref tableSet);
+            if (tableSet)
+                return;
             string text = value == null ? "" : Convert.ToString(value, CultureInfo.CurrentCulture);
             if (control is CheckBox)
                 (control as CheckBox).Checked = value != null && Convert.ToBoolean(value);
