@@ -78,7 +78,6 @@ namespace SELTARIX.Components.Classes
 				component.ForeColor = scheme.TextBoxFG;
 			}
 			else
-#if CRUDLISTVIEW
 			if (component is CRUDListView)
 			{
 
@@ -106,7 +105,6 @@ namespace SELTARIX.Components.Classes
 				};
 			}
 			else
-#endif
 			if (component != null)
 			{
 				component.BackColor = scheme.ControlBG;
@@ -142,11 +140,9 @@ namespace SELTARIX.Components.Classes
 				// explicitly.
 				if (component is Form && (component as Form).MainMenuStrip != null)
 					GuiProvider.ComponentCreated(sender, (component as Form).MainMenuStrip, 0);
-#if CRUDLISTVIEW
 				if (component is CRUDListView)
 					foreach (ColumnHeader c in (component as CRUDListView).Columns.Cast<ColumnHeader>())
 						c.Width = scaleWidth(c, c.Width);
-#endif
 				if (component is Control)
 				{
 					(component as Control).Font = scale((component as Control).Font);
