@@ -814,7 +814,7 @@ namespace SELTARIX.Components.Components
 
         #region fields
 
-        protected ContextLog log = new ContextLog(typeof(CRUDListView));
+        protected ContextLog log = new ContextLog(typeof(CRUDTable));
 
         protected PopulateWorker currentPopulateWorker;
 
@@ -1954,6 +1954,71 @@ namespace SELTARIX.Components.Components
         }
 
         #endregion
+
+        /// <summary>
+        /// Öffnet den Dialog, Eintrag hinzufügen
+        /// </summary>
+        public bool Create(object data = null)
+        {
+            // Opens the create dialog; data (a copy from CopyData) is handed to it as the record.
+            // CreateData saves each record the dialog returns, which is then added and selected.
+            // A null result from the dialog creates nothing.
+            if (!modeIsEnabled(CRUDMode.Create) || inMode[(int)CRUDMode.Create])
+            {
+                return false;
+            }
+
+            var datas = new object[] { data };
+
+            if (!OnBeginMode(CRUDMode.Create, datas))
+                return false;
+
+            inMode[(int)CRUDMode.Create] = true;
+
+            try
+            {
+                var basedialog = getDialog(datas, CRUDMode.Create);
+
+                object[] newdata = basedialog.Execute(CRUDMode.Create, datas);
+
+                if (newdata == null)
+                {
+                    return false;
+                }
+
+                CRUDEventArgs args = new CRUDEventArgs();
+                args.Path = breadcrumbNavigation1.Current.Path;
+                args.Pathes = breadcrumbNavigation1.Pathes;
+
+                foreach (var o in newdata)
+                {
+                    if (!OnCreateData(o, args))
+                    {
+                        log.Fatal(Texts._("Fehler beim Anlegen: " + args.Error), args.Exception, false);
+                        ExceptionHandler.Error(Texts._("Fehler beim Anlegen: " + args.Error), args.Exception);
+                        return false;
+                    }
+
+                    AddAndSelect(o);
+                }
+
+                OnModified();
+            }
+            catch (Exception exp)
+            {
+                log.Fatal(Texts._("Fehler beim Anlegen"), exp, false);
+                ExceptionHandler.Error(Texts._("Fehler beim Anlegen"), exp);
+                return false;
+            }
+            finally
+            {
+                inMode[(int)CRUDMode.Create] = false;
+                Cursor.Current = Cursors.Default;
+            }
+
+            Focus();
+            return true;
+        }
 
         /// <summary>
         /// Öffnet den Dialog, Eintrag editieren
@@ -3378,6 +3443,57 @@ namespace SELTARIX.Components.Components
             }
         }
 
+        /// <summary>
+        /// The dialog for a mode: ViewDialog for View, then a cached dialog that can handle the
+        /// data, then (Inplace with UpdateVarInplace) a FormDialogInplace laid over the item's row,
+        /// then the CreateDialog handler's dialog (cached when it can be recycled), then Dialog.
+        /// Throws when there is none.
+        /// </summary>
+        protected IDialog getDialog(object[] data, CRUDMode mode, ListViewItem item = null, object tag = null)
+        {
+            if (ViewDialog != null && mode == CRUDMode.View)
+                return ViewDialog;
+
+            var cachedDialog = dialogCache.FirstOrDefault(m => m.Mode == mode && m.Dialog.CanHandle(mode, data) == true);
+            if (cachedDialog != null)
+                return cachedDialog.Dialog;
+
+            if (UpdateVarInplace != null && Inplace)
+            {
+                var dialog = new FormDialogInplace();
+                dialog.Mode = mode;
+
+                // Over the item's row, or over the header for a new record.
+                Control row = (Control)rows.FirstOrDefault(m => item != null && m.Item == item) ?? rowHeader;
+                dialog.SetClientScreenPosition(row.PointToScreen(Point.Empty));
+
+                OnCreateDialogInPlace(dialog, data);
+                dialog.UpdateVar += dialog_UpdateVar;
+                dialog.FitToInputTable(dialog.InputTable, true, true);
+
+                return dialog;
+            }
+
+            var d = OnCreateDialog(data, mode, tag);
+            if (d != null)
+            {
+                if (d.CanRecycle())
+                {
+                    while (dialogCache.Count > 10)
+                        dialogCache.Remove(dialogCache.Last());
+
+                    dialogCache.Add(new CachedDialog { Dialog = d, Mode = mode });
+                }
+
+                return d;
+            }
+
+            if (Dialog != null)
+                return Dialog;
+
+            throw new Exception("No Dialog given");
+        }
+
         protected virtual IDialog OnCreateDialog(object[] data, CRUDMode mode, object tag = null)
         {
             CreateDialogArgs args = new CreateDialogArgs();
@@ -3531,7 +3647,8 @@ namespace SELTARIX.Components.Components
 
                 toolStrip.Tag = 1;
                 OnPopulateToolStrip(toolStrip, new object[] { r.Tag }, new CRUDEventArgs());
-                OnPopulateContextMenu(contextMenu, new object[] { r.Tag });
+                // Filled when it opens (a right-click selects the row first).
+                contextMenu.Opening += (s, e) => { contextMenu.Items.Clear(); pouplateContextMenu(contextMenu, Point.Empty); e.Cancel = contextMenu.Items.Count == 0; };
 
                 r.NormalColor = pnlRows.BackColor;
                 r.ForeColor = pnlRows.ForeColor;
@@ -3543,6 +3660,7 @@ namespace SELTARIX.Components.Components
                 {
                     r.NormalColor = Color.FromArgb(255, r.NormalColor.R - 5, r.NormalColor.G - 5, r.NormalColor.B - 5);
                 }
+                index++;
             }
         }
 
@@ -3977,6 +4095,32 @@ namespace SELTARIX.Components.Components
 
         }
 
+        /// <summary>
+        /// Ganze Liste check.
+        /// </summary>
+        public void CheckAll()
+        {
+            foreach (var r in rows.Where(m => m.Tag != null))
+            {
+                r.Checked = true;
+            }
+
+            updateEnabled();
+        }
+
+        /// <summary>
+        /// Ganze Liste ungecheckt
+        /// </summary>
+        public void CheckNothing()
+        {
+            foreach (var r in rows)
+            {
+                r.Checked = false;
+            }
+
+            updateEnabled();
+        }
+
         private void contextSelectNone_Click(object sender, EventArgs e)
         {
             CheckNothing();
@@ -4108,7 +4252,10 @@ namespace SELTARIX.Components.Components
                 sfd.FileName = breadcrumbNavigation1.Current.Text;
             }
 
-            sfd.ShowDialog();
+            if (sfd.ShowDialog() != DialogResult.OK)
+                return;
+
+            exportItems(sfd.FileName, rows.Where(m => m.Tag != null).Select(m => m.Item));
         }
 
         /// <summary>
@@ -5192,6 +5339,35 @@ namespace SELTARIX.Components.Components
         private void filterTextBox_TextChanged(object sender, EventArgs e)
         {
             filterList(filterTextBox.Text);
+        }
+
+        /// <summary>
+        /// Greys the rows without s in any cell and selects the first that has it; the box turns
+        /// red when none has. The text is kept in Tag for F3 (next match); empty s shows all rows.
+        /// </summary>
+        private void filterList(string s)
+        {
+            filterTextBox.Tag = string.IsNullOrEmpty(s) ? null : s;
+            filterTextBox.BackColor = SystemColors.Window;
+
+            CRUDTableRow first = null;
+            foreach (var r in rows.Where(m => m.Tag != null))
+            {
+                bool match = string.IsNullOrEmpty(s) || r.Item.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(m => m.Text.ToUpper().Contains(s.ToUpper()));
+                r.Item.ForeColor = match ? pnlRows.ForeColor : Color.Silver;
+                r.Selected = false;
+                r.Invalidate();
+
+                if (match && first == null && !string.IsNullOrEmpty(s))
+                    first = r;
+            }
+
+            if (first != null)
+                first.Selected = true;
+            else if (!string.IsNullOrEmpty(s))
+                filterTextBox.BackColor = Color.Red;
+
+            updateEnabled();
         }
 
         private void filterTextBox_KeyPress(object sender, KeyPressEventArgs e)

@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using SELTARIX.Components.Args;
+using SELTARIX.Components.Classes;
+using SELTARIX.Components.Components;
+using SELTARIX.Components.Forms;
+using Xunit;
+using static SELTARIX.Components.Classes.Types;
+using ComboBox = System.Windows.Forms.ComboBox;
+
+namespace Prideren.Tests.Components
+{
+    public class CRUDTableTests
+    {
+        static Exception failure;
+
+        // Runs steps on the next modal window that matches, once it is up; a failure closes it
+        // and is thrown by check().
+        static void onModal(Func<Form, bool> match, Action<Form> steps)
+        {
+            EventHandler idle = null;
+            idle = (s, e) =>
+            {
+                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(m => m.Visible && match(m));
+                if (form == null) return;
+                Application.Idle -= idle;
+                try { steps(form); }
+                catch (Exception x) { failure = x; form.DialogResult = DialogResult.Abort; }
+            };
+            Application.Idle += idle;
+        }
+
+        static void check()
+        {
+            if (failure != null) throw new Exception("modal step failed", failure);
+        }
+
+        static IEnumerable<Control> all(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+
+        static List<CRUDTableRow> rows(CRUDTable table) => all(table).OfType<CRUDTableRow>().Where(r => !r.Header && r.Tag != null).OrderBy(r => r.Top).ToList();
+
+        static string[] cells(CRUDTableRow row) => row.Item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(m => m.Text).ToArray();
+
+        static string[] names(CRUDTable table) => rows(table).Select(r => r.Item.Text).ToArray();
+
+        static CRUDTableRow row(CRUDTable table, string name) => rows(table).Single(r => r.Item.Text == name);
+
+        // The caller's edit form: a FormDialog holding an InputTable bound to Person. A create
+        // starts from the copy it is given, or from a new Person.
+        static FormDialog personDialog()
+        {
+            var dialog = new FormDialog { Text = "Person" };
+            var table = new InputTable { Dock = DockStyle.Fill };
+            table.Inputs.Add(new InputField { Name = "Name", Text = "Name", InputType = InputType.TextBox }.Bind<Person, string>(p => p.Name, (p, v) => p.Name = v));
+            table.Inputs.Add(new InputField { Name = "Age", Text = "Alter", InputType = InputType.TextBox }.Bind<Person, int>(p => p.Age, (p, v) => p.Age = v));
+            dialog.Controls.Add(table);
+            table.BringToFront();
+            table.Realize();
+            dialog.UpdateVar += (object s, UpdateDirection d, ref object[] data, UpdateVarArgs a) =>
+            {
+                if (data[0] == null) data = new object[] { new Person() };
+                table.UpdateVar(d == UpdateDirection.Clear ? UpdateDirection.Read : d, data[0], a);
+            };
+            return dialog;
+        }
+
+        static Control input(Form form, string name)
+        {
+            var table = all(form).OfType<InputTable>().Single();
+            return (Control)table[table.Inputs.First(m => m.Name == name)];
+        }
+
+        // Types into the open dialog's inputs and confirms it.
+        static void fill(Form form, string name, string age)
+        {
+            input(form, "Name").Text = name;
+            input(form, "Age").Text = age;
+            ((FormDialog)form).ButtonOK.PerformClick();
+        }
+
+        static void menu(CRUDTable table, string name, string entry)
+        {
+            var r = row(table, name);
+            table.SelectedDatas = new[] { r.Tag };
+            r.ContextMenuStrip.Show(r, new Point(5, 5));
+            var item = r.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(m => m.Text == entry);
+            r.ContextMenuStrip.Close();
+            item.PerformClick();
+        }
+
+        static bool isMessageBox(Form f) => f.GetType().Name == "MessageBoxForm";
+
+        [Fact]
+        public void C3_CRUDTable()
+        {
+            failure = null;
+            var people = Enumerable.Range(1, 25).Select(i => new Person { Name = "Person " + i, Age = 20 + i }).ToList();
+            var calls = new List<string>();
+            var errors = new List<string>();
+            ExceptionHandler.HandleErrorHandler = (s, e, fatal) => errors.Add(s);
+            var file = Path.Combine(Path.GetTempPath(), "crudtable-" + Guid.NewGuid() + ".csv");
+
+            using (var form = new Form { Size = new Size(900, 700) })
+            {
+                var table = new CRUDTable { Dock = DockStyle.Fill, PageSize = 10, ShowSearch = true };
+                table.Columns.Add("Name", 200);
+                table.Columns.Add("Alter", 80);
+                table.PopulateList += (s, a) => a.Items = new PaginatedList<Person>(people.Where(p => a.Search == null || p.Name.Contains(a.Search)).ToList(), a.PageIndex, a.PageSize);
+                table.ListItem += (s, item, data, e) => { item.SubItems.Clear(); item.Text = ((Person)data).Name; item.SubItems.Add(((Person)data).Age.ToString()); };
+                table.CreateDialog += (s, data, mode, a) => a.Dialog = personDialog();
+                table.CreateData += (s, data, a) => { people.Add((Person)data); a.Success = true; };
+                table.UpdateData += (s, data, a) => { calls.Add("update " + ((Person)data[0]).Name); a.Success = true; };
+                table.CopyData += (s, data, a) => new Person { Name = ((Person)data).Name + " Kopie", Age = ((Person)data).Age };
+                table.ViewData += (s, data, a) => { calls.Add("view " + ((Person)data[0]).Name); a.Success = true; };
+                table.DeleteData += (s, data, a) => { data.Cast<Person>().ToList().ForEach(p => people.Remove(p)); a.Success = true; };
+                form.Controls.Add(table);
+                form.Show();
+
+                // Lists the first page with the columns ListItem gives, then pages and searches.
+                table.Populate(0, null, false);
+                Assert.Equal(Enumerable.Range(1, 10).Select(i => "Person " + i), names(table));
+                Assert.Equal(new[] { "Person 3", "23" }, cells(row(table, "Person 3")));
+                table.NextPage();
+                Assert.Equal(Enumerable.Range(11, 10).Select(i => "Person " + i), names(table));
+                Assert.Equal(new[] { 1, 25 }, new[] { table.GetPaginatedList().PageIndex, table.GetPaginatedList().TotalCount });
+                table.Populate(0, "Person 2", false);
+                Assert.Equal(new[] { "Person 2" }.Concat(Enumerable.Range(20, 6).Select(i => "Person " + i)), names(table));
+                table.Populate(0, null, false);
+
+                // Creates through the dialog: the new record is saved, shown and selected.
+                onModal(f => f is FormDialog, f => fill(f, "Neu", "40"));
+                Assert.True(table.Create());
+                check();
+                var created = people.Last();
+                Assert.Equal(new[] { "Neu", "40" }, cells(row(table, "Neu")));
+                Assert.Same(created, table.SelectedData);
+
+                // Edits with the row's pencil button.
+                onModal(f => f is FormDialog, f => fill(f, "Anna", "21"));
+                ((ToolStrip)row(table, "Person 1").Controls[0]).Items["update"].PerformClick();
+                check();
+                Assert.Equal(new[] { "Anna", "21" }, cells(row(table, "Anna")));
+                Assert.Equal(new[] { "update Anna" }, calls);
+
+                // Copies and views through the row's context menu.
+                onModal(f => f is FormDialog, f => fill(f, input(f, "Name").Text, "22"));
+                menu(table, "Person 2", "Kopieren");
+                check();
+                Assert.Equal(new[] { "Person 2 Kopie", "22" }, cells(row(table, "Person 2 Kopie")));
+                menu(table, "Person 3", "Ansehen");
+                Assert.Equal("view Person 3", calls.Last());
+
+                // Deletes with the row's cross button, after the question.
+                onModal(isMessageBox, f => f.DialogResult = DialogResult.Yes);
+                ((ToolStrip)row(table, "Person 4").Controls[0]).Items["delete"].PerformClick();
+                check();
+                Assert.DoesNotContain("Person 4", names(table));
+                Assert.DoesNotContain(people, p => p.Name == "Person 4");
+
+                // Exports the rows shown as tab separated text.
+                onModal(f => f.GetType().Name == "DialogForm", f =>
+                {
+                    all(f).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                    all(f).OfType<Button>().First(b => b.Text == "Save").PerformClick();
+                    onModal(isMessageBox, m => m.Close());
+                });
+                menu(table, "Person 5", "Exportieren");
+                check();
+                var lines = File.ReadAllLines(file);
+                Assert.Equal("Name\tAlter", lines[0]);
+                Assert.Contains("Anna\t21", lines);
+                Assert.Contains("Neu\t40", lines);
+                Assert.Equal(names(table).Length + 1, lines.Length);
+                Assert.Empty(errors);
+            }
+            ExceptionHandler.HandleErrorHandler = null;
+            File.Delete(file);
+        }
+    }
+}
