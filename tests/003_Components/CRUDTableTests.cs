@@ -180,5 +180,55 @@ namespace Prideren.Tests.Components
             ExceptionHandler.HandleErrorHandler = null;
             File.Delete(file);
         }
+
+        // Rules the jobs rest on: the placeholder of an empty list, an aborted edit undoes, a
+        // failing delete or one BeginMode cancels keeps the rows.
+        [Fact]
+        public void CRUDTable_rules()
+        {
+            failure = null;
+            var people = new List<Person>();
+            var calls = new List<string>();
+            var errors = new List<string>();
+            ExceptionHandler.HandleErrorHandler = (s, e, fatal) => errors.Add(s);
+
+            using (var form = new Form { Size = new Size(900, 700) })
+            {
+                var table = new CRUDTable { Dock = DockStyle.Fill };
+                table.Columns.Add("Name", 200);
+                table.PopulateList += (s, a) => a.Items = people.ToList();
+                table.ListItem += (s, item, data, e) => item.Text = ((Person)data).Name;
+                table.CreateDialog += (s, data, mode, a) => a.Dialog = personDialog();
+                table.UpdateData += (s, data, a) => { calls.Add("update"); a.Success = true; };
+                table.UndoData += (s, data, a) => { calls.Add("undo " + ((Person)data[0]).Name); a.Success = true; };
+                table.DeleteData += (s, data, a) => { calls.Add("delete"); a.Error = "gesperrt"; };
+                table.BeginMode += (s, mode, data, a) => a.Cancel = mode == CRUDMode.Delete && ((Person)data[0]).Name == "B";
+                form.Controls.Add(table);
+                form.Show();
+
+                table.Populate(0, null, false);
+                Assert.True(table.Empty);
+                Assert.Equal("<Keine Einträge gefunden>", all(table).OfType<CRUDTableRow>().Single(r => r.Empty).Item.Text);
+                var a1 = new Person { Name = "A" };
+                var b = new Person { Name = "B" };
+                table.Add(a1);
+                table.Add(b);
+                Assert.False(table.Empty);
+                Assert.Equal(new[] { "A", "B" }, names(table));
+                Assert.DoesNotContain(all(table).OfType<CRUDTableRow>(), r => r.Empty);
+
+                onModal(f => f is FormDialog, f => ((FormDialog)f).ButtonAbort.PerformClick());
+                table.Edit(new object[] { a1 });
+                check();
+                Assert.Equal(new[] { "undo A" }, calls);
+
+                Assert.False(table.Delete(new object[] { b }, false));
+                Assert.False(table.Delete(new object[] { a1 }, false));
+                Assert.Equal(new[] { "undo A", "delete" }, calls);
+                Assert.Equal(new[] { "Fehler beim Löschen: gesperrt" }, errors);
+                Assert.Equal(new[] { "A", "B" }, names(table));
+            }
+            ExceptionHandler.HandleErrorHandler = null;
+        }
     }
 }
