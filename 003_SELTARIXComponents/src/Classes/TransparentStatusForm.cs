@@ -30,6 +30,7 @@ namespace SELTARIX.Components.Classes
 			FormBorderStyle = FormBorderStyle.None;
 			// Covers the control in screen coordinates; the parent control needs a parent of its
 			// own.
+			StartPosition = FormStartPosition.Manual;
 			var r = parentControl.Parent.RectangleToScreen(parentControl.Bounds);
 			Bounds = r;
 		}
