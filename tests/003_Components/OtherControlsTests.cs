@@ -281,6 +281,30 @@ namespace Prideren.Tests.Components
         }
 
         [Fact]
+        public void MailToHandler_opens_a_mailto_link_without_MAPI()
+        {
+            // A stand-in for the desktop's xdg-open notes the link it is given.
+            var dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "mailto-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(dir);
+            var opened = System.IO.Path.Combine(dir, "opened");
+            System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "xdg-open"), "#!/bin/sh\necho \"$1\" > " + opened + ".part && mv " + opened + ".part " + opened + "\n");
+            Process.Start("chmod", "+x " + System.IO.Path.Combine(dir, "xdg-open")).WaitForExit();
+            var path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+            try
+            {
+                MailToHandler.Send(null, "Bestellung 12", "a@example.test;b@example.test", "Hallo & danke");
+                Assert.True(waitFor(() => System.IO.File.Exists(opened)));
+                Assert.Equal("mailto:a@example.test,b@example.test?subject=Bestellung%2012&body=Hallo%20%26%20danke" + Uri.EscapeDataString(Environment.NewLine), System.IO.File.ReadAllText(opened).TrimEnd('\n'));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+                System.IO.Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
         public void C15_Worksheet_and_PaginatedList()
         {
             var sales = new List<Tuple<string, decimal>> { Tuple.Create("Berlin", 120m), Tuple.Create("Hamburg", 80.5m), Tuple.Create("Bonn", 95m) };

@@ -84,11 +84,11 @@ namespace SELTARIX.Library.MAPI
             {
                 return MAPISendMail(IntPtr.Zero, IntPtr.Zero, message, MAPI_LOGON_UI | MAPI_DIALOG, 0);
             }
-            // Without mapi32 (Mono on Linux) a mailto: link goes to the desktop's mail program;
-            // it carries no attachments.
+            // Without mapi32 (Mono on Linux) a mailto: link goes to the desktop's mail program
+            // (xdg-open); it carries no attachments.
             catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
             {
-                Process.Start("mailto:" + string.Join(";", recipients) + "?subject=" + Uri.EscapeDataString(subject ?? "") + "&body=" + Uri.EscapeDataString(body ?? ""));
+                Process.Start("xdg-open", "mailto:" + string.Join(",", recipients) + "?subject=" + Uri.EscapeDataString(subject ?? "") + "&body=" + Uri.EscapeDataString(body ?? ""));
                 return 0;
             }
             finally
