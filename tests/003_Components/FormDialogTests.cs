@@ -77,7 +77,6 @@ namespace Prideren.Tests.Components
                     Assert.Equal("Person*", dialog.Text);
                     ((CheckBox)control("Active")).Checked = false;
                     ((ComboBox)control("Kind")).SelectedItem = Kind.Private;
-                    ((DropDownControl)control("Owner")).Browse();
                     ((DateTimePicker)control("Birthday")).Value = new DateTime(2000, 1, 2);
 
                     // Ctrl+F in the table shows the filter box; it narrows the rows.
@@ -93,6 +92,8 @@ namespace Prideren.Tests.Components
                     dialog.GetShortcutItems("alt").Single().PerformClick();
                     Assert.True(waitFor(() => control("Age").Focused));
 
+                    // Browsing refocuses the drop-down later, so after the focus checks.
+                    ((DropDownControl)control("Owner")).Browse();
                     // The constraint refuses a negative age: the errors are listed, the dialog stays.
                     control("Age").Text = "-1";
                     dialog.ButtonOK.PerformClick();
