@@ -63,7 +63,7 @@ namespace Prideren.Tests.Components
 
                 // The error list of a refused write is read and closed.
                 string[] errors = null;
-                closer.Tick += (s, e) => Application.OpenForms.OfType<FormUpdateVarErrors>().ToList().ForEach(f => { errors = f.Errors.Cast<string>().ToArray(); f.Close(); });
+                closer.Tick += (s, e) => Application.OpenForms.OfType<FormUpdateVarErrors>().Where(f => f.Visible).ToList().ForEach(f => { errors = f.Errors.Cast<string>().ToArray(); f.DialogResult = DialogResult.OK; });
                 closer.Start();
 
                 var result = execute(dialog, person, () =>
@@ -81,8 +81,8 @@ namespace Prideren.Tests.Components
 
                     // Ctrl+F in the table shows the filter box; it narrows the rows.
                     control("Name").Focus();
-                    Process.Start(new ProcessStartInfo("xdotool", "key ctrl+f") { UseShellExecute = false }).WaitForExit();
-                    Assert.True(waitFor(() => table.Filter && table.FilterTextBox.Focused));
+                    Process.Start(new ProcessStartInfo("xdotool", "windowfocus " + dialog.Handle + " key ctrl+f") { UseShellExecute = false }).WaitForExit();
+                    Assert.True(waitFor(() => table.Filter && table.FilterTextBox.Focused), "Ctrl+F");
                     table.FilterTextBox.Text = "geburt";
                     Assert.False(((InputTableRow)control("Name").Parent).VisibleInt);
                     Assert.True(((InputTableRow)control("Birthday").Parent).VisibleInt);
@@ -90,7 +90,7 @@ namespace Prideren.Tests.Components
 
                     // A shortcut item focuses its field.
                     dialog.GetShortcutItems("alt").Single().PerformClick();
-                    Assert.True(waitFor(() => control("Age").Focused));
+                    Assert.True(waitFor(() => control("Age").Focused), "shortcut");
 
                     // Browsing refocuses the drop-down later, so after the focus checks.
                     ((DropDownControl)control("Owner")).Browse();
