@@ -55,7 +55,7 @@ static class Program
         {
             // The list of refused inputs is printed and closed.
             var closer = new Timer { Interval = 200 };
-            closer.Tick += (s, e) => Application.OpenForms.OfType<FormUpdateVarErrors>().ToList().ForEach(f => { Console.WriteLine("refused: " + string.Join("; ", f.Errors.Cast<string>())); f.Close(); });
+            closer.Tick += (s, e) => Application.OpenForms.OfType<FormUpdateVarErrors>().Where(f => f.Visible).ToList().ForEach(f => { Console.WriteLine("refused: " + string.Join("; ", f.Errors.Cast<string>())); f.DialogResult = DialogResult.OK; });
             form.Shown += (s, e) =>
             {
                 closer.Start();
