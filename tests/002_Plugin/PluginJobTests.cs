@@ -57,7 +57,10 @@ namespace Prideren.Tests.Plugin
             service.Call("POST", "test/behaviour", "{\"abort\":false}");
         }
 
-        /// <summary>Runs the start command against the service stand-in; presses Return on message boxes.</summary>
+        /// <summary>
+        /// Runs the start command against the service stand-in. Message boxes (centred, no window manager
+        /// under Xvfb) get a click at the screen's centre, which focuses them, and then Return.
+        /// </summary>
         private int Run(params string[] args)
         {
             var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(P1StartTests.RepoRoot(), "stubs", "prideren.sh") + "\" "
@@ -70,7 +73,7 @@ namespace Prideren.Tests.Plugin
                 while (!p.WaitForExit(500))
                 {
                     Assert.True(DateTime.Now < end, "program did not end");
-                    Process.Start(new ProcessStartInfo("xdotool", "key Return") { UseShellExecute = false })?.WaitForExit();
+                    Process.Start(new ProcessStartInfo("xdotool", "mousemove --polar 0 0 click 1 key Return") { UseShellExecute = false })?.WaitForExit();
                 }
                 return p.ExitCode;
             }
