@@ -260,19 +260,22 @@ namespace SELTARIX.Library
 		}
 
 		/// <summary>
-		/// The number needs a decimal separator ("12,50 €"); the last "," or "." is the decimal
-		/// separator and earlier ones group thousands ("1.234,50 €"). The currency text captured
-		/// by the regex is not used; the result takes this instance's currency. Returns null when
-		/// there is no match.
+		/// A number with a decimal separator ("12,50 €") is looked for first, then a whole one
+		/// ("12 €"); the last "," or "." is the decimal separator and earlier ones group
+		/// thousands ("1.234,50 €"). The currency text captured by the regex is not used; the
+		/// result takes this instance's currency. Returns null when there is no match.
 		/// </summary>
 		public Amount Parse(string s)
 		{
 			Regex reEuro = new Regex("(\\d[\\d.,]*[,.]\\d+)\\s?(\\D{1,3})");				
+			if (!reEuro.IsMatch(s))
+				reEuro = new Regex("(\\d+)\\s?(\\D{1,3})");
 			if(reEuro.IsMatch(s))
 			{
 				string number = reEuro.Match(s).Groups[1].Value;
 				int separator = number.LastIndexOfAny(new[] { ',', '.' });
-				number = number.Substring(0, separator).Replace(",", "").Replace(".", "") + "." + number.Substring(separator + 1);
+				if (separator >= 0)
+					number = number.Substring(0, separator).Replace(",", "").Replace(".", "") + "." + number.Substring(separator + 1);
 				return new Amount(Convert.ToDouble(number, new CultureInfo("en-US")), currency, true); ;
 			}
 			return null;

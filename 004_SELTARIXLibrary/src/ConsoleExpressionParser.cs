@@ -448,10 +448,10 @@ namespace SELTARIX.Library
 
             public override object Execute(EvalArgs args)
             {
-                // The regex is built from the first evaluation of the pattern and reused. If the
-                // pattern depends on the model, later calls keep the first pattern.
-                if (regex == null)
-                    regex = new Regex(Convert.ToString(Operand2.Execute(args)));
+                // The regex is built from the pattern and reused until the pattern text changes.
+                string pattern = Convert.ToString(Operand2.Execute(args));
+                if (regex == null || regex.ToString() != pattern)
+                    regex = new Regex(pattern);
                 return regex.IsMatch(Convert.ToString(Operand1.Execute(args)));
             }
 
@@ -665,8 +665,9 @@ namespace SELTARIX.Library
                     return unify(args.OnPropertyFound(name, new PropertyArgs(args.Model, mi.Invoke(target, null))));
 
                 // Arguments are evaluated with the outer args and unified, so int arguments arrive
-                // as long and an int parameter makes Invoke throw.
-                return unify(args.OnPropertyFound(name, new PropertyArgs(args.Model, mi.Invoke(target, pars.ToList().ConvertAll(m => unify(m.Execute(args))).ToArray()))));
+                // as long and are converted to the parameter's type when they differ.
+                ParameterInfo[] infos = mi.GetParameters();
+                return unify(args.OnPropertyFound(name, new PropertyArgs(args.Model, mi.Invoke(target, pars.Select(m => unify(m.Execute(args))).Select((v, i) => v is IConvertible && i < infos.Length && !infos[i].ParameterType.IsInstanceOfType(v) ? Convert.ChangeType(v, infos[i].ParameterType) : v).ToArray()))));
             }
 
             public override string ToString()
@@ -950,24 +951,24 @@ namespace SELTARIX.Library
                 List<object> parameters = new List<object>();
                 int p = 0;
                 EvalArgs eval = new EvalArgs(instance);
+                // unify turns int literals into long, so each value is converted to its
+                // parameter's type when they differ.
+                Func<object, ParameterInfo, object> convert = (value, info) => value is IConvertible && !info.ParameterType.IsInstanceOfType(value) ? Convert.ChangeType(value, info.ParameterType) : value;
                 // Required parameters are taken first even if the method declares an optional one
                 // before them. The argument array follows this order, not the declared order.
                 foreach (ParameterInfo parameterInfo in method.GetParameters().Where(m => !m.IsOptional))
                 {
                     if (p >= Parameters.Count)
                         throw new Exception(Texts.Format("Parameter fehlt: {0}",parameterInfo.Name));
-                    // Arguments are passed exactly as the nodes return them. unify turns int
-                    // literals into long, so an int parameter receives a long, and Invoke throws
-                    // unless the argument types match.
-                    parameters.Add(Parameters[p].Execute(eval));
+                    parameters.Add(convert(Parameters[p].Execute(eval), parameterInfo));
                     p++;
                 }
                 foreach (ParameterInfo parameterInfo in method.GetParameters().Where(m => m.IsOptional))
                 {
                     if (p < Parameters.Count)
-                        parameters.Add(Parameters[p].Execute(eval));
+                        parameters.Add(convert(Parameters[p].Execute(eval), parameterInfo));
                     else if (Optionals.ContainsKey(parameterInfo.Name.ToLower()))
-                        parameters.Add(Optionals[parameterInfo.Name.ToLower()].Execute(eval));
+                        parameters.Add(convert(Optionals[parameterInfo.Name.ToLower()].Execute(eval), parameterInfo));
                     else
                         parameters.Add(parameterInfo.DefaultValue);
                 }
@@ -982,9 +983,8 @@ namespace SELTARIX.Library
             public Usage Usage(object instance)
             {
                 var method = instance.GetType().GetMethods().SingleOrDefault(m => m.Name.ToLower() == Name.ToLower());
-                // method is always null here, so the message never names the command.
                 if (method == null)
-                    throw new Exception("Method not found: " + method?.ToString());
+                    throw new Exception("Method not found: " + Name);
                 Dictionary<ParameterInfo, EvalNode> parameters = new Dictionary<ParameterInfo, EvalNode>();
                 int p = 0;
                 EvalArgs eval = new EvalArgs(instance);

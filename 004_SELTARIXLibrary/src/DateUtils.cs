@@ -31,7 +31,7 @@ namespace SELTARIX.Library
 		}
 
 		/// <summary>
-		/// Each holiday table is indexed by year minus 2021, so entry 0 is 2021; a date outside a
+		/// Each holiday table is indexed by year minus 2020, so entry 0 is 2020; a date outside a
 		/// table's range is never reported as that holiday.
 		/// </summary>
 		static string[] gruenDonnerstag = new string[]
@@ -151,9 +151,9 @@ namespace SELTARIX.Library
 
 				foreach(DateSpan ds in dateSpans)
 				{
-					// Spans end at 23:59:59 or xx:59:59, so a date with a time inside the last
-					// second (from :59.001 on) matches no slot and leads to the exception below.
-					if (date >= ds.FromDate && date <= ds.ToDate)
+					// Spans end at 23:59:59 or xx:59:59, so the last second up to its end belongs
+					// to the slot.
+					if (date >= ds.FromDate && date < ds.ToDate.AddSeconds(1))
 						return ds;
 				}
 
@@ -385,12 +385,9 @@ namespace SELTARIX.Library
 
 			while (true)
 			{
-				int week = GetCalendarweek(dt);
-				// The day is added before the week is compared, so the returned date is the day
-				// after the first date found in that week.
-				dt = dt.AddDays(1);
-				if (week == calendarWeek) 
+				if (GetCalendarweek(dt) == calendarWeek)
 					return dt;
+				dt = dt.AddDays(1);
 
 				// If the week never occurs in the year, the loop stops at 1 January of the next
 				// year.
@@ -467,10 +464,8 @@ namespace SELTARIX.Library
 		/// <returns></returns>
 		public static DateTime FirstDayOfWeek(int year, int cw)
 		{
-			// This uses 1 January plus cw weeks minus 6 days, with no regard for the weekday, so
-			// the result is not necessarily a Monday.
-			DateTime dt = new DateTime(year, 1, 1).AddDays(cw * 7);
-			dt = dt.AddDays(-6);
+			// 4 January always lies in week 1, so its Monday starts week 1.
+			DateTime dt = FirstDayOfWeek(new DateTime(year, 1, 4)).AddDays((cw - 1) * 7);
 
 			return dt;
 		}
@@ -1017,9 +1012,9 @@ namespace SELTARIX.Library
 			// Only "de", in any case, has holidays; every other code, or null, returns no holiday.
 			if (iso == null || iso.ToLower() != "de") return null;
 
-			// Index into the holiday tables, for example 2023 gives 2; years before 2021 or past
+			// Index into the holiday tables, for example 2023 gives 3; years before 2020 or past
 			// the Gründonnerstag table only get the fixed-date holidays.
-			int y = date.Year - 2021;
+			int y = date.Year - 2020;
 			int m = date.Month;
 			int d = date.Day;
 

@@ -1018,6 +1018,7 @@ namespace SELTARIX.Library
 
         public virtual Expression Parse(string s)
         {
+            lastError = "";
             int pos = 0;
             ParseContext parseContext = new ParseContext(pos);
             EvalNode node = parseBlock(parseContext, s, ref pos, TokenType.EndOfString);
@@ -1033,7 +1034,12 @@ namespace SELTARIX.Library
 
         public bool TryParse(string s, out string error) {
             this.ThrowException = false;
-            Parse(s);
+            try {
+                Parse(s);
+            } catch (Exception e) {
+                error = e.Message;
+                return false;
+            }
             error = this.lastError;
             return string.IsNullOrEmpty(error);
         }

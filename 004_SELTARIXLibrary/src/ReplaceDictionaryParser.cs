@@ -85,11 +85,13 @@ namespace SELTARIX.Library
 
                         // Extends the match token by token while the longer text is still a term
                         // of the same Source: with "new" and "new york" from one source, "New
-                        // York" is replaced as a whole.
+                        // York" is replaced as a whole. Trailing blanks are given back to the text.
                         while (words.ContainsKey((newText + peekNextToken(code,pos).s).Trim().ToLower()) && words[(newText + peekNextToken(code, pos).s).Trim().ToLower()].Source == source.Source)
                         {
                             newText += getNextToken(code,ref pos).s;
                         }
+                        pos -= newText.Length - newText.TrimEnd().Length;
+                        newText = newText.TrimEnd();
                       
                         // Replace must be assigned before Parse runs, or this call throws a
                         // NullReferenceException.

@@ -279,9 +279,8 @@ namespace SELTARIX.Library {
             public override object Execute(EvalArgs args) {
                 object x = Operand1.Execute(args);
                 object y = Operand2.Execute(args);
-                // Enums get no name comparison here, so an enum compared with a string literal is
-                // always unequal.
-                return (x != null && y != null ? !x.Equals(y) : (x != y));
+                // For enums only the name is compared, as in ==.
+                return (x != null && y != null ? !(x.GetType().IsEnum ? x.ToString().Equals(y) : x.Equals(y)) : (x != y));
             }
 
             //
@@ -638,9 +637,9 @@ namespace SELTARIX.Library {
         public class OperatorLikeNode : Operator2Node {
             private Regex regex;
             public override object Execute(EvalArgs args) {
-                // The pattern is compiled once from the first evaluation and then cached, so a
-                // pattern that depends on the model keeps its first value.
-                if (this.regex == null) this.regex = new Regex(Convert.ToString(Operand2.Execute(args)));
+                // The pattern is compiled and cached until its text changes.
+                string pattern = Convert.ToString(Operand2.Execute(args));
+                if (this.regex == null || this.regex.ToString() != pattern) this.regex = new Regex(pattern);
                 return this.regex.IsMatch(Convert.ToString(Operand1.Execute(args)));
             }
             public override string ToString() {
@@ -1353,6 +1352,7 @@ namespace SELTARIX.Library {
         //
         //
         public virtual Expression Parse(string s) {
+            this.lastError = "";
             int pos = 0;
             ParseContext parseContext = new ParseContext(pos);
             EvalNode node = parseBlock(parseContext, s, ref pos);
@@ -1370,10 +1370,15 @@ namespace SELTARIX.Library {
         //
         //
         public bool TryParse(string s, out string error) {
-            // After this the error is read from lastError, but a failed parse still throws from
-            // Parse.
+            // After this the error is read from lastError; a failed parse throws from Parse and
+            // gives its message.
             this.ThrowException = false;
-            this.Parse(s);
+            try {
+                this.Parse(s);
+            } catch (Exception e) {
+                error = e.Message;
+                return false;
+            }
             error = this.lastError;
             return string.IsNullOrEmpty(error);
         }

@@ -34,10 +34,10 @@ namespace SELTARIX.Library
         /// <returns>the cut string</returns>
         public static string CutZahlStr( string value )
         {
-			// Trailing zeros go first, then at most one trailing '.' or ','. For example "12,500"
-			// becomes "12,5" and "7,00" becomes "7".
+			// Trailing zeros go first, but only after a '.' or ',', then at most one trailing '.'
+			// or ','. For example "12,500" becomes "12,5", "7,00" becomes "7" and "100" stays.
 			StringBuilder sb = new StringBuilder(value);
-			while (sb.Length > 0 && sb[sb.Length-1]=='0') sb.Remove(sb.Length-1, 1);
+			while (sb.Length > 0 && sb[sb.Length-1]=='0' && value.IndexOfAny(new[] { '.', ',' }) >= 0) sb.Remove(sb.Length-1, 1);
 			if(sb.ToString().EndsWith(".")) 
                 sb.Remove(sb.Length-1, 1);
 			if (sb[sb.Length - 1]==',') 
@@ -687,9 +687,8 @@ namespace SELTARIX.Library
         public static string MakeFirstCharUpper(string value, string suffix = null)
         {
             if (string.IsNullOrEmpty(value)) return value;
-            // A leading whitespace character is trimmed away instead of being capitalised, and the
-            // character after it keeps its case.
-            string ret = value.Substring(0, 1).Trim().ToUpper() + value.Substring(1);
+            // Leading whitespace stays and the first character after it is raised.
+            string ret = Regex.Replace(value, @"^\s*\S", m => m.Value.ToUpper());
             // The suffix is appended after trimming unless the text already ends with it. For
             // example ("hallo ", ".") gives "Hallo.".
             if (suffix != null && !ret.Trim().EndsWith(suffix)) ret = ret.Trim() + suffix;
@@ -703,9 +702,7 @@ namespace SELTARIX.Library
             StringBuilder sb = new StringBuilder();
             StringReader sr = new StringReader(value);
             string cur = sr.ReadLine();
-            // The loop ends at the first empty line, so only the lines before it are in the
-            // result.
-            while (!string.IsNullOrEmpty(cur))
+            while (cur != null)
             {
                 for (int i = 0; i < cur.Length; i++)
                     if (char.IsLetter(cur[i]))
@@ -857,8 +854,8 @@ namespace SELTARIX.Library
             if (lt && !string.IsNullOrEmpty(from) && string.IsNullOrEmpty(to)) sb.Append("> ");
             sb.Append(from);
             // A to equal to from is left out, so ("3", "3", "cm") gives "3 cm", while ("3", "5",
-            // "cm") gives "3 - 5 cm". With only to set, (null, "5", "cm") gives " - 5 cm".
-            if (!string.IsNullOrEmpty(to) && from != to) sb.Append(" - " + to);
+            // "cm") gives "3 - 5 cm". With only to set, (null, "5", "cm") gives "5 cm".
+            if (!string.IsNullOrEmpty(to) && from != to) sb.Append(string.IsNullOrEmpty(from) ? to : " - " + to);
             if (!string.IsNullOrEmpty(extension)) sb.Append(" " + extension);
             return sb.ToString();
         }
@@ -1004,17 +1001,16 @@ namespace SELTARIX.Library
 
         public static string RecurrentDateRange(DateTime? from, DateTime? to)
         {
-            // A from on day 1 shows the month name. A to within the last two days of its month
-            // also shows the month name. For example, 30 April plus two days is in May, which
-            // gives "April".
+            // A from on day 1 shows the month name. A to on the last day of its month also shows
+            // the month name. For example, 30 April plus one day is in May, which gives "April".
             return Strings.Range(from.HasValue ? (from.Value.Day != 1 ? from.Value.ToString("dd.MM") : MonthName(from.Value.Month)) : null,
-                to.HasValue ? (to.Value.AddDays(2).Month == to.Value.Month ? to.Value.ToString("dd.MM") : MonthName(to.Value.Month)) : null, null, false);
+                to.HasValue ? (to.Value.AddDays(1).Month == to.Value.Month ? to.Value.ToString("dd.MM") : MonthName(to.Value.Month)) : null, null, false);
         }
 
         public static string MakeURLWithParameters(Uri uri, params string[] par)
         {
             Dictionary<string, string> dic = new Dictionary<string, string>();
-            foreach (string p in uri.Query.Split('&'))
+            foreach (string p in uri.Query.TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 string[] keyValue = p.Split('=');
                 // Every part must contain '='. Later entries from par overwrite earlier ones with
@@ -1026,7 +1022,7 @@ namespace SELTARIX.Library
                 string[] keyValue = p.Split('=');
                 dic[keyValue[0]] = keyValue[1];
             }
-            return MakeURLWithParameters(uri.PathAndQuery, dic.Select((m) => m.Key + "=" + m.Value).ToArray());
+            return MakeURLWithParameters(uri.AbsolutePath, dic.Select((m) => m.Key + "=" + m.Value).ToArray());
         }
 
         public static string MakeURLWithParameters(string url, params string[] par)
@@ -1189,9 +1185,8 @@ namespace SELTARIX.Library
             y = GetOnlyDigit(y);
             if (string.IsNullOrEmpty(y)) return false;
             if (x == y) return true;
-            // Replace removes "0049" anywhere in the number, not only at the start.
-            x = x.Replace("0049", null);
-            y = y.Replace("0049", null);
+            if (x.StartsWith("0049")) x = x.Substring(4);
+            if (y.StartsWith("0049")) y = y.Substring(4);
             if (x == y) return true;
             x = x.Replace("+49", null);
             y = y.Replace("+49", null);

@@ -51,7 +51,8 @@ namespace SELTARIX.Library.Classes
         public I 
             Resolve<U>(Expression<Func<T, U>> expression)
         {
-            var mem = (expression.Body as System.Linq.Expressions.MemberExpression);
+            // A value-type property comes wrapped in a Convert to the result type.
+            var mem = ((expression.Body.NodeType == ExpressionType.Convert ? (expression.Body as UnaryExpression).Operand : expression.Body) as System.Linq.Expressions.MemberExpression);
             if (mem == null || !(mem.Member is PropertyInfo))
             {
                 throw new ArgumentException("Expression is not a Property", "expression");

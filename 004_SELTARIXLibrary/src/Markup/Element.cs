@@ -27,15 +27,14 @@ namespace SELTARIX.Library.Markup
             Add (new Href () { Source = source, Target = target });
         }
 
-        /// <summary>
-        /// Despite the name, this only wraps the element in a new Span and returns it; the span is
-        /// not added to this collection, so callers must Add the result themselves.
-        /// </summary>
         public Span AddSpan (Element element)
         {
-            return new Span () {
+            Span e = new Span () {
                 Elements = { element }
             };
+            Add (e);
+
+            return e;
         }
 
         public Element AddParagraph (string s = null)
@@ -74,7 +73,7 @@ namespace SELTARIX.Library.Markup
             if (!insideSpan) {
                 Add (t);
             } else {
-                Add (AddSpan (t));
+                AddSpan (t);
             }
 
             return t;
@@ -289,8 +288,7 @@ namespace SELTARIX.Library.Markup
 
         /// <summary>
         /// Lays elements out left to right, starting a new row after every colCount cells. The last
-        /// row is padded with empty cells to colCount; when the count divides evenly, this means a
-        /// trailing row of empty cells is always present. For example, 5 elements and colCount 2
+        /// row is padded with empty cells to colCount. For example, 5 elements and colCount 2
         /// give rows of 2, 2 and 1 plus 1 padding cell.
         /// </summary>
         public Element AddTable(Element[] elements, int colCount, bool responsive = false, bool mobile = false)
@@ -319,7 +317,9 @@ namespace SELTARIX.Library.Markup
                 }
             }
 
-            while(row.Elements.Count < colCount) {
+            if (i == 0)
+                table.Elements.Remove(row);
+            while(i > 0 && row.Elements.Count < colCount) {
                 row.Elements.Add(new TableCol());
             }
 
@@ -492,17 +492,10 @@ namespace SELTARIX.Library.Markup
                         var col = new TableCol();
                         tr.Elements.Add(col);
 
-                        // A Document is also an Element here, so it falls through to the next
-                        // check as well and can be added to the cell twice.
-                        if (i is Document)
-                        {
-                            col.Elements.Add(i as Document);
-                        }
-
                         if (i is Element)
                             col.Elements.Add(i as Element);
                         else
-                            col.Elements.Add(new Text() { Value = i != null ? i.ToString() : "", Bold = firstColBold && first || firstRowBold });
+                            col.Elements.Add(new Text() { Value = i != null ? i.ToString() : "", Bold = firstColBold && first || firstRowBold && table.Elements.Count == 0 });
                     }
 
                     first = false;
@@ -535,10 +528,6 @@ namespace SELTARIX.Library.Markup
                 }
 
                 table.Elements.Add(tr);
-
-                // Cleared after the first emitted row, so the "content" class below is never added
-                // once any row exists; firstRowBold only reaches it for an empty table.
-                firstRowBold = false;
             }
 
             var classesList = new System.Collections.Generic.List<string>(3);
@@ -694,12 +683,10 @@ namespace SELTARIX.Library.Markup
                             var col = new TableCol();
                             tr3.Elements.Add(col);
 
-                            // Elements and text from the separator are added to the row itself,
-                            // next to the empty cell created for them, not inside that cell.
                             if (i is Element)
-                                tr3.Elements.Add(i as Element);
+                                col.Elements.Add(i as Element);
                             else if (i != null)
-                                tr3.Elements.Add(new Text() { Value = i.ToString(), Bold = firstColBold && first });
+                                col.Elements.Add(new Text() { Value = i.ToString(), Bold = firstColBold && first });
                         }
                     }
                 }
@@ -915,9 +902,7 @@ namespace SELTARIX.Library.Markup
         {
             var result = new System.Collections.Generic.List<Element>();
 
-            // IsInstanceOfType is called with the Type object itself, so in practice only exact
-            // type matches are found; subclasses of the requested type are not.
-            result.AddRange(this.Where(m => m.GetType() == type || m.GetType().IsInstanceOfType(type)));
+            result.AddRange(this.Where(m => type.IsInstanceOfType(m)));
 
             // Searches the whole subtree depth-first after this level's matches, so direct
             // children come before deeper descendants.
