@@ -432,9 +432,7 @@ namespace SELTARIX.Library
             }
 
             ImageLayer imageLayer = null;
-            // Checks the raw attribute, not parameters, so a width supplied only as a parameter
-            // still takes the natural-size branch.
-            if (!string.IsNullOrEmpty(xmlElement.GetAttribute("width")))
+            if (!string.IsNullOrEmpty(myAttrReader.GetString("width")))
             {
                 imageLayer = new ImageLayer(
                     findImage(name, myAttrReader),
@@ -450,8 +448,9 @@ namespace SELTARIX.Library
             }
 
             imageLayer.Id = myAttrReader.GetString("id");
-            // Any non-empty value, including "false", turns this on.
-            imageLayer.Proportional = !string.IsNullOrEmpty(myAttrReader.GetString("proportional"));
+            // Any non-empty value other than "false" turns this on.
+            string proportional = myAttrReader.GetString("proportional");
+            imageLayer.Proportional = !string.IsNullOrEmpty(proportional) && string.Compare(proportional, "false", true) != 0;
 
             bitmapGenerator.Layers.Add(imageLayer);
         }

@@ -60,6 +60,14 @@ namespace SELTARIX.Library
         {
             try
             {
+                CreateDirectory(destDirectory);
+                foreach (string file in Directory.GetFiles(sourceDirectory))
+                    if (!UploadFile(file, destDirectory + "/" + Path.GetFileName(file), ref error))
+                        return false;
+                if (recursive)
+                    foreach (string dir in Directory.GetDirectories(sourceDirectory))
+                        if (!UploadDirectory(dir, destDirectory + "/" + Path.GetFileName(dir), true, ref error))
+                            return false;
                 return true;
             }
             catch (Exception e)
@@ -154,11 +162,11 @@ namespace SELTARIX.Library
             StreamReader response = new StreamReader(((FtpWebResponse)request.GetResponse()).GetResponseStream());
             List<string> entries = new List<string>();
             string line = response.ReadLine();
-            // Stops at the first empty line as well as at end of stream, so an empty line in the
-            // listing ends it early.
-            while (!string.IsNullOrEmpty(line))
+            // Reads to the end of the stream; empty lines are skipped.
+            while (line != null)
             {
-                entries.Add(line);
+                if (line.Length > 0)
+                    entries.Add(line);
                 line = response.ReadLine();
             }
             response.Close();
@@ -381,13 +389,13 @@ namespace SELTARIX.Library
                         // Windows-style listings marked with <DIR>.
                         if (line.Trim().ToLower().StartsWith("d") || line.Contains(" <DIR> "))
                         {
-                            // First throws if no name matches; a shorter name that is a suffix of
-                            // the line may also match before the right one.
-                            string subdir = r.First(x => line.EndsWith(x));
+                            // The longest name that ends the line after a blank; a line whose
+                            // name is not listed is skipped.
+                            string subdir = r.Where(x => line.EndsWith(" " + x)).OrderByDescending(x => x.Length).FirstOrDefault();
                             r.Remove(subdir);
                             // Exclusions compare against the bare folder name, not the full path,
                             // so they apply at every depth.
-                            if (!excludeDirectories.Contains(subdir))
+                            if (subdir != null && !excludeDirectories.Contains(subdir))
                             {
                                 dirs.Enqueue(fld + subdir + "/");
                             }

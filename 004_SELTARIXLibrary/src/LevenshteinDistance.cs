@@ -42,14 +42,13 @@ namespace SELTARIX.Library
 		// slightly optimized for maximum value
 		public static int Execute(string s, string t, int max)
 		{
-			// Returns the distance capped at max; "kitten"/"sitting" with max 2 gives 2. When
-			// either string is empty, the other's length is returned without the cap.
+			// Returns the distance capped at max; "kitten"/"sitting" with max 2 gives 2.
 			int n = s.Length;
 			int m = t.Length;
 			int[,] d = new int[n + 1, m + 1];
 
-			if (n == 0) { return m; }
-			if (m == 0) { return n; }
+			if (n == 0) { return Math.Min(m, max); }
+			if (m == 0) { return Math.Min(n, max); }
 
 			int cost;
 

@@ -13,7 +13,7 @@ namespace SELTARIX.Library {
         /// <summary>
         /// Keys use typeof(T).Name without the namespace, so same-named sender types share events.
         /// </summary>
-        private void fireSubscribers<T>(String evt)
+        private void fireSubscribers<T>(String evt, bool newListener)
         {
             lock (this.subscribers)
             {
@@ -27,13 +27,14 @@ namespace SELTARIX.Library {
                 }
 
 
-                // Every call replays every stored message to every listener, not just the new
-                // pair, so earlier listeners get repeats each time Subscribe or Delegate runs.
-                foreach (Action<object[]> a in this.subscribers[typeof(T).Name + "." + evt].ToList())
+                // A new listener gets every stored message; a new message goes to every listener.
+                var listeners = this.subscribers[typeof(T).Name + "." + evt];
+                var stored = this.messages[typeof(T).Name + "." + evt];
+                foreach (Action<object[]> a in listeners.Skip(newListener ? listeners.Count - 1 : 0).ToList())
                 {
                     // ToList snapshots the listeners so a handler may subscribe or clear during
                     // replay, since the lock is re-entrant on the same thread.
-                    foreach (object[] p in this.messages[typeof(T).Name + "." + evt]) {
+                    foreach (object[] p in stored.Skip(newListener ? 0 : stored.Count - 1)) {
                         a.Invoke(p);
                     }
                 }
@@ -67,7 +68,7 @@ namespace SELTARIX.Library {
                 }
 
                 this.subscribers[typeof(T).Name + "." + evt].Add((object[] data) => { func(data); });
-                this.fireSubscribers<T>(evt);
+                this.fireSubscribers<T>(evt, true);
             }
         }
 
@@ -127,7 +128,7 @@ namespace SELTARIX.Library {
                 }
 
                 this.messages[typeof(T).Name + "." + evt].Add(p);
-                this.fireSubscribers<T>(evt);
+                this.fireSubscribers<T>(evt, false);
             }
         }
     }

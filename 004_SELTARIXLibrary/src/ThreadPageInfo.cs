@@ -97,9 +97,8 @@ namespace SELTARIX.Library
 
                 success = func(info);
 
-                if (keyStore != null)
+                if (keyStore != null && success)
                 {
-                    // The page is marked done even when func returned false.
                     keyStore.SetValue(key, true);
                 }
             }

@@ -162,11 +162,11 @@ namespace SELTARIX.Library
             if (pageCount != null)
             {
                 // Paging splits count into pageCount equal parts and keeps the part at pageIndex:
-                // count 100, pageCount 3, pageIndex 1 gives indices 33 to 66. Remainder items past
-                // the last page are never covered.
+                // count 100, pageCount 3, pageIndex 1 gives indices 33 to 66. The last page also
+                // takes the remainder (66 to 100).
                 int pagecount = count / pageCount.Value;
                 index = pagecount * pageIndex.Value;
-                actualMaxCount = Math.Min(count, index + pagecount);   
+                actualMaxCount = pageIndex.Value == pageCount.Value - 1 ? count : Math.Min(count, index + pagecount);   
             }
             // td is the share per thread. When it is 0, only the last thread runs and it takes the
             // whole range.

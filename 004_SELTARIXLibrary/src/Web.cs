@@ -53,14 +53,13 @@ namespace SELTARIX.Library
             }
 
             /// <summary>
-            /// A null value adds nothing. Other values use plain ToString, so a bool is written as
-            /// "True" here, not lower-cased.
+            /// A null value adds nothing. A bool is lower-cased, as in AddParam.
             /// </summary>
             public void AddParamIfNoNull(string key, object value)
             {
                 if (value == null)
                     return;
-                par.Add(new KeyValuePair<string, string>(key, value.ToString()));
+                AddParam(key, value);
             }
 
             /// <summary>
@@ -150,15 +149,14 @@ namespace SELTARIX.Library
             }
 
             /// <summary>
-            /// Extra pairs overwrite equal keys. These keys are not lower-cased, so "A" and "a" can
-            /// sit side by side.
+            /// Extra pairs overwrite equal keys; their keys are lower-cased like the parsed ones.
             /// </summary>
             public UriBuilderEx(UriBuilderEx other, params KeyValuePair<string, string>[] additionalParams)
                 : this(other)
             {
                 foreach (var p in additionalParams)
                 {
-                    this.Parameters[p.Key] = p.Value;
+                    this.Parameters[p.Key.ToLower()] = p.Value;
                 }
             }
 

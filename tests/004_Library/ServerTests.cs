@@ -82,6 +82,44 @@ namespace Prideren.Tests.Library
         }
 
         [Fact]
+        public void L20_FTP_folders_and_listings()
+        {
+            string root = tempDir(), local = tempDir();
+            int port;
+            var server = start($"ftp PORT ftpuser geheim {root}", out port);
+            try
+            {
+                var ftp = new FTP(Host + ":" + port, "ftpuser", "geheim", true);
+                Directory.CreateDirectory(Path.Combine(local, "data"));
+                File.WriteAllText(Path.Combine(local, "a"), "A");
+                File.WriteAllText(Path.Combine(local, "data", "b.txt"), "B");
+                string error = null;
+                Assert.True(ftp.UploadDirectory(local, "site", true, ref error), error);
+                Assert.Equal("A", File.ReadAllText(Path.Combine(root, "site", "a")));
+                Assert.Equal("B", File.ReadAllText(Path.Combine(root, "site", "data", "b.txt")));
+                Assert.False(ftp.UploadDirectory(local, "site/a/x", false, ref error));
+                Assert.StartsWith("The remote server returned an error: (550)", error);
+
+                // "data" is the folder, not the file "a" that its line also ends with
+                string site = "ftp://" + Host + ":" + port + "/site/";
+                Assert.Equal(new[] { site + "a", site + "data/b.txt" }, ftp.ListTree("site/"));
+
+                // a name with a line break gives an empty line in the listing
+                Directory.CreateDirectory(Path.Combine(root, "liste"));
+                File.WriteAllText(Path.Combine(root, "liste", "x\n"), "");
+                File.WriteAllText(Path.Combine(root, "liste", "y"), "");
+                Assert.Equal(new[] { "x", "y" }, ftp.GetContentInfo("liste"));
+            }
+            finally
+            {
+                server.Kill();
+                server.WaitForExit(5000);
+                Directory.Delete(root, true);
+                Directory.Delete(local, true);
+            }
+        }
+
+        [Fact]
         public void L21_Mail()
         {
             string dir = tempDir(), maildir = Path.Combine(dir, "mail");

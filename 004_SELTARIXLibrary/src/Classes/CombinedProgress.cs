@@ -83,17 +83,9 @@ namespace SELTARIX.Library.Classes
             }
         }
 
-        /// <summary>
-        /// Raises Changed twice, once inside Progress and once here.
-        /// </summary>
         public void EndProgress(string key)
         {
             this.Progress(key, 100);
-
-            if (Changed != null)
-            {
-                Changed(this, null);
-            }
         }
 
         public int Count { get { return Progresses.Count; } }

@@ -113,9 +113,8 @@ namespace SELTARIX.Library.Classes
         public DataUri(string content, string contentType)
         {
             this.Content = content;
-            // Plain content with a type given is stored as raw base64 under that type. Plain
-            // content with no type falls into the parsing branch and is cut by five characters.
-            if (!content.StartsWith("data:") && !string.IsNullOrEmpty(contentType))
+            // Plain content is stored as raw base64 under the given type.
+            if (!content.StartsWith("data:"))
             {
                 this.MimeType = contentType;
             }

@@ -106,7 +106,7 @@ namespace SELTARIX.Library.EPS
 
         public override string ToEPSString()
         {
-            return string.Format("{0} {1} {2} setrgbcolor", Color.R, Color.G, Color.B);
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} {1} {2} setrgbcolor", Color.R / 255.0, Color.G / 255.0, Color.B / 255.0);
         }
     }
 
