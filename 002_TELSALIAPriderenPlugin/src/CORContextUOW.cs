@@ -257,10 +257,9 @@ namespace TELSALIA.Prideren.Plugin
             }
         }
         /// <summary>
-        /// Setting Session does not change the session held inside CORContext, which received it at
-        /// construction.
+        /// Setting Session also sets the session held inside CORContext, on which the repositories are built.
         /// </summary>
-        public Plugin.Interfaces.IUserSession Session { get => session; set => session = value; }
+        public Plugin.Interfaces.IUserSession Session { get => session; set { session = value; CORContext.Session = value; } }
 
         public CORContextUOW(Interfaces.IUserSession session, string token)
         {

@@ -144,8 +144,8 @@ namespace SELTARIX.Locale
 
 			if (!preLoad)
 			{
-				// Texts are appended to the existing list, so loading twice without Reload doubles
-				// the entries.
+				// Texts replace the existing list, so loading twice does not double the entries.
+				texts.Clear();
 				foreach (XmlNode xmlNode in xmlElement.ChildNodes)
 				{
 					if (!(xmlNode is XmlElement)) continue;
@@ -190,13 +190,9 @@ namespace SELTARIX.Locale
 			}
 		}
 
-		/// <summary>
-		/// Only the id dictionary is cleared, so the other lookups keep their earlier contents
-		/// until Invalidate or Reload.
-		/// </summary>
 		public bool LoadFromFile(string fileName)
 		{
-			this.textsDictionary = null;
+			Invalidate();
 
 			XmlDocument doc = new XmlDocument();
 			bool res = false;
@@ -284,7 +280,7 @@ namespace SELTARIX.Locale
 
 		public bool LoadFromStream(Stream stream)
 		{
-			this.textsDictionary = null;
+			Invalidate();
 
 			XmlDocument doc = new XmlDocument();
 			bool res = false;
@@ -438,9 +434,7 @@ namespace SELTARIX.Locale
 			{
 				texts = value;
 
-				// Only the id dictionary is reset here, so lookups by original can still return
-				// texts from the old list.
-				this.textsDictionary = null;
+				Invalidate();
 			}
 		}
 
@@ -502,11 +496,10 @@ namespace SELTARIX.Locale
 		}
 
 
-		/// <summary>
-		/// Unlike FindOriginal, a null id is not checked before ToLower is called on it.
-		/// </summary>
 		public LangText FindOriginal_CaseInsensitive(string id)
 		{
+			if (id == null) return null;
+
             this.checkDictionary();
 
 			if (textsOriginals_CaseInsensitive.ContainsKey(id.ToLower()))

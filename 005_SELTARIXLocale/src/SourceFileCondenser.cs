@@ -87,12 +87,12 @@ namespace SELTARIX.Locale
 			Console.WriteLine("Text:   " + text);
 
 			// The source excerpt starts up to 20 characters before pos and is at most 40 long, so
-			// at pos 5 it shows characters 0 to 39 and the caret sits under pos - 1.
+			// at pos 5 it shows characters 0 to 39 and the caret sits under pos.
 			int start = Math.Max(0, pos - 20);
 			Console.WriteLine("Source: " + code.Substring(start, Math.Min(40, code.Length - start)));
 
 			string s = "";
-			for (int i = start; i < pos - 1; i++) s += " ";
+			for (int i = start; i < pos; i++) s += " ";
 			Console.WriteLine("        " + s + "^");
 
 			this.lastError = text;

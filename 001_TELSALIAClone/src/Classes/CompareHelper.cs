@@ -49,11 +49,12 @@ namespace TELSALIA.Clone.Classes
 
 		/// <summary>
 		/// Every item of the first collection must match, by CompareTo, an item of the second that
-		/// also compares equal; extra items in the second are not checked.
+		/// also compares equal, and every item of the second must match one of the first.
 		/// </summary>
 		protected bool equalsCollection(IEnumerable collection1, IEnumerable collection2, PropertyInfo fi, out string differences)
 		{
 			differences = null;
+			bool equal = true;
 
             foreach (object fromValue in collection1)
             {
@@ -67,14 +68,16 @@ namespace TELSALIA.Clone.Classes
                         if ((fromValue is Cloneable) &&
                             (toValue is Cloneable))
                         {
-							// Differences keeps only the text from the last nested comparison.
-							if ((fromValue as Cloneable).CompareWith(toValue, out differences) == 0)
+							// Differences gathers the texts of all differing nested items.
+							string itemDifferences;
+							if ((fromValue as Cloneable).CompareWith(toValue, out itemDifferences) == 0)
 							{
 								continue;
 							}
 							else
 							{
-								return false;
+								differences = (differences == null) ? itemDifferences : differences + ", " + itemDifferences;
+								equal = false;
 							}
 						}
 						else
@@ -86,7 +89,11 @@ namespace TELSALIA.Clone.Classes
                     return false;
             }
 
-            return true;
+            foreach (object toValue in collection2)
+                if (!collection1.Cast<object>().Any(m => (m as IComparable).CompareTo(toValue) == 0))
+                    return false;
+
+            return equal;
 		}
 
 		/// <summary>
@@ -172,13 +179,10 @@ namespace TELSALIA.Clone.Classes
 								//----------------------------------------------
 								string differences = null;
 
-								// A null source value never counts as a difference, even when the
-								// target is set.
-								if (fromValue != null)
+								//----------------------------------------------
+								if ((fromValue == null) ? (toValue != null) : ((toValue == null) || !equals(fromValue, toValue, fi, out differences)))
 									//----------------------------------------------
-									if ((toValue == null) || !equals(fromValue, toValue, fi, out differences))
-										//----------------------------------------------
-										addDifference(fi, differences);
+									addDifference(fi, differences);
 							}
 							break;
 					}

@@ -19,6 +19,7 @@ namespace SELTARIX.Library.Cor.Context
         protected string name;
 
         public int TimeOut { get; set; } = 100000;
+        public IUserSession Session { get => session; set => session = value; }
 
         public CORContext(IUserSession session, string token, string name)
         {
