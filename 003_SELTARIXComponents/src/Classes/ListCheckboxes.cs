@@ -64,8 +64,8 @@ namespace SELTARIX.Components.Classes
 
 		public void Load(string filename)
 		{
-			// An empty file adds one empty key, which makes GetIDS throw.
-			Keys.AddRange(System.IO.File.ReadAllText(filename).Split(','));
+			// An empty file adds no key.
+			Keys.AddRange(System.IO.File.ReadAllText(filename).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
 		}
 
 		public long[] GetIDS()

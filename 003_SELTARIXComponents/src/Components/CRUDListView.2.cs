@@ -336,7 +336,7 @@ namespace SELTARIX.Components.Components
 					this.AddFilter(Texts._("<Alle>"), null, false, null, null, null, null, true);
 				}
 
-				this.AddFilter(Texts._("<Auswahl>"), new ListCheckboxes(), false, null, null, null, null, false);
+				this.AddFilter(Texts._("<Auswahl>"), this.cbCheckBoxes.SelectedItem, false, null, null, null, null, false);
 
 				if (this.keyStore != null)
 				{

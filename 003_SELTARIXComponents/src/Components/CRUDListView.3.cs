@@ -376,7 +376,7 @@ namespace SELTARIX.Components.Components
             var pl = this.breadcrumbNavigation1.Current.Tag as PopulateParams;
             args.Path = pl.Path;
             args.ListViewItems = new List<ListViewItem>();
-            var items = this.GetPopulateItems<object>(true);
+            var items = this.GetPopulateItems<object>(true, 10000);
             foreach (var item in items)
             {
                 var listViewItem = new ListViewItem();
@@ -462,7 +462,9 @@ namespace SELTARIX.Components.Components
                     }
                     if (c.Highlight)
                     {
-                        this.dataGridView1.Columns[j].DefaultCellStyle.BackColor = Color.Magenta;
+                        // On the cell template, so each new cell has it: the rows' default
+                        // colours win over the column's.
+                        this.dataGridView1.Columns[j].CellTemplate.Style.BackColor = Color.Magenta;
                     }
                     j++;
                 }
@@ -472,7 +474,7 @@ namespace SELTARIX.Components.Components
                 }
             }
 
-            if (args.Items != null && (bool)args.Aborted == false)
+            if (args.Items != null && args.Worksheet == null && (bool)args.Aborted == false)
             {
                 this.beginUpdate();
                 foreach (var item in args.ListViewItems)

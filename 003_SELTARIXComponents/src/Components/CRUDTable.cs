@@ -916,6 +916,8 @@ namespace SELTARIX.Components.Components
             inUpdate = 100;
             InitializeComponent();
             TranslateComponents();
+            // A click on the drawn header sorts by the list column under the mouse.
+            rowHeader.MouseClick += (s, e) => { int x = 0; var c = totalColumns.FirstOrDefault(m => (x += m.Width) > e.X); if (c?.ListView != null) listView1_ColumnClick(s, new ColumnClickEventArgs(c.Index)); };
             updateEnabled();
             pnlSearch.Visible = false;
             pnlFilter.Visible = false;
@@ -2591,12 +2593,12 @@ namespace SELTARIX.Components.Components
 
             (breadcrumbNavigation1.Current.Tag as PopulateParams).PageIndex++;
 
-            // The stored PageIndex is advanced first, so the page change stays on the breadcrumb's
-            // params for later refreshes.
-            Populate(breadcrumbNavigation1.Current.Tag as PopulateParams, false);
             // Stays disabled until the new page arrives, when updateEnabled in populateList turns
             // it on again. This keeps fast repeated clicks from skipping pages.
             ButtonNextPage.Enabled = false;
+            // The stored PageIndex is advanced first, so the page change stays on the breadcrumb's
+            // params for later refreshes.
+            Populate(breadcrumbNavigation1.Current.Tag as PopulateParams, false);
         }
         /// <summary>
         /// Geht eine Seite zurück
@@ -2612,8 +2614,8 @@ namespace SELTARIX.Components.Components
             (breadcrumbNavigation1.Current.Tag as PopulateParams).PageIndex--;
 
             // Same as NextPage, in the other direction.
-            Populate(breadcrumbNavigation1.Current.Tag as PopulateParams, false);
             ButtonPrevPage.Enabled = false;
+            Populate(breadcrumbNavigation1.Current.Tag as PopulateParams, false);
         }
 
 
@@ -2929,9 +2931,6 @@ namespace SELTARIX.Components.Components
         public void Do<T>(Form form, object[] data, string status, string glyph, Action<CRUDTableDeferred<T, T[]>> func, TimeSpan? maxSpeed = null) where T : class
         {
             CRUDTableDeferred<T, T[]> deferred = new CRUDTableDeferred<T, T[]>();
-            // func runs before the callbacks below are registered, so calling Save, Update or
-            // Uncheck from inside func itself throws ArgumentNullException.
-            func(deferred);
 
             deferred.OnSave(delegate(T entity)
             {
@@ -2964,6 +2963,9 @@ namespace SELTARIX.Components.Components
                     action();
                 });
             });
+
+            // func runs once the callbacks are registered, so it may call Save, Update or Uncheck.
+            func(deferred);
 
             // Kept in a field, so the loop below tests the same signal that the toast's abort
             // sets.
@@ -3603,7 +3605,13 @@ namespace SELTARIX.Components.Components
                 return row;
             }
 
-            return new CRUDTableRow();
+            // A new row takes the keys and the double-click that the hidden listView1 had.
+            var created = new CRUDTableRow();
+            created.KeyDown += listView1_KeyDown;
+            created.KeyUp += listView1_KeyUp;
+            created.KeyPress += listView1_KeyPress;
+            created.DoubleClick += listView1_ItemActivate;
+            return created;
         }
 
         /// <summary>
@@ -4313,8 +4321,7 @@ namespace SELTARIX.Components.Components
         }
 
         /// <summary>
-        /// Exports all pages and refuses lists above 10000 records. GetPopulateItems stops fetching
-        /// once 1000 records are loaded.
+        /// Exports all pages and refuses lists above 10000 records.
         /// </summary>
         private void contextExportAll_Click(object sender, EventArgs e)
         {
@@ -4337,7 +4344,7 @@ namespace SELTARIX.Components.Components
             PopulateParams param = (breadcrumbNavigation1.Current.Tag as PopulateParams);
             var args = new PopulateListEventArgs { Path = param.Path, ListViewItems = new List<ListViewItem>() };
 
-            foreach (object o in GetPopulateItems<object>(true, 1000))
+            foreach (object o in GetPopulateItems<object>(true, 10000))
             {
                 var item = new ListViewItem();
                 OnListItem(item, o, args.Filter, args.Path, ListItemArgs.ListItemContext.List);
@@ -5020,10 +5027,10 @@ namespace SELTARIX.Components.Components
         }
 
         /// <summary>
-        /// Insert creates. Delete deletes only when pnlTable has focus. Ctrl+F toggles the filter
-        /// panel and focuses the search box when it is shown. Ctrl+C creates a copy through
-        /// CopyData. Ctrl+F2 shows the selected records in a property grid. F5 reloads and F6
-        /// previews.
+        /// Insert creates. Delete deletes only when pnlTable or a row in it has focus. Ctrl+F
+        /// toggles the filter panel and focuses the search box when it is shown. Ctrl+C creates a
+        /// copy through CopyData. Ctrl+F2 shows the selected records in a property grid. F5
+        /// reloads and F6 previews.
         /// </summary>
         private void listView1_KeyUp(object sender, KeyEventArgs e)
         {
@@ -5038,7 +5045,7 @@ namespace SELTARIX.Components.Components
                 Create();
             }
 
-            if (e.KeyCode == Keys.Delete && modeIsEnabled(CRUDMode.Delete) && SelectedItems.Length != 0 && pnlTable.Focused)
+            if (e.KeyCode == Keys.Delete && modeIsEnabled(CRUDMode.Delete) && SelectedItems.Length != 0 && pnlTable.ContainsFocus)
             {
                 Delete();
             }

@@ -82,14 +82,14 @@ namespace SELTARIX.Components.Extensions {
         }
 
         /// <summary>
-        /// Sets the flag on the first custom subitem and also appends a new subitem carrying it, so
-        /// every call adds a column.
+        /// Sets the flag on the first custom subitem; only an item without one gets a new subitem
+        /// carrying it.
         /// </summary>
         public static MyListViewSubItem SetRecent(this ListViewItem item, bool recent) {
             foreach (var unknownitem in item.SubItems) {
                 if (unknownitem is MyListViewSubItem) {
                     (unknownitem as MyListViewSubItem).Recent = recent;
-                    break;
+                    return unknownitem as MyListViewSubItem;
                 }
             }
 
@@ -113,14 +113,14 @@ namespace SELTARIX.Components.Extensions {
         }
 
         /// <summary>
-        /// Like SetRecent, this always appends a subitem, and GetKey reads only the first custom
-        /// one.
+        /// Like SetRecent, this appends a subitem only when there is no custom one, and GetKey reads
+        /// only the first custom one.
         /// </summary>
         public static MyListViewSubItem SetKey(this ListViewItem item, string key) {
             foreach (var unknownitem in item.SubItems) {
                 if (unknownitem is MyListViewSubItem) {
                     (unknownitem as MyListViewSubItem).Key = key;
-                    break;
+                    return unknownitem as MyListViewSubItem;
                 }
             }
 
