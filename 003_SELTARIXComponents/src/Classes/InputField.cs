@@ -48,6 +48,7 @@ namespace SELTARIX.Components.Classes {
 
         protected InputGroup group;
         protected InputType inputType;
+        protected InputType notOptionalType;
         protected char passwordChar;
         protected InputOrientation orientation;
         
@@ -572,6 +573,7 @@ namespace SELTARIX.Components.Classes {
             
             group = other.group;
             inputType = other.inputType;
+            notOptionalType = other.notOptionalType;
             Mode = other.Mode;
             passwordChar = other.passwordChar;
             orientation = other.orientation;
@@ -773,17 +775,22 @@ namespace SELTARIX.Components.Classes {
         }
 
         /// <summary>
-        /// MakeNotOptional(true) calls MakeOptional(false), which returns without changing
-        /// anything, so it never turns an optional field back into another kind.
+        /// MakeNotOptional(true) calls MakeOptional(false), which turns an optional field back
+        /// into the kind it had before MakeOptional.
         /// </summary>
         public InputField MakeNotOptional(bool notOptional = true) {
             return MakeOptional(!notOptional);
         }
 
         public InputField MakeOptional(bool optional = true) {
-            if(!optional)
+            if(!optional) {
+                if(inputType == InputType.Optional)
+                    inputType = notOptionalType;
                 return this;
+            }
 
+            if(inputType != InputType.Optional)
+                notOptionalType = inputType;
             inputType = InputType.Optional;
 
             return this;
@@ -794,11 +801,9 @@ namespace SELTARIX.Components.Classes {
             return this;
         }
 
-        /// <summary>
-        /// Replaces the whole dependency list instead of adding to it.
-        /// </summary>
         public InputField MakeDependent(params InputField[] fields) {
-            DependsOn = new InputFieldCollection(fields);
+            foreach(var field in fields)
+                DependsOn.Add(field);
             return this;
         }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Drawing;
+using SELTARIX.Components.Extensions;
 
 namespace SELTARIX.Components.Classes
 {
@@ -41,8 +42,9 @@ namespace SELTARIX.Components.Classes
 		}
 		protected bool isChildFocused()
 		{
-			// Check if any child control of the parent owns the window with input focus.
-			for (Control owner = Control.FromChildHandle(GetFocus()); owner != null; owner = owner.Parent)
+			// Check if any child control of the parent owns the window with input focus (user32
+			// GetFocus, or the managed fallback where user32 is missing).
+			for (Control owner = _ParentControl.GetFocusedControl(); owner != null; owner = owner.Parent)
 				if (owner == _ParentControl)
 					return true;
 			return false;

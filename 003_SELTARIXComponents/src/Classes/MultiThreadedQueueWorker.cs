@@ -94,7 +94,8 @@ namespace SELTARIX.Components.Classes
 			do
 			{
 				// The previous item runs outside the lock so that queueing is not blocked; the
-				// loop ends once the queue is empty.
+				// loop ends once the queue is empty, and the worker leaves threads under the same
+				// lock, so an item queued meanwhile starts a new one.
 				if ((item != null) && (!item.Aborted))
 					processItemInThread(item);
 				lock ( Items )
@@ -102,6 +103,8 @@ namespace SELTARIX.Components.Classes
 					item = Items.Count > 0 ? Items.First() : null;
 					if (item != null)
 						Items.Remove(item);
+					else
+						threads.Remove(Thread.CurrentThread);
 				}
 			} while (item != null);
 		}
@@ -110,11 +113,13 @@ namespace SELTARIX.Components.Classes
 		{
 			System.Diagnostics.Trace.WriteLine("Queue Item " + tag.ToString());
 			lock (Items)
+			{
 				if (Items.Count == 0)
 					Items.Add(item);
 				else
 					Items.Insert( 0, item);
-			ensureThreadsStarted();
+				ensureThreadsStarted();
+			}
 		}
 
 		public void QueueAction(object context, FinishedEventHandler handler, Control control, object tag, Func<Item,object> action )
@@ -141,8 +146,11 @@ namespace SELTARIX.Components.Classes
 		{
 			get
 			{
-				killDeadThreads();
-				return threads.Count > 0;
+				lock (Items)
+				{
+					killDeadThreads();
+					return threads.Count > 0;
+				}
 			}
 		}
 

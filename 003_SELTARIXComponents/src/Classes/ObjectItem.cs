@@ -29,10 +29,9 @@ namespace SELTARIX.Components.Classes
 
 		public override bool Equals(object obj)
 		{
-			// A null value equals any object that is not an ObjectItem<T>, as well as any item
-			// whose value is null.
+			// A null value equals only an item whose value is null.
 			if (Value == null)
-				return !(obj is ObjectItem<T>) || (obj as ObjectItem<T>).Value == null;
+				return obj is ObjectItem<T> && (obj as ObjectItem<T>).Value == null;
 
 			if (obj is ObjectItem<T>)
 				return Value.Equals((obj as ObjectItem<T>).Value);

@@ -75,8 +75,8 @@ namespace SELTARIX.Components.Classes
         public PaginatedList(IQueryable<T> source, int? pageIndex, int pageSize, string search = null)
         {
             // PagedList takes a one-based page number, so the zero-based index is shifted by one;
-            // a null index falls back to page 1. The page is fetched before PageIndex is clamped,
-            // so an out-of-range index can leave this list empty while PageIndex reads 0.
+            // a null index falls back to page 1. An index past the last page fetches the first
+            // page again once PageIndex is clamped.
             var pagedList = source.ToPagedList(pageIndex + 1 ?? 1, pageSize);
 
             PageIndex = pageIndex ?? 0;
@@ -88,6 +88,7 @@ namespace SELTARIX.Components.Classes
             if (PageIndex >= TotalPages)
             {
                 PageIndex = 0;
+                pagedList = source.ToPagedList(1, pageSize);
             }
 
             this.AddRange(pagedList);

@@ -24,10 +24,8 @@ namespace SELTARIX.Components.Components
 
         public int GetGlyph(string glyph, Color color, FontStyle fontStyle)
         {
-            // The key holds only the glyph name and colour, not the font style, so a second
-            // request for the same glyph and colour in another style returns the first cached
-            // image.
-            string key = glyph + "-" + color.ToString();
+            // The key holds glyph, colour, style and size, so each of them gets its own image.
+            string key = glyph + "-" + color.ToString() + "-" + fontStyle + "-" + Size;
             if (glyphs.ContainsKey(key))
                 return glyphs[key];
             else
@@ -41,9 +39,7 @@ namespace SELTARIX.Components.Components
         }
         public int GetGlyph(string glyph, int size, Color color, FontStyle fontStyle)
         {
-            // The size is not part of the key: whichever size is requested first for a glyph and
-            // colour is cached and returned for every later size.
-            string key = glyph + "-" + color.ToString();
+            string key = glyph + "-" + color.ToString() + "-" + fontStyle + "-" + size;
             if (glyphs.ContainsKey(key))
                 return glyphs[key];
             else

@@ -643,11 +643,12 @@ namespace SELTARIX.Components.Components
 
         /// <summary>
         /// Converts a control's value to the bound type: an empty text becomes null, enums are
-        /// parsed, numbers and dates are read in the current culture.
+        /// parsed, numbers and dates are read in the current culture. Null for a value type that
+        /// is not nullable throws.
         /// </summary>
         protected static object convert(object value, Type type)
         {
-            if (type == null || value == null || type.IsInstanceOfType(value))
+            if (type == null || (value == null && (!type.IsValueType || System.Nullable.GetUnderlyingType(type) != null)) || type.IsInstanceOfType(value))
                 return value;
             Type target = System.Nullable.GetUnderlyingType(type) ?? type;
             if (value is string && (string)value == "" && (target != type || !target.IsValueType))

@@ -4,16 +4,19 @@ using System.Windows.Forms;
 namespace SELTARIX.Components.Extensions {
 	public static class TimerExtensions {
 		/// <summary>
-		/// Runs action once after timeout milliseconds. Each call adds another Tick handler, so
-		/// reusing the same timer fires every earlier action as well.
+		/// Runs action once after timeout milliseconds. The Tick handler removes itself, so
+		/// reusing the same timer does not fire earlier actions again.
 		/// </summary>
 		public static Timer SetTimeout(this Timer timer, Action action, int timeout) {
 			timer.Interval = timeout;
 
-			timer.Tick += (object sender, EventArgs args) => {
+			EventHandler tick = null;
+			tick = (object sender, EventArgs args) => {
+				timer.Tick -= tick;
 				timer.Stop();
 				action();
 			};
+			timer.Tick += tick;
 
 			timer.Start();
 

@@ -33,6 +33,7 @@ namespace SELTARIX.Components.Forms {
             btnCancel.Text = Locale.Texts._("SELTARIX.Components.Forms.WizardForm.btnCancel.Text", "Abbrechen");
             btnCancel.DialogResult = DialogResult.Cancel;
             btnPrev.Text = Locale.Texts._("SELTARIX.Components.Forms.WizardForm.btnPrev.Text", "Zurück");
+            btnNext.AutoSize = true;
             btnNext.Click += (s, e) => Next();
             btnPrev.Click += (s, e) => Prev();
             foot.Controls.AddRange(new Control[] { btnCancel, btnNext, btnPrev });
