@@ -52,9 +52,10 @@ namespace Prideren.Tests.Components
             Process.Start("xdotool", "mousemove " + screen.X + " " + screen.Y + " click --repeat " + repeat + " 1").WaitForExit();
         }
 
-        static void key(string name)
+        // The window gets the X focus first: there is no window manager under Xvfb.
+        static void key(Form window, string name)
         {
-            Process.Start("xdotool", "key " + name).WaitForExit();
+            Process.Start("xdotool", "windowfocus " + window.Handle + " key " + name).WaitForExit();
         }
 
         static IEnumerable<Control> all(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
@@ -131,7 +132,7 @@ namespace Prideren.Tests.Components
                 click(row(table, "Person 13"), new Point(20, 5));
                 Assert.True(waitFor(() => rows(table).Single(r => r.Selected).Item.Text == "Person 13"));
                 onModal(isMessageBox, f => f.DialogResult = DialogResult.Yes);
-                key("Delete");
+                key(form, "Delete");
                 Assert.True(waitFor(() => !names(table).Contains("Person 13")));
                 check();
                 Assert.DoesNotContain(people, p => p.Name == "Person 13");
