@@ -11,6 +11,7 @@ using SELTARIX.Components.Components;
 using SELTARIX.Components.Extensions;
 using Xunit;
 using ComboBox = System.Windows.Forms.ComboBox;
+using static Prideren.Tests.Components.CRUDTableTests;
 
 namespace Prideren.Tests.Components
 {
@@ -58,27 +59,7 @@ namespace Prideren.Tests.Components
             Process.Start("xdotool", "windowfocus " + window.Handle + " key " + name).WaitForExit();
         }
 
-        static IEnumerable<Control> all(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
-
-        static List<CRUDTableRow> rows(CRUDTable table) => all(table).OfType<CRUDTableRow>().Where(r => !r.Header && r.Tag != null).OrderBy(r => r.Top).ToList();
-
-        static string[] names(CRUDTable table) => rows(table).Select(r => r.Item.Text).ToArray();
-
-        static CRUDTableRow row(CRUDTable table, string name) => rows(table).Single(r => r.Item.Text == name);
-
         static string[] shown(CRUDListView list) => list.Wrapped().Items.Cast<ListViewItem>().Where(m => m.Tag != null).Select(m => m.Text).ToArray();
-
-        static void menu(CRUDTable table, string name, string entry)
-        {
-            var r = row(table, name);
-            table.SelectedDatas = new[] { r.Tag };
-            r.ContextMenuStrip.Show(r, new Point(5, 5));
-            var item = r.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(m => m.Text == entry);
-            r.ContextMenuStrip.Close();
-            item.PerformClick();
-        }
-
-        static bool isMessageBox(Form f) => f.GetType().Name == "MessageBoxForm";
 
         // Saves the export through the save dialog into file and closes the closing message.
         static void saveAs(string file)

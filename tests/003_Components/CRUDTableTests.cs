@@ -39,15 +39,15 @@ namespace Prideren.Tests.Components
             if (failure != null) throw new Exception("modal step failed", failure);
         }
 
-        static IEnumerable<Control> all(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
+        internal static IEnumerable<Control> all(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
 
-        static List<CRUDTableRow> rows(CRUDTable table) => all(table).OfType<CRUDTableRow>().Where(r => !r.Header && r.Tag != null).OrderBy(r => r.Top).ToList();
+        internal static List<CRUDTableRow> rows(CRUDTable table) => all(table).OfType<CRUDTableRow>().Where(r => !r.Header && r.Tag != null).OrderBy(r => r.Top).ToList();
 
         static string[] cells(CRUDTableRow row) => row.Item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(m => m.Text).ToArray();
 
-        static string[] names(CRUDTable table) => rows(table).Select(r => r.Item.Text).ToArray();
+        internal static string[] names(CRUDTable table) => rows(table).Select(r => r.Item.Text).ToArray();
 
-        static CRUDTableRow row(CRUDTable table, string name) => rows(table).Single(r => r.Item.Text == name);
+        internal static CRUDTableRow row(CRUDTable table, string name) => rows(table).Single(r => r.Item.Text == name);
 
         // The caller's edit form: a FormDialog holding an InputTable bound to Person. A create
         // starts from the copy it is given, or from a new Person.
@@ -82,7 +82,7 @@ namespace Prideren.Tests.Components
             ((FormDialog)form).ButtonOK.PerformClick();
         }
 
-        static void menu(CRUDTable table, string name, string entry)
+        internal static void menu(CRUDTable table, string name, string entry)
         {
             var r = row(table, name);
             table.SelectedDatas = new[] { r.Tag };
@@ -92,7 +92,7 @@ namespace Prideren.Tests.Components
             item.PerformClick();
         }
 
-        static bool isMessageBox(Form f) => f.GetType().Name == "MessageBoxForm";
+        internal static bool isMessageBox(Form f) => f.GetType().Name == "MessageBoxForm";
 
         [Fact]
         public void C3_CRUDTable()
