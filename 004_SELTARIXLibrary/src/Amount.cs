@@ -269,7 +269,7 @@ namespace SELTARIX.Library
 		{
 			Regex reEuro = new Regex("(\\d[\\d.,]*[,.]\\d+)\\s?(\\D{1,3})");				
 			if (!reEuro.IsMatch(s))
-				reEuro = new Regex("(\\d+)\\s?(\\D{1,3})");
+				reEuro = new Regex("(\\d+)\\s?([^\\d,.]{1,3})");
 			if(reEuro.IsMatch(s))
 			{
 				string number = reEuro.Match(s).Groups[1].Value;

@@ -1045,7 +1045,13 @@ namespace SELTARIX.Library
         }
         public bool Validate(object model, string s, out string error) {
             this.ThrowException = false;
-            var expression = Parse(s);
+            Expression expression;
+            try {
+                expression = Parse(s);
+            } catch (Exception e) {
+                error = e.Message;
+                return false;
+            }
             error = this.lastError;
             if (!string.IsNullOrEmpty(error))
                 return false;

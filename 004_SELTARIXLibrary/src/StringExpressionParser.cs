@@ -1389,7 +1389,13 @@ namespace SELTARIX.Library {
         //
         public bool Validate(object model, string s, out string error) {
             this.ThrowException = false;
-            Expression expression = this.Parse(s);
+            Expression expression;
+            try {
+                expression = this.Parse(s);
+            } catch (Exception e) {
+                error = e.Message;
+                return false;
+            }
             error = this.lastError;
             if (!string.IsNullOrEmpty(error)) return false;
             return this.Validate(model, expression, out error);

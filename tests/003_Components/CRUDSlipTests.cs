@@ -180,6 +180,24 @@ namespace Prideren.Tests.Components
                 Assert.Empty(errors);
             }
 
+            // "Weiter>>" pages on after a synchronous load too.
+            using (var form = new Form { Size = new Size(600, 400), StartPosition = FormStartPosition.Manual, Location = new Point(0, 0) })
+            {
+                var list = new CRUDListView { Dock = DockStyle.Fill, PageSize = 5 };
+                list.Columns.Add("Name", 150);
+                list.PopulateList += (s, a) => a.Items = new PaginatedList<Person>(people.Take(14).ToList(), a.PageIndex, a.PageSize);
+                list.ListItem += (s, item, data, a) => item.Text = ((Person)data).Name;
+                form.Controls.Add(list);
+                form.Show();
+                list.Populate(0, null, false);
+                Application.DoEvents();
+                var bar = all(list).OfType<ToolStrip>().Single(t => t.Items.ContainsKey("ButtonNextPage"));
+                click(bar, bar.Items["ButtonNextPage"].Bounds.Location + new Size(5, 5));
+                Assert.True(waitFor(() => shown(list).First() == "P6"));
+                click(bar, bar.Items["ButtonNextPage"].Bounds.Location + new Size(5, 5));
+                Assert.True(waitFor(() => shown(list).First() == "P11"), string.Join(",", shown(list)));
+            }
+
             // A worksheet alone fills the grid of a list without columns; its highlighted column shows.
             using (var form = new Form { Size = new Size(600, 400) })
             {

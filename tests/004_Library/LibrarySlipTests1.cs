@@ -50,6 +50,10 @@ namespace Prideren.Tests.Library
             Assert.False(strings.TryParse("Stock = 3", out error));
             Assert.False(string.IsNullOrEmpty(error));
             Assert.True(strings.TryParse("Stock == 3", out error));
+            Assert.False(odata.Validate(new Item(), "Stock gx 3", out error));
+            Assert.False(string.IsNullOrEmpty(error));
+            Assert.False(strings.Validate(new Item(), "Stock = 3", out error));
+            Assert.False(string.IsNullOrEmpty(error));
 
             var replacer = new ReplaceDictionaryParser();
             replacer.AddSource("cities", "Berlin", null);
@@ -63,6 +67,11 @@ namespace Prideren.Tests.Library
             // Karfreitag 18 Apr 2025, Ostermontag 21 Apr 2025
             Assert.Equal(new DateTime(2025, 4, 22), DateUtils.NextWorkDayNoHoliday("de", new DateTime(2025, 4, 18)));
             Assert.Null(DateUtils.GetHoliday("de", new DateTime(2024, 4, 7)));
+            Assert.Equal("Karfreitag", DateUtils.GetHoliday("de", new DateTime(2031, 4, 11)));
+            Assert.Null(DateUtils.GetHoliday("de", new DateTime(2031, 3, 20)));
+            Assert.Equal("Christi Himmelfahrt", DateUtils.GetHoliday("de", new DateTime(2032, 5, 6)));
+            Assert.Equal("Gründonnerstag", DateUtils.GetHoliday("de", new DateTime(2032, 3, 25)));
+            Assert.Equal("Buß- und Bettag(2)", DateUtils.GetHoliday("de", new DateTime(2030, 11, 20)));
             Assert.Equal(new DateTime(2024, 3, 4), DateUtils.CreateByCalendarweek(2024, 10));
             Assert.Equal(new DateTime(2024, 3, 4), DateUtils.FirstDayOfWeek(2024, 10));
             Assert.Equal(new DateTime(2024, 5, 3, 0, 0, 0), DateUtils.DateSpan.FromInterval(DateUtils.Interval.Daily2Times, new DateTime(2024, 5, 3, 11, 59, 59, 500)).FromDate);
@@ -106,7 +115,10 @@ namespace Prideren.Tests.Library
         [Fact]
         public void Amount_and_property_list()
         {
-            Assert.Equal(12.0, new Amount(0, new Currency("EUR", 1)).Parse("Rabatt 12 €").Value);
+            var euro = new Amount(0, new Currency("EUR", 1));
+            Assert.Equal(12.0, euro.Parse("Rabatt 12 €").Value);
+            Assert.Equal(7.5, euro.Parse("Netto 7,50 EUR").Value);
+            Assert.Null(euro.Parse("19,99"));
             var properties = new PropertyList<Item>();
             properties.Add(m => m.Qty, 5);
             Assert.Equal(5, properties.GetValueOrDefault(m => m.Qty, 0));

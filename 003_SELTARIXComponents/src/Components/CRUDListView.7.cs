@@ -300,9 +300,9 @@ namespace SELTARIX.Components.Components
             if (pl == null || !pl.HasNextPage)
                 return;
             (breadcrumbNavigation1.Current.Tag as PopulateParams).PageIndex++;
-            Populate(breadcrumbNavigation1.Current.Tag as PopulateParams, false);
             // Enabled again when the new page arrives, so fast clicks skip no page.
             ButtonNextPage.Enabled = false;
+            Populate(breadcrumbNavigation1.Current.Tag as PopulateParams, false);
         }
 
         public void PreviousPage()
@@ -311,8 +311,8 @@ namespace SELTARIX.Components.Components
             if (pl == null || !pl.HasPreviousPage)
                 return;
             (breadcrumbNavigation1.Current.Tag as PopulateParams).PageIndex--;
-            Populate(breadcrumbNavigation1.Current.Tag as PopulateParams, false);
             ButtonPrevPage.Enabled = false;
+            Populate(breadcrumbNavigation1.Current.Tag as PopulateParams, false);
         }
 
         private void gotoPage(IPaginatedList paginatedList)
