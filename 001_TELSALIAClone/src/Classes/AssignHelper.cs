@@ -201,6 +201,14 @@ namespace TELSALIA.Clone.Classes
 													addItem(fi, toEnumerable, fromEntry, cloneAttribute.Behaviour, behaviour);
 												}
                                             }
+
+                                            //--------------------------------------------------------
+                                            if ((toEnumerable == null) && cloneAttribute.Clear)
+                                            {
+                                                toEnumerable = (IEnumerable)getValue(fi, newObject);
+                                                if (toEnumerable != null)
+                                                    fi.PropertyType.GetMethod("Clear").Invoke(toEnumerable, null);
+                                            }
                                         }
 
                                     }
@@ -258,7 +266,7 @@ namespace TELSALIA.Clone.Classes
                                                     //--------------------------------------------------------
                                                     var enumerable = (IEnumerable)getValue(fi, from);
                                                     IEnumerable newEnumerable = null;
-                                                    foreach (object entry in enumerable)
+                                                    foreach (object entry in enumerable ?? Enumerable.Empty<object>())
                                                     {
 														if ((options == null)
 															|| (options.Selector == null)
@@ -304,6 +312,14 @@ namespace TELSALIA.Clone.Classes
                                                                     throw new Exception("Could not clone");
                                                             }
                                                         }
+                                                    }
+
+                                                    //--------------------------------------------------------
+                                                    if ((enumerable != null) && (newEnumerable == null) && cloneAttribute.Clear)
+                                                    {
+                                                        newEnumerable = (IEnumerable)getValue(fi, newObject);
+                                                        if (newEnumerable != null)
+                                                            fi.PropertyType.GetMethod("Clear").Invoke(newEnumerable, null);
                                                     }
                                                 }
                                                 else
