@@ -315,13 +315,13 @@ namespace TELSALIA.Clone.Classes
 
 
         /// <summary>
-        /// Requires [Compareable] declared on the runtime type itself. All differences are joined
+        /// Requires [Compareable] declared on the type itself (a proxy's base type). All differences are joined
         /// into one string.
         /// </summary>
         public int CompareWith(object otherObject, out string differences)
         {
             differences = null;
-            Type type = GetType();
+            Type type = this.GetTypeNoProxy();
             CompareableAttribute[] attribs = (CompareableAttribute[])type.GetCustomAttributes(typeof(CompareableAttribute), false);
             if (attribs.Count() == 0) throw new Exception("Object not compareable:" + type.Name);
 
