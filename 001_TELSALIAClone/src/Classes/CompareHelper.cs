@@ -80,7 +80,7 @@ namespace TELSALIA.Clone.Classes
 								equal = false;
 							}
 						}
-						else
+						else if (!(fromValue is string) && fromValue.GetType().IsClass)
 							throw new Exception("Can't compare");
 					}
                 }
