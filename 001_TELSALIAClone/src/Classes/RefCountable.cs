@@ -1,3 +1,4 @@
+using System.Threading;
 using TELSALIA.Clone.Interfaces;
 
 namespace TELSALIA.Clone.Classes
@@ -8,7 +9,7 @@ namespace TELSALIA.Clone.Classes
 
         public void AddRef()
         {
-            refCount++;
+            Interlocked.Increment(ref refCount);
         }
 
         /// <summary>
@@ -16,9 +17,13 @@ namespace TELSALIA.Clone.Classes
         /// </summary>
         public bool ReleaseRef()
         {
-            refCount--;
-            if (refCount < 0) refCount = 0;
-            return refCount <= 0;
+            int current, next;
+            do
+            {
+                current = refCount;
+                next = current > 0 ? current - 1 : 0;
+            } while (Interlocked.CompareExchange(ref refCount, next, current) != current);
+            return next <= 0;
         }
     }
 }
