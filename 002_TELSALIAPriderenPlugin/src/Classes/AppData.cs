@@ -37,7 +37,7 @@ namespace TELSALIA.Prideren.Plugin.Classes
         /// </summary>
         public static string ApplicationPath => Application.StartupPath + "\\";
 
-        public static string AppLogFile = LogPath + System.DateTime.Now.ToShortDateString() + ".log";
+        public static string AppLogFile = LogPath + System.DateTime.Now.ToShortDateString().Replace('/', '-') + ".log";
 
         public static string LogPath
         {
