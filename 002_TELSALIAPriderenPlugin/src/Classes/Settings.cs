@@ -70,6 +70,11 @@ namespace TELSALIA.Prideren.Plugin.Classes
 				key.SetValue("LanguageISO", this.LanguageISO);
 			}
 
+			if (!String.IsNullOrEmpty(this.Host))
+			{
+				key.SetValue("Host", this.Host);
+			}
+
 			key.SetValue("DownloadDpi", this.DownloadDpi);
 
 			if (this.PrintOffsetX != null)
