@@ -247,6 +247,9 @@ namespace TELSALIA.Prideren.Plugin
         public void DownloadAnStart(string url)
         {
             var uri = new Uri(url);
+            if (MessageBox.Show(_("Datei herunterladen und öffnen?") + Environment.NewLine + uri.AbsoluteUri,
+                    _("Download"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+                return;
             var webClient = new WebClient();
             var tempFile = Path.GetTempFileName() + Path.GetExtension(uri.LocalPath);
             webClient.DownloadFile(url, tempFile);
