@@ -83,8 +83,7 @@ namespace TELSALIA.Prideren.Plugin
             GlobalContext.Properties["LogName"] = AppData.AppLogFile;
             GlobalContext.Properties["AppVersion"] = Application.ProductVersion;
             GlobalContext.Properties["AppName"] = Application.ProductName;
-            ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3
-                   | SecurityProtocolType.Tls
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls
                    | SecurityProtocolType.Tls11
                    | SecurityProtocolType.Tls12;
 
