@@ -81,18 +81,20 @@ namespace SELTARIX.Components.Classes
                 {
                     readyFunc.Invoke(result, null);
                 });
-                targetControl.Invoke(done);
+                targetControl.BeginInvoke(done);
             }
             catch (Exception err)
             {
                 // On failure the callback gets default(T) with the exception, which is then
                 // rethrown on the UI thread.
+                if (hasBeenDisposed(targetControl) == true)
+                    return;
                 Action done = new Action(() =>
                 {
                     readyFunc.Invoke(default(T), err);
                     throw err;
                 });
-                targetControl.Invoke(done);
+                targetControl.BeginInvoke(done);
             }
         }
     }
