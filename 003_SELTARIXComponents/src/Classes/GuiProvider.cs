@@ -4,6 +4,7 @@ using System.Linq;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
+using System.Runtime.CompilerServices;
 using SELTARIX.Components.Components;
 
 namespace SELTARIX.Components.Classes
@@ -20,6 +21,7 @@ namespace SELTARIX.Components.Classes
 		public static GuiMode Mode { get; set; }
 		public static GuiTheme Theme { get; set; }
 		static Dictionary<object, int> widths = new Dictionary<object, int>();
+		static ConditionalWeakTable<object, object> themedLists = new ConditionalWeakTable<object, object>();
 
 		/// <summary>
 		/// Caches the widened value per column, so a header that passes through again is not
@@ -40,7 +42,7 @@ namespace SELTARIX.Components.Classes
 		}
 		static Font scale(Font f)
 		{
-			return new Font(f.FontFamily, scaleFontSize(f.Size));
+			return new Font(f.FontFamily, scaleFontSize(f.Size), f.Style, f.Unit);
 		}
 
 		/// <summary>
@@ -85,6 +87,10 @@ namespace SELTARIX.Components.Classes
 				component.ForeColor = scheme.ControlFG;
 				(component as CRUDListView).Wrapped().GridLines = false;
 				(component as CRUDListView).Wrapped().OwnerDraw = true;
+				object themed;
+				if (!themedLists.TryGetValue((component as CRUDListView).Wrapped(), out themed))
+				{
+				themedLists.Add((component as CRUDListView).Wrapped(), new object());
 				(component as CRUDListView).Wrapped().DrawColumnHeader += (s, e) =>
 				{
 					using (SolidBrush brush = new SolidBrush(scheme.ColumnBG ))
@@ -103,6 +109,7 @@ namespace SELTARIX.Components.Classes
 					// scheme colors.
 					e.DrawDefault = true;
 				};
+				}
 			}
 			else
 			if (component != null)
