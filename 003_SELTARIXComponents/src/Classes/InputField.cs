@@ -559,6 +559,7 @@ namespace SELTARIX.Components.Classes {
             // The backing fields are assigned directly so that copying raises no Changed events.
             text = other.text;
             caption = other.caption;
+            glyph = other.glyph;
             buttonText = other.buttonText;
             rowText = other.rowText;
             hint = other.hint;
