@@ -72,9 +72,8 @@ namespace SELTARIX.Components.Classes
 		public bool isMouseOverControl()
 		{
 			Point pos = Cursor.Position;
-			// Control bounds are relative to its parent, so _ParentControl is assumed to be that
-			// parent and must itself have a parent.
-			return _ParentControl.Parent.RectangleToScreen(_Control.Bounds).Contains(pos);
+			// Control bounds are relative to its parent, so they are mapped through that parent.
+			return _Control.Parent.RectangleToScreen(_Control.Bounds).Contains(pos);
 		}
 
 		private void control_ParentChanged(object sender, EventArgs e)
