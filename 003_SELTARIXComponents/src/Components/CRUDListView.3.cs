@@ -356,7 +356,7 @@ namespace SELTARIX.Components.Components
 
         private void contextExportAll_Click(object sender, EventArgs e)
         {
-            if ((this.listView1.Tag as IPaginatedList).TotalCount > 10000)
+            if ((this.listView1.Tag as IPaginatedList) != null && (this.listView1.Tag as IPaginatedList).TotalCount > 10000)
             {
                 WIN.MessageBox.Show(Texts._("Diese Datenquelle enthält zuviele Datensätze."));
                 return;
@@ -417,7 +417,7 @@ namespace SELTARIX.Components.Components
 
         protected void populateList(PopulateListEventArgs args, TimeSpan timeNeeded)
         {
-            if (UpdateColumns != null)
+            if (UpdateColumns != null && args.Items != null)
             {
                 UpdateColumns.Invoke(this, args.Items.ToArray(), this.Columns, new EventArgs());
             }
