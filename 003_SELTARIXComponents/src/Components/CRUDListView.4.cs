@@ -731,7 +731,9 @@ namespace SELTARIX.Components.Components
 				return;
 			if ((cbCheckBoxes.SelectedItem as ListCheckboxes).Keys == null)
 			{
-				cbCheckBoxes.SelectedIndex = 0;
+				loading++;
+				cbCheckBoxes.SelectedIndex = 1;
+				loading--;
 				using (var frm = new FormInputDialog(null))
 				{
 					var s = frm.Execute(Texts._("Name"), "");
