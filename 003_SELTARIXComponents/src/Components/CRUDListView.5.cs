@@ -184,6 +184,7 @@ namespace SELTARIX.Components.Components
         private void dataGridView1_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
             var dgv = (sender as DataGridView);
+            if (e.RowIndex < 0 || e.ColumnIndex < 0) return;
             var wsr = dgv.Rows[e.RowIndex].Cells[e.ColumnIndex].Value as WorksheetColumn;
             if (wsr != null && wsr.Header != null && wsr.Header.Bold)
                 e.CellStyle.Font = new Font(dgv.DefaultCellStyle.Font, FontStyle.Bold);
