@@ -726,13 +726,14 @@ namespace SELTARIX.Components.Components {
 
             OnPopulateList(eventargs);
 
+            if (eventargs.Items != null)
             foreach (var item in eventargs.Items)
             {
 
                 var lvi = new ListViewItem();
                 lvi.Tag = item;
 
-                OnListItem(lvi, item, eventargs.Filter, ListItemArgs.ListItemContext.Breadcrumb, ListItemArgs.ListItemContext.List, false);
+                OnListItem(lvi, item, eventargs.Filter, eventargs.Path, ListItemArgs.ListItemContext.Breadcrumb, false);
 
                 var modeArgs = new ModeEventArgs();
 
