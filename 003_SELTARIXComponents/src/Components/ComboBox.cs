@@ -200,6 +200,9 @@ namespace SELTARIX.Components.Components {
 			case UpdateDirection.Read:
 				// This overload does not fill a data source; it works on the text against whatever
 				// items were added by the caller.
+				if(DropDownStyle == ComboBoxStyle.DropDownList) {
+					SelectedIndex = -1;
+				}
 				this.Text = (get() != null ? get() : null);
 				if(SelectedItem == null && Items.Count > 0) {
 					SelectedItem = Items[0];
