@@ -246,7 +246,7 @@ namespace SELTARIX.Components.Components
                         set(null);
                         return true;
                     }
-                    set(Convert.ToInt64(Value));
+                    set(Value == null ? (long?)null : Convert.ToInt64(Value));
                     break;
 
             }
