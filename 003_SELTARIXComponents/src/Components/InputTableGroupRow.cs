@@ -92,9 +92,10 @@ namespace SELTARIX.Components.Components
             // by its width, even rows that have no selector.
             var nullableSelectorRow = (rows.FirstOrDefault(m => (m is InputTableControlRow && (m as InputTableControlRow).NullableSelector != null)) as InputTableControlRow);
             MultiNullableSelect myNullableSelector = (nullableSelectorRow != null ? nullableSelectorRow.NullableSelector : null);
-            // Only visible rows are laid out again. Every row is still stacked below, so a hidden
-            // row keeps its last height.
-            rows.Where(m => m.VisibleInt).ToList().ForEach(m =>
+            // Only visible rows are laid out again. A hidden row keeps its last height and is left
+            // out of the stacking below.
+            List<InputTableRow> visibleRows = rows.Where(m => m.VisibleInt).ToList();
+            visibleRows.ForEach(m =>
                 {
                     var size = m.AlignInputControls(this.ClientSize.Width, maxLabelWidth, offset, filtered, myNullableSelector, ignoreVisible);
                     m.ClientSize = new Size(this.ClientSize.Width, size.Height);
@@ -103,13 +104,14 @@ namespace SELTARIX.Components.Components
             // Rows are stacked directly under the docked header, after the top padding.
             int y = pnlHeader.Top + pnlHeader.Height + Padding.Top;
             int x = 0;
-            rows.ForEach(m => {
+            visibleRows.ForEach(m => {
                 m.Left = x;
                 m.Top = y;
                 y += m.Height;
             });
-            Rectangle boundingBox = new Rectangle(0, 0, rows.First().EffectiveBounds.Width + offset, rows.First().Height + offset);
-            rows.ForEach(m =>
+            InputTableRow firstRow = visibleRows.FirstOrDefault() ?? rows.First();
+            Rectangle boundingBox = new Rectangle(0, 0, firstRow.EffectiveBounds.Width + offset, firstRow.Height + offset);
+            visibleRows.ForEach(m =>
             {
                 boundingBox = Rectangle.Union(boundingBox, new Rectangle(m.Bounds.X, m.Bounds.Y, m.EffectiveBounds.Width + offset, m.Height + offset));
             });           
