@@ -92,7 +92,7 @@ namespace SELTARIX.Library
                     XmlSerializer serializer = new XmlSerializer(obj.GetType());
                     serializer.Serialize(writer, obj);
                 }
-                return enc.GetString(stream.ToArray());
+                return enc.GetString(stream.ToArray()).TrimStart('\uFEFF');
             }
         }
     }
