@@ -109,8 +109,9 @@ namespace SELTARIX.Library
         {
             double theta = lon1 - lon2;
             double dist = Math.Sin(deg2rad(lat1)) * Math.Sin(deg2rad(lat2)) + Math.Cos(deg2rad(lat1)) * Math.Cos(deg2rad(lat2)) * Math.Cos(deg2rad(theta));
-            // Rounding can push dist slightly above 1 for identical points, and Acos then returns
-            // NaN.
+            // Rounding can push dist slightly above 1 for identical points, so it is clamped
+            // before Acos.
+            dist = Math.Max(-1.0, Math.Min(1.0, dist));
             dist = Math.Acos(dist);
             dist = rad2deg(dist);
             dist = dist * 60 * 1.1515;
