@@ -725,7 +725,7 @@ namespace SELTARIX.Library {
                 case LanguageRussian:
                     return CountryBelarus;
                 case LanguageSwissFrench:
-                    return CountrySwaziland;
+                    return CountrySwitzerland;
                 case LanguagePolish:
                     return CountryPoland;
                 case LanguageDanish:
