@@ -41,7 +41,7 @@ namespace SELTARIX.Library {
         public static double RoundCommercial(double d) {
             // The value is first rounded to cents, then scaled to whole cents in an int, so the %
             // and / operations below work on exact integers: 12.34 becomes 1234.
-            int i = (int)(Math.Round(d, 2) * 100);
+            int i = (int)Math.Round(Math.Round(d, 2) * 100);
             // For negative input, C# % gives a negative remainder, which is always < 10. So -1.20
             // gives i = -120, ceils = -20, which becomes 0, and the result is -1.00.
             int ceils = i % 100;
