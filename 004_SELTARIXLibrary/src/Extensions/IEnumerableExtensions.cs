@@ -60,7 +60,7 @@ namespace SELTARIX.Library.Extensions
         /// </summary>
         public static TSource MinElement<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector, IComparer<TKey> comparer)
         {
-            var sourceEnumerator = source.GetEnumerator();
+            using var sourceEnumerator = source.GetEnumerator();
             if (!sourceEnumerator.MoveNext())
                 throw new InvalidOperationException("no such element");
             return minElement(sourceEnumerator, keySelector, comparer);
@@ -71,7 +71,7 @@ namespace SELTARIX.Library.Extensions
 
         public static TSource MinElementOrDefault<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector, IComparer<TKey> comparer)
         {
-            var sourceEnumerator = source.GetEnumerator();
+            using var sourceEnumerator = source.GetEnumerator();
             if (!sourceEnumerator.MoveNext())
                 return default;
             return minElement(sourceEnumerator, keySelector, comparer);
@@ -91,7 +91,7 @@ namespace SELTARIX.Library.Extensions
         /// </summary>
         public static TSource MaxElement<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector, IComparer<TKey> comparer)
         {
-            var sourceEnumerator = source.GetEnumerator();
+            using var sourceEnumerator = source.GetEnumerator();
             if (!sourceEnumerator.MoveNext())
                 throw new InvalidOperationException("no such element");
             return maxElement(sourceEnumerator, keySelector, comparer);
@@ -102,7 +102,7 @@ namespace SELTARIX.Library.Extensions
 
         public static TSource MaxElementOrDefault<TSource, TKey>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector, IComparer<TKey> comparer)
         {
-            var sourceEnumerator = source.GetEnumerator();
+            using var sourceEnumerator = source.GetEnumerator();
             if (!sourceEnumerator.MoveNext())
                 return default;
             return maxElement(sourceEnumerator, keySelector, comparer);
@@ -141,7 +141,7 @@ namespace SELTARIX.Library.Extensions
         /// </summary>
         public static string DelimitWith<T>(this IEnumerable<T> values)
         {
-            var enumerator = values.GetEnumerator();
+            using var enumerator = values.GetEnumerator();
             if (!enumerator.MoveNext())
                 return null;
 
@@ -179,7 +179,7 @@ namespace SELTARIX.Library.Extensions
         /// </summary>
         public static IEnumerable<TSource> Scan<TSource>(this IEnumerable<TSource> source, Func<TSource, TSource, TSource> func)
         {
-            var enumerator = source.GetEnumerator();
+            using var enumerator = source.GetEnumerator();
             if (!enumerator.MoveNext())
                 yield break;
 
@@ -198,7 +198,7 @@ namespace SELTARIX.Library.Extensions
         /// </summary>
         public static IEnumerable<TResult> SelectAdjacent<TSource, TResult>(this IEnumerable<TSource> source, Func<TSource, TSource, TResult> selector)
         {
-            var enumerator = source.GetEnumerator();
+            using var enumerator = source.GetEnumerator();
             if (!enumerator.MoveNext())
                 yield break;
 
@@ -365,9 +365,9 @@ namespace SELTARIX.Library.Extensions
             IEnumerable<T3> a3,
             Func<T1, T2, T3, TResult> resultSelector)
         {
-            var e1 = a1.GetEnumerator();
-            var e2 = a2.GetEnumerator();
-            var e3 = a3.GetEnumerator();
+            using var e1 = a1.GetEnumerator();
+            using var e2 = a2.GetEnumerator();
+            using var e3 = a3.GetEnumerator();
             // Stops at the shortest sequence; once one MoveNext fails, the sequences after it are
             // not advanced.
             while (e1.MoveNext() && e2.MoveNext() && e3.MoveNext())
@@ -381,10 +381,10 @@ namespace SELTARIX.Library.Extensions
             IEnumerable<T4> a4,
             Func<T1, T2, T3, T4, TResult> resultSelector)
         {
-            var e1 = a1.GetEnumerator();
-            var e2 = a2.GetEnumerator();
-            var e3 = a3.GetEnumerator();
-            var e4 = a4.GetEnumerator();
+            using var e1 = a1.GetEnumerator();
+            using var e2 = a2.GetEnumerator();
+            using var e3 = a3.GetEnumerator();
+            using var e4 = a4.GetEnumerator();
             // Stops at the shortest sequence; once one MoveNext fails, the sequences after it are
             // not advanced.
             while (e1.MoveNext() && e2.MoveNext() && e3.MoveNext() && e4.MoveNext())
@@ -393,14 +393,14 @@ namespace SELTARIX.Library.Extensions
 
         public static bool IsSingleOrEmpty<T>(this IEnumerable<T> values)
         {
-            var e = values.GetEnumerator();
+            using var e = values.GetEnumerator();
             // Reads at most two elements; the second MoveNext runs only if the first succeeded.
             return !e.MoveNext() || !e.MoveNext();
         }
 
         public static bool IsSingle<T>(this IEnumerable<T> values)
         {
-            var e = values.GetEnumerator();
+            using var e = values.GetEnumerator();
             if (!e.MoveNext())
                 return false;
             return !e.MoveNext();
@@ -441,7 +441,7 @@ namespace SELTARIX.Library.Extensions
             }
 
             // Reads at most max + 1 elements.
-            var e = values.GetEnumerator();
+            using var e = values.GetEnumerator();
             while (count < min)
             {
                 if (!e.MoveNext())
