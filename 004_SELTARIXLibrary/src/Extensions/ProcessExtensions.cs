@@ -34,6 +34,9 @@ namespace SELTARIX.Library.Extensions
         [DllImport("kernel32.dll")]
         private static extern bool Process32Next(IntPtr hSnapshot, ref PROCESSENTRY32 lppe);
 
+        [DllImport("kernel32.dll", SetLastError = true)]
+        private static extern bool CloseHandle(IntPtr hObject);
+
         public static Process ParentProcess(this Process process)
         {
             var parentPid = 0;
@@ -53,7 +56,10 @@ namespace SELTARIX.Library.Extensions
             var pe = new PROCESSENTRY32 { dwSize = (uint)Marshal.SizeOf(typeof(PROCESSENTRY32)) };
 
             if (!Process32First(h, ref pe))
+            {
+                CloseHandle(h);
                 return null;
+            }
             // The loop stops at the first matching entry; a reported parent id of 0 counts as "not
             // found" and returns null.
             do
@@ -61,6 +67,8 @@ namespace SELTARIX.Library.Extensions
                 if (pPid == pe.th32ProcessID)
                     parentPid = (int)pe.th32ParentProcessID;
             } while (parentPid == 0 && Process32Next(h, ref pe));
+
+            CloseHandle(h);
 
             // GetProcessById throws if the parent has already exited.
             if (parentPid > 0)
