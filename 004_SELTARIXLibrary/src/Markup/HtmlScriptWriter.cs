@@ -1,3 +1,4 @@
+using System.Net;
 using System.Text;
 
 namespace SELTARIX.Library.Markup
@@ -34,9 +35,9 @@ namespace SELTARIX.Library.Markup
                 if (text.Italic)
                     sb.Append("<i>");
 
-                // Text is appended without HTML escaping, so markup characters in Value pass
-                // straight through.
-                sb.Append(text.Value);
+                // Text is HTML-encoded before it is appended, so markup characters in Value
+                // are rendered as literal text.
+                sb.Append(WebUtility.HtmlEncode(text.Value));
 
                 if (text.Italic)
                     sb.Append("</i>");
