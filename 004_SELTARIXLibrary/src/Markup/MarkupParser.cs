@@ -212,10 +212,18 @@ namespace SELTARIX.Library.Markup
                         switch (option)
                         {
                             case "width":
-                                p.Width = Convert.ToInt16(value);
+                                short width;
+                                if (short.TryParse(value, out width))
+                                {
+                                    p.Width = width;
+                                }
                                 break;
                             case "height":
-                                p.Height = Convert.ToInt16(value);
+                                short height;
+                                if (short.TryParse(value, out height))
+                                {
+                                    p.Height = height;
+                                }
                                 break;
                             case "alt":
                                 p.Alt = value;
