@@ -264,7 +264,7 @@ namespace SELTARIX.Library.Markup
                 
                 sb.Append(string.Format(source,
                     getHtmlAttributes(htmlAttributes),
-                    v.Width, v.Height, v.Title, v.YoutubeUrl, getHtmlAttributes(htmlAttributesIFrame)));
+                    v.Width, v.Height, HttpUtility.HtmlAttributeEncode(Convert.ToString(v.Title)), HttpUtility.HtmlAttributeEncode(Convert.ToString(v.YoutubeUrl)), getHtmlAttributes(htmlAttributesIFrame)));
             }
 
             if (element is Video)
