@@ -88,12 +88,14 @@ namespace SELTARIX.Library.Pipe
           
             connected = true;                                   // Indicate that we are connected
 
+            stream = null;                                      // Drop any stream left from an earlier connection
+
             // The stream is created on the read thread. Connect polls until it exists, so
             // SendMessage can be used right after Connect returns.
             readThread = new Thread(Read);                      // Create a new thread for reading incoming messages
             readThread.Start();                                 // Start the thread
 
-            while (stream == null) Thread.Sleep(10);            // Wait until the read thread has finished setting up the stream object
+            while (stream == null && connected) Thread.Sleep(10);   // Wait until the read thread has finished setting up the stream object
       
             return connected;
         }
@@ -118,9 +120,23 @@ namespace SELTARIX.Library.Pipe
         // Reads incoming data from the connected server.
         public void Read()
         {
+            // This connection's own handle and stream: a later Connect replaces the fields.
+            SafeFileHandle handle = this.handle;
+            FileStream stream;
+
             // isAsync is true because the handle was opened with FILE_FLAG_OVERLAPPED. FileStream
             // requires the two to agree.
-            stream = new FileStream(handle, FileAccess.ReadWrite, BUFFER_SIZE, true);   // Create our stream object
+            try
+            {
+                stream = new FileStream(handle, FileAccess.ReadWrite, BUFFER_SIZE, true);   // Create our stream object
+            }
+            catch
+            {
+                connected = false;
+                handle.Close();
+                return;
+            }
+            this.stream = stream;
 
             byte[] readBuffer = new byte[BUFFER_SIZE];                                      // Create our read buffer
             // Bytes above 127 decode as '?'.
@@ -149,6 +165,8 @@ namespace SELTARIX.Library.Pipe
                 // Handlers run on the read thread, not on the thread that called Connect.
                 if (MessageReceived != null) MessageReceived.Invoke(encoder.GetString(readBuffer, 0, bytesRead));   // Fire our method and pass it the message written to the server.
             }                           
+
+            if (this.stream == stream) connected = false;                                   // No longer connected, unless Connect was called again
 
             stream.Close();                                                                 // Close our stream object
 
