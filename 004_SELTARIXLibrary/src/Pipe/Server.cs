@@ -50,6 +50,9 @@ namespace SELTARIX.Library.Pipe
         /// </summary>
         public const uint FILE_FLAG_OVERLAPPED = 0x40000000u;
 
+        // Returned by ConnectNamedPipe when a client connected before the call was made.
+        public const int ERROR_PIPE_CONNECTED = 535;
+
         /// <summary>
         /// Used both as the pipe's in and out buffer size and as the read chunk size.
         /// </summary>
@@ -143,14 +146,20 @@ namespace SELTARIX.Library.Pipe
         // Stops the server.
         public void Stop()
         {
+            running = false;                                        // Indicate that we are no longer running
+
             // Closing each stream makes that client's blocked read fail, ending its read thread.
-            foreach (Client c in clients)                           // For all connected clients
+            lock (clients)
             {
-                c.disconnect();                                     // Disconnect the client
+                foreach (Client c in clients)                       // For all connected clients
+                {
+                    c.disconnect();                                 // Disconnect the client
+                }
             }
 
-            // Only the instance in clientHandle is disconnected, that is, the one created last.
+            // Only the instance in clientHandle is disconnected and closed, that is, the one created last.
             DisconnectNamedPipe(this.clientHandle);                 // Disconnect the pipe
+            this.clientHandle.Close();                              // Close the pending instance
         }      
 
         // Loop to listen for clients, connect to them, and create threads for listening to them.
@@ -169,7 +178,7 @@ namespace SELTARIX.Library.Pipe
                     return;
                 }
 
-                if (ConnectNamedPipe(this.clientHandle, IntPtr.Zero) == 0)
+                if (ConnectNamedPipe(this.clientHandle, IntPtr.Zero) == 0 && Marshal.GetLastWin32Error() != ERROR_PIPE_CONNECTED)
                 {
                     return;
                 }
@@ -249,9 +258,16 @@ namespace SELTARIX.Library.Pipe
 
                 foreach (Client c in clients)                                           // For all connected clients
                 {
-					c.stream.Write(writeBuffer, 0, writeBuffer.Length);                 // Write the buffer's contents to the client
+					if (c.stream == null) continue;                                     // Stream not built yet
 
-					c.stream.Flush();                                                   // Send the message
+					try
+					{
+						c.stream.Write(writeBuffer, 0, writeBuffer.Length);             // Write the buffer's contents to the client
+
+						c.stream.Flush();                                               // Send the message
+					}
+					catch (IOException) { }
+					catch (ObjectDisposedException) { }
 				}
             }
         }       
