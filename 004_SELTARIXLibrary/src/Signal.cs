@@ -41,9 +41,9 @@ namespace SELTARIX.Library
 				Thread.Sleep(100);
 			}
 			while (signals.Any(m=>!m.isSet) && targetTime > DateTime.Now);
-			// A timeout is raised only when the deadline has passed after the last poll, so set
+			// A timeout is raised only when a signal is still unset after the last poll, so set
 			// signals reached right at the deadline still return normally.
-			if (targetTime < DateTime.Now) {
+			if (signals.Any(m=>!m.isSet)) {
         throw new TimeoutException();
       }
 		}
