@@ -169,6 +169,9 @@ namespace SELTARIX.Library
 
             bool result = true;
 
+            lock (exceptions)
+                exceptions.Clear();
+
             int threadCount = this.ThreadCount;
 
             object threadLock = new object();
@@ -238,9 +241,10 @@ namespace SELTARIX.Library
                                     {
                                         if (retryCount > 0)
                                         {
-                                            // retriedPages is read here outside the lock; each
+                                            // retriedPages is read here under the lock; each
                                             // page may be retried up to retryCount times before
                                             // its error is recorded.
+                                            lock (retryPages)
                                             if (!retriedPages.ContainsKey(pageIndex) || retriedPages[pageIndex] < retryCount)
                                             {
                                                 lock (retryPages)
