@@ -65,7 +65,7 @@ namespace SELTARIX.Library.Tokens
 		/// <param name="setError">if set to <c>true</c> [set error].</param>
 		public Token GetNextToken(bool oneChar, TokenType type, bool setError = true)
     {
-      return getNextToken(code, ref pos, false, type, setError);
+      return getNextToken(code, ref pos, oneChar, type, setError);
     }
 
 		/// <summary>
