@@ -316,6 +316,7 @@ namespace SELTARIX.Library.Tokens
                             parameter.Index = token.pos;
                             if (!parseVariable(pc, code, ref pos)) return false;
                             parameter.Length = pos - parameter.Index;
+                            parseContext.CurrentLength += pos - token.pos - token.length;
                             if (pc.Document.Items.Count > 0)
                             {
                                 parameter.PlaceHolder = pc.Document.Items.First() as Placeholder;
@@ -421,7 +422,7 @@ namespace SELTARIX.Library.Tokens
             {
                 TokenizerEventArgs args = new TokenizerEventArgs();
                 AddItem(this, item, args);
-                return args.Cancel;
+                return !args.Cancel;
             }
             return true;
         }
