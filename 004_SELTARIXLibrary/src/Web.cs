@@ -127,13 +127,15 @@ namespace SELTARIX.Library
 
                 // Query starts with '?', hence Substring(1). A pair without '=' is dropped. Keys
                 // are lower-cased, and a repeated key keeps its last value.
-                if (!string.IsNullOrEmpty(path.Query))
+                var query = path.IsAbsoluteUri ? path.Query
+                    : (path.OriginalString.Contains("?") ? path.OriginalString.Substring(path.OriginalString.IndexOf('?')) : string.Empty);
+                if (!string.IsNullOrEmpty(query))
                 {
-                    foreach (var p in path.Query.Substring(1).Split('&'))
+                    foreach (var p in query.Substring(1).Split('&'))
                     {
-                        var parts = p.Split('=');
+                        var parts = p.Split(new[] { '=' }, 2);
                         if (parts.Length > 1)
-                            Parameters[parts[0].ToLower()] = parts[1];
+                            Parameters[parts[0].ToLower()] = Uri.UnescapeDataString(parts[1]);
                     }
                 }
             }
