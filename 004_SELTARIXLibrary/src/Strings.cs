@@ -1012,14 +1012,14 @@ namespace SELTARIX.Library
             Dictionary<string, string> dic = new Dictionary<string, string>();
             foreach (string p in uri.Query.TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                string[] keyValue = p.Split('=');
+                string[] keyValue = p.Split(new[] { '=' }, 2);
                 // Every part must contain '='. Later entries from par overwrite earlier ones with
                 // the same key.
                 dic[keyValue[0]] = keyValue[1];
             }
             foreach (string p in par)
             {
-                string[] keyValue = p.Split('=');
+                string[] keyValue = p.Split(new[] { '=' }, 2);
                 dic[keyValue[0]] = keyValue[1];
             }
             return MakeURLWithParameters(uri.AbsolutePath, dic.Select((m) => m.Key + "=" + m.Value).ToArray());
