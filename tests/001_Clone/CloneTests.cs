@@ -38,6 +38,13 @@ namespace Prideren.Tests.Cloning
     }
 
     [Cloneable]
+    public class Basket : Cloneable
+    {
+        [Clone(CloneBehaviour.Copy, true)] public List<string> Tags { get; set; } = new List<string>();
+        [Clone(CloneBehaviour.Clone, true)] public List<Line> Lines { get; set; } = new List<Line>();
+    }
+
+    [Cloneable]
     public class Bare : Cloneable
     {
         public string Text { get; set; }
@@ -173,6 +180,12 @@ namespace Prideren.Tests.Cloning
             Assert.Equal(new object[] { 2L, "keep", "new" }, new object[] { target.OrderID, target.Name, target.Note });
             new Order { Note = "x" }.AssignTo(target);
             Assert.Null(target.Name);
+            // Clear mirrors an empty list; a null list is left alone
+            var basket = new Basket { Tags = { "old" }, Lines = { new Line { Text = "old" } } };
+            new Basket().AssignTo(basket);
+            Assert.Empty(basket.Tags);
+            Assert.Empty(basket.Lines);
+            Assert.Empty(((Basket)new Basket { Lines = null }.Clone()).Lines);
         }
 
         [Fact]
@@ -296,6 +309,7 @@ namespace Prideren.Tests.Cloning
             proxy.Name = "p";
             Assert.Equal(typeof(Order), proxy.GetTypeNoProxy());
             Assert.Equal("p", Assert.IsType<Order>(proxy.Clone()).Name);
+            Assert.Equal(0, proxy.CompareWith(new Order { Name = "p" }));
         }
     }
 }

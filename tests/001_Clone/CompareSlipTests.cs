@@ -12,6 +12,7 @@ namespace Prideren.Tests.Cloning
     {
         [CompareInfo, Description("Name")] public string Name { get; set; }
         [CompareInfo, Description("Posten")] public List<CartLine> Lines { get; set; } = new List<CartLine>();
+        [CompareInfo, Description("Codes")] public List<int> Codes { get; set; } = new List<int>();
     }
 
     [Cloneable, Compareable]
@@ -41,6 +42,10 @@ namespace Prideren.Tests.Cloning
             var two = new Cart { Lines = { new CartLine { CartLineID = 1, Qty = 1 }, new CartLine { CartLineID = 2, Text = "a" } } };
             Assert.Equal(1, two.CompareWith(new Cart { Lines = { new CartLine { CartLineID = 1, Qty = 5 }, new CartLine { CartLineID = 2, Text = "b" } } }, out var both));
             Assert.Equal("Posten(Menge, Text)", both);
+
+            // a list of plain values
+            Assert.Equal(0, new Cart { Codes = { 1, 2 } }.CompareWith(new Cart { Codes = { 1, 2 } }));
+            Assert.Equal(1, new Cart { Codes = { 1 } }.CompareWith(new Cart { Codes = { 1, 2 } }));
         }
     }
 }

@@ -44,6 +44,15 @@ namespace Prideren.Tests.Library
             var done = new System.Collections.Concurrent.ConcurrentDictionary<int, bool>();
             Assert.True(new PagedMultiThreadedWorker(1, store).Execute(p => { done[p.PageIndex] = p.Done; return true; }, () => null, 2, 10, null));
             Assert.Equal(new[] { true, false }, new[] { done[0], done[1] });
+
+            // a second run of the same worker after a failed one
+            var worker = new PagedMultiThreadedWorker(1);
+            Assert.ThrowsAny<Exception>(() => worker.Execute(p => throw new InvalidOperationException("kaputt"), () => null, 1, 10, null));
+            Assert.True(worker.Execute(p => true, () => null, 2, 10, null));
+
+            var signal = new Signal();
+            signal.Set();
+            Signal.WaitFor(TimeSpan.Zero, signal);
         }
 
         [Fact]
@@ -81,6 +90,10 @@ namespace Prideren.Tests.Library
             Assert.Equal("http://127.0.0.1/liste?aktiv=true", builder.ToString());
             var copy = new Web.UriBuilderEx(new Web.UriBuilderEx(new Uri("http://127.0.0.1/liste?seite=1")), new KeyValuePair<string, string>("Seite", "2"));
             Assert.Equal("http://127.0.0.1/liste?seite=2", copy.ToUri().AbsoluteUri);
+            // query values are taken unescaped and whole
+            Assert.Equal("http://127.0.0.1/liste?suche=a%20b", new Web.UriBuilderEx(new Uri("http://127.0.0.1/liste?suche=a%20b")).ToUri().AbsoluteUri);
+            Assert.Equal("YQ==", new Web.UriBuilderEx(new Uri("http://127.0.0.1/liste?token=YQ==")).Parameters["token"]);
+            Assert.Equal("/shop?token=YQ==&p=2", Strings.MakeURLWithParameters(new Uri("http://127.0.0.1/shop?token=YQ=="), "p=2"));
         }
     }
 }

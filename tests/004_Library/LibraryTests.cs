@@ -70,6 +70,13 @@ namespace Prideren.Tests.Library
             var placeholder = new Tokenizer().Parse("{date,format=dd.MM.}").Items.OfType<Placeholder>().Single();
             Assert.Equal("format", placeholder.Params.Single().Name);
             Assert.Equal("dd.MM.", placeholder.Params.Single().Value);
+            // a handler that cancels only comments keeps the rest; a nested placeholder counts in the outer one
+            var tokenizer = new Tokenizer();
+            tokenizer.AddItem += (s, item, e) => e.Cancel = item is Comment;
+            var kept = tokenizer.Parse("Hallo {name} // Notiz");
+            Assert.Equal("name", kept.Items.OfType<Placeholder>().Single().Name);
+            Assert.Empty(kept.Items.OfType<Comment>());
+            Assert.Equal(9, new Tokenizer().Parse("{f,a,{b}} x").Items.OfType<Placeholder>().Single().Length);
 
             var replacer = new ReplaceDictionaryParser();
             replacer.AddSource("colours", "Rot\nBlau", null);
@@ -85,6 +92,8 @@ namespace Prideren.Tests.Library
             Assert.Contains("<td style=\"text-align:left\" colspan=\"1\">Name</td>", new HtmlWriter().Execute(document));
             Assert.StartsWith("Ein FETTER Text", new SELTARIX.Library.Markup.TextWriter().Execute(document));
             Assert.Equal("Ein fetter", new SELTARIX.Library.Markup.TextWriter().Execute(MarkupParser.Truncate("Ein *fetter* Text", 10)).Trim());
+            Assert.Equal("Preis &lt; 5 &amp; mehr", new HtmlScriptWriter().Execute(new MarkupParser().Parse("Preis < 5 & mehr")));
+            Assert.Equal(50, new MarkupParser().Parse("!bild.png|width=breit,height=50!").AllElements.OfType<Picture>().Single().Height);
 
             var built = new SELTARIX.Library.Markup.Document();
             Assert.True(built.Elements.AddHeadlineAndTable(1, "Preise", new object[][] { new object[] { "Brot", "2 €" } }));
@@ -147,6 +156,7 @@ namespace Prideren.Tests.Library
             Assert.Equal(100.0, new Amount(119, euro).WithoutTax(true, 19).Value, 6);
             Assert.Equal(new Amount(5, new Currency("£"), false).ToValueString(), new Amount(5, new Currency("£"), false).ToString());
             Assert.Equal(12.45, SELTARIX.Library.Double.RoundCommercial(12.34));
+            Assert.Equal(4.45, SELTARIX.Library.Double.RoundCommercial(4.10));
             Assert.Same(euro, new Currencys { new Currency("USD", 1.1), euro }.FindCurrencyByName("EUR"));
             Assert.Contains("10", new UsePrice(euro, 1, 10, null, null).PriceToString(false));
         }
@@ -270,6 +280,7 @@ namespace Prideren.Tests.Library
         {
             string xml = XML.SerializeObject(new Person { Name = "Eva", Age = 31 }, System.Text.Encoding.UTF8);
             Assert.Contains("<Name>Eva</Name>", xml);
+            Assert.StartsWith("<?xml", xml, StringComparison.Ordinal);
             var element = XML.DeserializeAnonym("<?xml version=\"1.0\" encoding=\"utf-8\"?><Person><Name>Eva</Name></Person>");
             Assert.NotNull(element);
             var exporter = new FileZillaServerExporter();
