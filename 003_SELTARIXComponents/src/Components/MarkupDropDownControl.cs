@@ -97,12 +97,10 @@ namespace SELTARIX.Components.Components {
           break;
 
         case UpdateDirection.Write:
-          // Convert.ToInt64 turns a null Value into 0, so without a selector an empty control
-          // writes 0, not null.
           if (this.nullableSelector != null && this.nullableSelector.IsNull) {
             set(null);
           } else {
-            set(Convert.ToInt64(this.Value));
+            set(this.Value == null ? (long?)null : Convert.ToInt64(this.Value));
           }
           break;
       }
