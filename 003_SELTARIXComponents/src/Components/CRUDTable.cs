@@ -1387,12 +1387,13 @@ namespace SELTARIX.Components.Components
 
             OnPopulateList(args);
 
+            if (args.Items != null)
             foreach (object o in args.Items)
             {
                 ListViewItem li = new ListViewItem();
                 li.Tag = o;
 
-                OnListItem(li, o, args.Filter, ListItemArgs.ListItemContext.Breadcrumb);
+                OnListItem(li, o, args.Filter, args.Path, ListItemArgs.ListItemContext.Breadcrumb);
 
                 ModeEventArgs e = new ModeEventArgs();
                 e.ToolStrip = toolStrip1;
@@ -4326,7 +4327,7 @@ namespace SELTARIX.Components.Components
         private void contextExportAll_Click(object sender, EventArgs e)
         {
 
-            if ((pnlTable.Tag as IPaginatedList).TotalCount > 10000)
+            if ((pnlTable.Tag as IPaginatedList) != null && (pnlTable.Tag as IPaginatedList).TotalCount > 10000)
             {
                 MessageBox.Show(Texts._("Diese Datenquelle enthält zuviele Datensätze."));
                 return;
@@ -4398,7 +4399,7 @@ namespace SELTARIX.Components.Components
         protected void populateList(PopulateListEventArgs args, TimeSpan timeNeeded)
         {
 
-            if (UpdateColumns != null)
+            if (UpdateColumns != null && args.Items != null)
             {
                 UpdateColumns(this, args.Items.ToArray(), Columns, new EventArgs());
             }
