@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using SELTARIX.Components.Args;
 using SELTARIX.Components.Classes;
 using SELTARIX.Components.Components;
 using SELTARIX.Components.Extensions;
@@ -143,6 +144,7 @@ namespace Prideren.Tests.Components
         [Fact]
         public void CRUDListView_filters_and_rows()
         {
+            var populateMenu = typeof(CRUDListView).GetMethod("breadcrumbNavigation1_PopulateMenuStrip", BindingFlags.NonPublic | BindingFlags.Instance);
             failure = null;
             var people = Enumerable.Range(1, 1200).Select(i => new Person { Name = "P" + i }).ToList();
             var errors = new List<string>();
@@ -177,6 +179,23 @@ namespace Prideren.Tests.Components
                 menu.Items.Cast<ToolStripItem>().Single(m => m.Text == "Alle exportieren").PerformClick();
                 check();
                 Assert.Equal(1201, File.ReadAllLines(file).Length);
+
+                // The breadcrumb drop-down asks for its rows in the breadcrumb context.
+                var contexts = new List<ListItemArgs.ListItemContext>();
+                list.ListItem += (s, row, data, a) => contexts.Add(a.Context);
+                populateMenu.Invoke(list, new object[] { all(list).OfType<BreadcrumbNavigation>().Single().Root, null });
+                Assert.Equal(ListItemArgs.ListItemContext.Breadcrumb, contexts.Distinct().Single());
+
+                // "<Neu>" with its name dialog cancelled falls back to "Standard", and the list loads again.
+                var lists = (ToolStripComboBox)typeof(CRUDListView).GetField("cbCheckBoxes", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
+                var loading = typeof(CRUDListView).GetField("loading", BindingFlags.NonPublic | BindingFlags.Instance);
+                int populated = 0;
+                list.PopulateList += (s, a) => populated++;
+                onModal(f => f.GetType().Name == "FormInputDialog", f => f.DialogResult = DialogResult.Cancel);
+                lists.ComboBox.SelectedIndex = 0;
+                check();
+                Assert.Equal(1, lists.SelectedIndex);
+                Assert.True(waitFor(() => populated > 0 && (int)loading.GetValue(list) == 0));
                 Assert.Empty(errors);
             }
 
@@ -219,6 +238,22 @@ namespace Prideren.Tests.Components
                 var grid = all(list).OfType<DataGridView>().Single();
                 Assert.True(waitFor(() => grid.Visible && grid.Rows.Count == 2), string.Join("; ", errors));
                 Assert.Equal(new[] { Color.Magenta, Color.Magenta }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].InheritedStyle.BackColor));
+                Assert.Empty(errors);
+            }
+
+            // A PopulateList that leaves Items null shows the empty row, with UpdateColumns subscribed, and no drop-down entry.
+            using (var form = new Form { Size = new Size(600, 400) })
+            {
+                var list = new CRUDListView { Dock = DockStyle.Fill };
+                list.Columns.Add("Name", 150);
+                list.PopulateList += (s, a) => { };
+                list.UpdateColumns += (s, d, c, e) => { };
+                form.Controls.Add(list);
+                form.Show();
+                list.Populate();
+                Assert.True(waitFor(() => list.Wrapped().Items.Count == 1));
+                Assert.Equal("<Keine Einträge gefunden>", list.Wrapped().Items[0].Text);
+                Assert.Empty((List<Breadcrumb>)populateMenu.Invoke(list, new object[] { all(list).OfType<BreadcrumbNavigation>().Single().Root, null }));
                 Assert.Empty(errors);
             }
             ExceptionHandler.HandleErrorHandler = null;

@@ -173,6 +173,21 @@ namespace Prideren.Tests.Components
                 dropDown.UpdateVar(UpdateDirection.Write, null, v => id = v, null, null);
                 markup.UpdateVar(UpdateDirection.Write, null, v => markupId = v, null, null);
                 Assert.Equal(new object[] { Kind.Business, true, 5L, 6L }, new object[] { kind, check, id, markupId });
+
+                // A text that no item holds falls back to the first item; a cleared drop-down writes null.
+                var names = new ComboBox();
+                names.Items.AddRange(new object[] { "A", "B" });
+                form.Controls.Add(names);
+                string name = null;
+                names.UpdateVar(UpdateDirection.Read, () => "B", v => name = v, null);
+                names.UpdateVar(UpdateDirection.Read, () => "X", v => name = v, null);
+                names.UpdateVar(UpdateDirection.Write, () => null, v => name = v, null);
+                Assert.Equal("A", name);
+                dropDown.UpdateVar(UpdateDirection.Clear, null, null, null, null);
+                dropDown.UpdateVar(UpdateDirection.Write, null, v => id = v, null, null);
+                markup.UpdateVar(UpdateDirection.Clear, null, null, null, null);
+                markup.UpdateVar(UpdateDirection.Write, null, v => markupId = v, null, null);
+                Assert.Equal(new long?[] { null, null }, new[] { id, markupId });
             }
         }
 

@@ -269,6 +269,12 @@ namespace Prideren.Tests.Components
                 Assert.Equal(5050, result);
                 Assert.True(onUiThread);
                 Assert.True(overlay.IsDisposed);
+                // A ready callback that throws runs once.
+                int calls = 0;
+                new AsyncWorker(form).Execute(() => 1, (r, x) => { calls++; throw new InvalidOperationException("ready failed"); });
+                Assert.True(waitFor(() => calls > 0));
+                for (var end = DateTime.Now.AddMilliseconds(500); DateTime.Now < end; ) Application.DoEvents();
+                Assert.Equal(1, calls);
 
                 // A long task over a list, shown in a toast: the items the task took come back.
                 string[] taken = null;
