@@ -45,6 +45,15 @@ namespace Prideren.Tests.Plugin
             var logs = Directory.GetFiles(Path.Combine(home, ".local", "share", "TELSALIA.Prideren.Plugin", "Log"), "*.log");
             Assert.Contains("Program started", File.ReadAllText(Assert.Single(logs)));
             Assert.True(Directory.Exists(Path.Combine(home, ".mono", "registry", "CurrentUser", "software", "prilefen", "prideren", "plugin")));
+
+            // a saved host is read back
+            var key = @"Software\PriderenTests\Plugin" + Guid.NewGuid().ToString("N");
+            var saved = new Settings { RegKey = key, Host = "http://127.0.0.1:5123/" };
+            saved.Save();
+            var loaded = new Settings { RegKey = key };
+            loaded.Load();
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(key);
+            Assert.Equal("http://127.0.0.1:5123/", loaded.Host);
         }
 
         [Fact]
