@@ -1,5 +1,5 @@
 namespace SELTARIX.Components.Components {
-    // The designer part of CRUDListView (its .Designer.cs was missing): builds the controls
+    // The designer part of CRUDListView: builds the controls
     // declared in CRUDListView.cs and wires them to the handlers of the other parts.
     public partial class CRUDListView {
 
