@@ -185,21 +185,21 @@ namespace SELTARIX.Components.Components
         {
             var dgv = (sender as DataGridView);
             if (e.RowIndex < 0 || e.ColumnIndex < 0) return;
-            var wsr = dgv.Rows[e.RowIndex].Cells[e.ColumnIndex].Value as WorksheetColumn;
-            if (wsr != null && wsr.Header != null && wsr.Header.Bold)
+            var column = dgv.Rows[e.RowIndex].Cells[e.ColumnIndex].Value as WorksheetColumn;
+            if (column != null && column.Header != null && column.Header.Bold)
                 e.CellStyle.Font = new Font(dgv.DefaultCellStyle.Font, FontStyle.Bold);
-            if (wsr != null && wsr.Header != null && wsr.Header.Italic)
+            if (column != null && column.Header != null && column.Header.Italic)
                 e.CellStyle.Font = new Font(dgv.DefaultCellStyle.Font, FontStyle.Italic);
-            if (wsr != null && wsr.Header != null && wsr.Header.Highlight)
+            if (column != null && column.Header != null && column.Header.Highlight)
                 e.CellStyle.BackColor = Color.FromArgb(250, 250, 250);
-            if (wsr != null && wsr.Row != null && wsr.Row.Bold)
+            if (column != null && column.Row != null && column.Row.Bold)
                 e.CellStyle.Font = new Font(dgv.DefaultCellStyle.Font, FontStyle.Bold);
-            if (wsr != null && wsr.Row != null && wsr.Row.Italic)
+            if (column != null && column.Row != null && column.Row.Italic)
                 e.CellStyle.Font = new Font(dgv.DefaultCellStyle.Font, FontStyle.Italic);
-            if (wsr != null && wsr.Row != null)
+            if (column != null && column.Row != null)
             {
-                if (wsr.Row.ForeColor.HasValue)
-                    e.CellStyle.ForeColor = wsr.Row.ForeColor.Value;
+                if (column.Row.ForeColor.HasValue)
+                    e.CellStyle.ForeColor = column.Row.ForeColor.Value;
             }
         }
 

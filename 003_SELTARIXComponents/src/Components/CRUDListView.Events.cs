@@ -277,12 +277,12 @@ namespace SELTARIX.Components.Components
 		{
 			// A fresh args object is handed to the handler, and only Success, HasMore and Errors
 			// are copied back to the caller's args afterwards.
-			var argss = new Args.UpdateVarArgs { Dialog = sender as IDialog, InplaceDialog = sender as IDialogInPlace, Success = args.Success, Index = args.Index, InputTable = sender is IDialogInPlace ? (sender as IDialogInPlace).InputTable : null } ;
-			this.OnUpdateVarInPlace(direction, ref data, argss);
+			var updateArgs = new Args.UpdateVarArgs { Dialog = sender as IDialog, InplaceDialog = sender as IDialogInPlace, Success = args.Success, Index = args.Index, InputTable = sender is IDialogInPlace ? (sender as IDialogInPlace).InputTable : null } ;
+			this.OnUpdateVarInPlace(direction, ref data, updateArgs);
 
-			args.Success = argss.Success;
-			args.HasMore = argss.HasMore;
-			args.Errors.AddRange(argss.Errors);
+			args.Success = updateArgs.Success;
+			args.HasMore = updateArgs.HasMore;
+			args.Errors.AddRange(updateArgs.Errors);
 		}
 
 		protected void resetSelection(int? index)

@@ -2045,11 +2045,11 @@ namespace SELTARIX.Components.Components
             Cursor.Current = Cursors.WaitCursor;
 
             var data = new List<object>();
-            var itemss = new List<ListViewItem>();
+            var listItems = new List<ListViewItem>();
             foreach (var item in SelectedItems)
             {
                 data.Add(getDataFromListItem(item, GetDataArgs.GetDataContext.Update));
-                itemss.Add(item);
+                listItems.Add(item);
             }
 
 
@@ -2123,7 +2123,7 @@ namespace SELTARIX.Components.Components
 
                         foreach (var o in newdata)
                         {
-                            ListViewItem li = itemss[i];
+                            ListViewItem li = listItems[i];
 
                             OnListItem(li, o, filter, args.Path, ListItemArgs.ListItemContext.List);
 

@@ -95,16 +95,16 @@ namespace SELTARIX.Components.Components {
 
 		private void updateHtml()
 		{
-			MarkupParser mnp = new MarkupParser();
-			var doc = mnp.Parse(this.Text);
+			MarkupParser parser = new MarkupParser();
+			var doc = parser.Parse(this.Text);
 			HtmlWriter hw = new HtmlWriter();
 			this.edHtml.Text = hw.ExecuteBody(doc);
 		}
 
 		private void updateText()
 		{
-			MarkupParser mnp = new MarkupParser();
-			var doc = mnp.Parse(this.Text);
+			MarkupParser parser = new MarkupParser();
+			var doc = parser.Parse(this.Text);
 			SELTARIX.Library.Markup.TextWriter hw = new SELTARIX.Library.Markup.TextWriter();
 			this.edText.Text = hw.Execute(doc);
 		}

@@ -74,9 +74,9 @@ namespace SELTARIX.Library.Classes
             var desc = Descendants(localName).SingleOrDefault();
             if (desc == null)
             {
-                var ces = AddElement(localName);
-                ces.ElementNotFound = true;
-                return ces;
+                var element = AddElement(localName);
+                element.ElementNotFound = true;
+                return element;
             }
             return desc;
         }
@@ -201,15 +201,15 @@ namespace SELTARIX.Library.Classes
         /// </summary>
         public CustomXElement AddElement(string localName)
         {
-            var ces = new CustomXElement(localName);
-            this.XElement.Add(ces.XElement);
-            return ces;
+            var element = new CustomXElement(localName);
+            this.XElement.Add(element.XElement);
+            return element;
         }
 
         public void AddElementWithValue(string localName, object value)
         {
-            var ces = AddElement(localName);
-            ces.SetValue(value);
+            var element = AddElement(localName);
+            element.SetValue(value);
         }
 
         /// <summary>

@@ -506,8 +506,8 @@ namespace SELTARIX.Library.Markup
                 // breaks. Each moved element is re-parented to that extra cell.
                 if (responsive)
                 {
-                    var twotr = new TableCol();
-                    twotr.HtmlAttributes = new j<string>("visible-xs");
+                    var smallScreenCol = new TableCol();
+                    smallScreenCol.HtmlAttributes = new j<string>("visible-xs");
 
                     foreach (var col in tr.Elements)
                     {
@@ -515,16 +515,16 @@ namespace SELTARIX.Library.Markup
 
                         foreach (var ee in col.Elements)
                         {
-                            if (twotr.Elements.Any())
+                            if (smallScreenCol.Elements.Any())
                             {
-                                twotr.Elements.AddLineBreak();
+                                smallScreenCol.Elements.AddLineBreak();
                             }
 
-                            twotr.Elements.Add(ee);
+                            smallScreenCol.Elements.Add(ee);
                         }
                     }
 
-                    tr.Elements.Add(twotr);
+                    tr.Elements.Add(smallScreenCol);
                 }
 
                 table.Elements.Add(tr);
@@ -613,15 +613,15 @@ namespace SELTARIX.Library.Markup
 
                 if (responsive)
                 {
-                    var twotr = new TableCol();
-                    twotr.HtmlAttributes = new j<string>("visible-xs");
+                    var smallScreenCol = new TableCol();
+                    smallScreenCol.HtmlAttributes = new j<string>("visible-xs");
 
                     foreach (var ee in tr.Elements)
                     {
                         ee.HtmlAttributes = new j<string>("hidden-xs");
                     }
 
-                    tr.Elements.Add(twotr);
+                    tr.Elements.Add(smallScreenCol);
                 }
             }
 
@@ -697,36 +697,36 @@ namespace SELTARIX.Library.Markup
                 // re-parents them.
                 if (responsive)
                 {
-                    var twotr = new TableCol();
-                    twotr.HtmlAttributes = new j<string>("visible-xs");
+                    var smallScreenCol = new TableCol();
+                    smallScreenCol.HtmlAttributes = new j<string>("visible-xs");
                     int i = 0;
 
                     foreach (var col in tr2.Elements)
                     {
                         col.HtmlAttributes = new j<string>("hidden-xs");
 
-                        if (twotr.Elements.Any())
+                        if (smallScreenCol.Elements.Any())
                         {
-                            twotr.Elements.AddLineBreak();
+                            smallScreenCol.Elements.AddLineBreak();
                         }
 
                         foreach (var ee in tr.Elements[i].Elements)
                         {
-                            twotr.Elements.Add(ee);
+                            smallScreenCol.Elements.Add(ee);
                         }
 
-                        twotr.Elements.AddText(": ");
+                        smallScreenCol.Elements.AddText(": ");
 
                         foreach (var ee in col.Elements)
                         {
-                            twotr.Elements.Add(ee);
+                            smallScreenCol.Elements.Add(ee);
                         }
 
                         i++;
                     }
-                    twotr.Elements.AddHorizontalLine();
+                    smallScreenCol.Elements.AddHorizontalLine();
 
-                    tr2.Elements.Add(twotr);
+                    tr2.Elements.Add(smallScreenCol);
                 }
             }
 
