@@ -29,7 +29,7 @@ namespace TELSALIA.Prideren.Plugin
                     @"Software\Microsoft\Internet Explorer\Main\FeatureControl\" + feature,
                     RegistryKeyPermissionCheck.ReadWriteSubTree))
             {
-                key.SetValue(appName, (UInt32)value, RegistryValueKind.DWord);
+                key.SetValue(appName, value, RegistryValueKind.DWord);
             }
         }
 

@@ -72,7 +72,7 @@ namespace SELTARIX.Components.Classes
             Action<T, Exception> readyFunc = args[1] as Action<T, Exception>;
             try
             {
-                T result = (T)doFunc.Invoke();
+                T result = doFunc.Invoke();
                 // If the control is gone once the work finishes, the result is dropped and the
                 // callback never runs.
                 if (hasBeenDisposed(targetControl) == true)

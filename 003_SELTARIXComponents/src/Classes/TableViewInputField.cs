@@ -44,7 +44,7 @@ namespace SELTARIX.Components.Classes
         /// Shares the column collection and dialogs with the source field. CreateOnPlus is always
         /// reset to true rather than copied.
         /// </summary>
-        public TableViewInputField(TableViewInputField other) : base((InputField) other)
+        public TableViewInputField(TableViewInputField other) : base(other)
         {
             Columns = other.Columns;
             Dialog = other.Dialog;

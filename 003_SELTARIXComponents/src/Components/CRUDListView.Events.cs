@@ -237,7 +237,7 @@ namespace SELTARIX.Components.Components
 					// out over the matching columns.
 					dialog.InputTable.RowBounds.AddRange(rects);
 					dialog.InputTable.ResumeInputs();
-					(dialog as Form).FitToInputTable(dialog.InputTable, true, true);
+					dialog.FitToInputTable(dialog.InputTable, true, true);
 				}
 
 				return dialog;

@@ -192,9 +192,7 @@ namespace SELTARIX.Components.Components
 
         private void contextUpdate_Click(object sender, EventArgs e)
         {
-            // The casts to IDialog pick the overloads that take a dialog, and null uses the
-            // default.
-            this.Edit((IDialog)null, false, true);
+            this.Edit(null, false, true);
         }
 
         private void contextCopy_Click(object sender, EventArgs e)
@@ -216,7 +214,7 @@ namespace SELTARIX.Components.Components
 
         private void contextView_Click(object sender, EventArgs e)
         {
-            this.View((IDialog)null);
+            this.View(null);
         }
 
         private void removeRecents_Click(object sender, EventArgs e)
@@ -426,7 +424,7 @@ namespace SELTARIX.Components.Components
             var selectedIndex = this.saveSelection();
             this.listView1.Items.Clear();
 
-            if (args.Worksheet != null && (bool)args.Aborted == false)
+            if (args.Worksheet != null && args.Aborted == false)
             {
                 var ws = args.Worksheet;
                 if (ws == null)
@@ -474,7 +472,7 @@ namespace SELTARIX.Components.Components
                 }
             }
 
-            if (args.Items != null && args.Worksheet == null && (bool)args.Aborted == false)
+            if (args.Items != null && args.Worksheet == null && args.Aborted == false)
             {
                 this.beginUpdate();
                 foreach (var item in args.ListViewItems)
@@ -496,7 +494,7 @@ namespace SELTARIX.Components.Components
 
             // The placeholder row is added only without checkboxes, so there is never a checkable
             // row that has no record.
-            if ((bool)args.Aborted == false && !this.checkBoxes)
+            if (args.Aborted == false && !this.checkBoxes)
             {
                 if (args.ListViewItems == null || args.ListViewItems.Count() == 0)
                 {
@@ -514,7 +512,7 @@ namespace SELTARIX.Components.Components
                 }
             }
 
-            if ((bool)args.Aborted == false)
+            if (args.Aborted == false)
             {
                 // The Tag keeps the loaded item collection. The export handlers read TotalCount
                 // from it as an IPaginatedList to enforce the 10000 record limit.

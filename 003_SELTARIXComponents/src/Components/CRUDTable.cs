@@ -2970,7 +2970,7 @@ namespace SELTARIX.Components.Components
 
             // Kept in a field, so the loop below tests the same signal that the toast's abort
             // sets.
-            abortSignal = ((Deferred)deferred).AbortSignal;
+            abortSignal = deferred.AbortSignal;
             var done = new List<T>();
 
 
@@ -2980,7 +2980,7 @@ namespace SELTARIX.Components.Components
             {
                 combinedProgress.BeginProgress("iterate");
             }
-            using (FormToast formToast = new FormToast(status ?? Texts._("Vorgang wird durchgeführt"), SELTARIX.Components.Classes.FontAwesome.fa.GetImage(glyph, 30, FontStyle.Regular, Color.FromArgb(231, 234, 236)), ((Deferred)deferred).AbortSignal))
+            using (FormToast formToast = new FormToast(status ?? Texts._("Vorgang wird durchgeführt"), SELTARIX.Components.Classes.FontAwesome.fa.GetImage(glyph, 30, FontStyle.Regular, Color.FromArgb(231, 234, 236)), deferred.AbortSignal))
             {
                 formToast.Execute(new Win32Window(form), delegate(FormToast.ToastWrapper m)
                 {
@@ -3033,7 +3033,7 @@ namespace SELTARIX.Components.Components
 
             Update(em);
             // Resolve gets the completed records and whether the run was aborted.
-            deferred.Resolve(done.ToArray(), ((Deferred)deferred).Aborted);
+            deferred.Resolve(done.ToArray(), deferred.Aborted);
         }
 
         /// <summary>
@@ -3144,7 +3144,7 @@ namespace SELTARIX.Components.Components
                 }
                 else
                 {
-                    button.DisplayStyle = (ToolStripItemDisplayStyle)ToolStripItemDisplayStyle.ImageAndText;
+                    button.DisplayStyle = ToolStripItemDisplayStyle.ImageAndText;
                 }
             }
 
@@ -5403,7 +5403,7 @@ namespace SELTARIX.Components.Components
                         foreach (ListViewItem.ListViewSubItem s in selectItem.SubItems)
                         {
 
-                            if ((s as ListViewItem.ListViewSubItem).Text.ToUpper().Contains(Convert.ToString(filterTextBox.Tag).ToUpper()))
+                            if (s.Text.ToUpper().Contains(Convert.ToString(filterTextBox.Tag).ToUpper()))
                             {
 
                                 selectItem.Selected = true;

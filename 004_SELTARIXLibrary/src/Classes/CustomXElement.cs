@@ -132,7 +132,7 @@ namespace SELTARIX.Library.Classes
             {
                 value = (T)Convert.ChangeType(str, typeof(T));
             }
-            return (T)value;
+            return value;
         }
 
         public string GetValue(bool required = false)
@@ -192,7 +192,7 @@ namespace SELTARIX.Library.Classes
             {
                 value = (T)Convert.ChangeType(str, typeof(T), culture);
             }
-            return (T)value;
+            return value;
         }
 
         /// <summary>

@@ -272,7 +272,7 @@ namespace SELTARIX.Library.Markup
                 var v = (element as Video);
 
                 sb.Append(string.Format("<video width=\"{0}\" height=\"{1}\" preload=\"metadata\"{2} controls {3}>",
-                (element as Video).Width, (element as Video).Height, v.PosterUrl != null ? "poster=\"" + v.PosterUrl + "\"" : "", getHtmlAttributes(htmlAttributes)));
+                v.Width, v.Height, v.PosterUrl != null ? "poster=\"" + v.PosterUrl + "\"" : "", getHtmlAttributes(htmlAttributes)));
             }
 
             if (element is Source)
