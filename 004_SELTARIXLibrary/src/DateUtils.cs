@@ -461,9 +461,7 @@ namespace SELTARIX.Library
 		public static DateTime FirstDayOfWeek(int year, int cw)
 		{
 			// 4 January always lies in week 1, so its Monday starts week 1.
-			DateTime dt = FirstDayOfWeek(new DateTime(year, 1, 4)).AddDays((cw - 1) * 7);
-
-			return dt;
+			return FirstDayOfWeek(new DateTime(year, 1, 4)).AddDays((cw - 1) * 7);
 		}
 
 		/// <summary>

@@ -170,8 +170,7 @@ namespace SELTARIX.Library
             code = code.Replace(Environment.NewLine, "\n").Replace("\n", Environment.NewLine).Replace("–", "-").Replace(" / ", "/"); // fix for windows
             var parseContext = new ParseContext(pos);
 
-            bool retValue = parseBlock(parseContext, code, ref pos, TokenType.EndOfString);
-            return retValue;
+            return parseBlock(parseContext, code, ref pos, TokenType.EndOfString);
         }
 
         public override string ToString()

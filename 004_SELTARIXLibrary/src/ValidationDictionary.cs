@@ -18,8 +18,7 @@ namespace SELTARIX.Library
 
         public void Add(string key, string error)
         {
-            var result = new ValidationItem(key, error);
-            Items.Add(result);
+            Items.Add(new ValidationItem(key, error));
         }
 
         public ValidationItem Get(int i)

@@ -103,9 +103,7 @@ namespace TELSALIA.Clone.Classes
 				}
             }
 
-			var retVal = propertyInfoCache[key];
-
-			return retVal;
+			return propertyInfoCache[key];
 
 		}
 
@@ -154,8 +152,7 @@ namespace TELSALIA.Clone.Classes
             }
 
 			//----------------------------------------------
-			var retVal = propertyInfoCache[key];
-			return retVal;
+			return propertyInfoCache[key];
 		}
 
 		protected object getValue(PropertyInfo fi, object instance)

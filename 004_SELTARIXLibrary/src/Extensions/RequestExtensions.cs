@@ -47,8 +47,7 @@ namespace SELTARIX.Library.Extensions
                 l.Add("\"" + client.BuildUri(request)?.ToString() + "\"");
             }
             catch { }
-            var s = Strings.ListStringCombine(l, (a) => a, " ");
-            return s;
+            return Strings.ListStringCombine(l, (a) => a, " ");
         }
     }
 }
