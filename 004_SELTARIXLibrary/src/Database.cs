@@ -17,10 +17,10 @@ namespace SELTARIX.Library
         {
             switch (languageID)
             {
-                // Only 1 maps to the German suffix. Every other ID falls back to English.
-                case 1:
+                // Only German maps to the German suffix. Every other ID falls back to English.
+                case Constants.LanguageGerman:
                     return "DE";
-                case 2:
+                case Constants.LanguageEnglisch:
                     return "EN";
                 default:
                     return "EN";

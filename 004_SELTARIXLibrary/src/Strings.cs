@@ -304,8 +304,8 @@ namespace SELTARIX.Library
         public static string checkTranslation(string s1, long languageID, Types.TranslationTextSectionType type = Types.TranslationTextSectionType.none)
         {
             string ret = s1;
-            // Month names are lowercased for every language ID except 1 and 2.
-            if (languageID != 1 && languageID != 2 &&
+            // Month names are lowercased for every language except German and English.
+            if (languageID != Constants.LanguageGerman && languageID != Constants.LanguageEnglisch &&
                  type == Types.TranslationTextSectionType.month)
             {
                 ret = MakeFirstCharLower(s1);
@@ -333,7 +333,7 @@ namespace SELTARIX.Library
                             sb.Append(s1 + divider + MakeFirstCharLower(s2));
                             break;
                         case Types.TranslationTextSectionType.none:
-							if (languageID == 1)
+							if (languageID == Constants.LanguageGerman)
 								sb.Append(s1 + divider + s2);
 							else
 								sb.Append(s1 + divider + MakeFirstCharLower(s2));
@@ -973,10 +973,10 @@ namespace SELTARIX.Library
             // The to value shows its date only when it falls on a later day, only its time when it
             // is later on the same day, and is omitted otherwise. When to is set, from must be set
             // too, or from.Value throws.
-            return Strings.Range(from.HasValue ? from.Value.ToString("dd.MM.yyyy HH:mm") : null,
+            return Strings.Range(from.HasValue ? from.Value.ToString(Constants.DateTimeShort) : null,
                 to.HasValue ? (to.Value.Date > from.Value.Date ?
-                    to.Value.ToString("dd.MM.yyyy HH:mm") : (to.Value > from.Value ?
-                        to.Value.ToString("HH:mm") : null)) : null, null, false);
+                    to.Value.ToString(Constants.DateTimeShort) : (to.Value > from.Value ?
+                        to.Value.ToString(Constants.TimeShort) : null)) : null, null, false);
         }
 
         public static string TimeSpanRange(TimeSpan? from, TimeSpan? to)
