@@ -15,7 +15,7 @@ using TextBox = SELTARIX.Components.Components.TextBox;
 
 namespace Prideren.Tests.Components
 {
-    public class ControlSlipTests
+    public class ControlTests
     {
         // Counts the mouse wheel messages that the forwarder hands to its control's window.
         class WheelForwarder : MessageForwarder

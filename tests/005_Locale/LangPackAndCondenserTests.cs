@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Prideren.Tests.Locale
 {
-    public class LocaleSlipTests
+    public class LangPackAndCondenserTests
     {
         static string write(string name, string text)
         {

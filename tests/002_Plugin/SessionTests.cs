@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Prideren.Tests.Plugin
 {
-    public class SessionSlipTests
+    public class SessionTests
     {
         [Fact]
         public void UOW_session_reaches_the_repositories()

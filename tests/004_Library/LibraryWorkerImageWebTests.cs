@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Prideren.Tests.Library
 {
-    public class LibrarySlipTests2
+    public class LibraryWorkerImageWebTests
     {
         [Fact]
         public void L8_L14_L15_Workers_and_progress()
@@ -26,10 +26,10 @@ namespace Prideren.Tests.Library
 
             var center = new MessagingCenter();
             var got = new List<string>();
-            center.Delegate<LibrarySlipTests2>("saved", "Eva");
-            center.Subscribe<LibrarySlipTests2, string>("saved", s => got.Add("1:" + s));
-            center.Subscribe<LibrarySlipTests2, string>("saved", s => got.Add("2:" + s));
-            center.Delegate<LibrarySlipTests2>("saved", "Udo");
+            center.Delegate<LibraryWorkerImageWebTests>("saved", "Eva");
+            center.Subscribe<LibraryWorkerImageWebTests, string>("saved", s => got.Add("1:" + s));
+            center.Subscribe<LibraryWorkerImageWebTests, string>("saved", s => got.Add("2:" + s));
+            center.Delegate<LibraryWorkerImageWebTests>("saved", "Udo");
             Assert.Equal(new[] { "1:Eva", "2:Eva", "1:Udo", "2:Udo" }, got);
 
             // the last of 3 pages takes the remainder: items 66 to 99

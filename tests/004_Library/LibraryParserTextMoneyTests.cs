@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Prideren.Tests.Library
 {
-    public class LibrarySlipTests1
+    public class LibraryParserTextMoneyTests
     {
         public enum State { Open, Closed }
 

@@ -24,7 +24,7 @@ namespace Prideren.Tests.Cloning
         public int CompareTo(object other) => CartLineID.CompareTo(((CartLine)other).CartLineID);
     }
 
-    public class CompareSlipTests
+    public class CompareTests
     {
         [Fact]
         public void Clone_compare()

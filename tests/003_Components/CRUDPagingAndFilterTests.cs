@@ -16,7 +16,7 @@ using static Prideren.Tests.Components.CRUDTableTests;
 
 namespace Prideren.Tests.Components
 {
-    public class CRUDSlipTests
+    public class CRUDPagingAndFilterTests
     {
         static Exception failure;
 
@@ -81,7 +81,7 @@ namespace Prideren.Tests.Components
             var calls = new List<string>();
             var errors = new List<string>();
             ExceptionHandler.HandleErrorHandler = (s, e, fatal) => errors.Add(s);
-            var file = Path.Combine(Path.GetTempPath(), "crudslip-" + Guid.NewGuid() + ".csv");
+            var file = Path.Combine(Path.GetTempPath(), "crud-export-" + Guid.NewGuid() + ".csv");
 
             using (var form = new Form { Size = new Size(900, 700), StartPosition = FormStartPosition.Manual, Location = new Point(0, 0) })
             {
@@ -149,7 +149,7 @@ namespace Prideren.Tests.Components
             var people = Enumerable.Range(1, 1200).Select(i => new Person { Name = "P" + i }).ToList();
             var errors = new List<string>();
             ExceptionHandler.HandleErrorHandler = (s, e, fatal) => errors.Add(s);
-            var file = Path.Combine(Path.GetTempPath(), "crudslip-" + Guid.NewGuid() + ".csv");
+            var file = Path.Combine(Path.GetTempPath(), "crud-export-" + Guid.NewGuid() + ".csv");
 
             using (var form = new Form { Size = new Size(600, 400), StartPosition = FormStartPosition.Manual, Location = new Point(0, 0) })
             {
