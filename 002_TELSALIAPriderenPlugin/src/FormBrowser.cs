@@ -185,12 +185,16 @@ namespace TELSALIA.Prideren.Plugin {
 					}
 					return true;
 				} else if (null != this.form.OpenNewWindow) {
-					if (this.form.OpenNewWindow.Keys.Any(m => request.Url.ToString().ToLower().Contains(m.ToLower())) && this.form.url != request.Url.ToString() || this.form.OpenNewWindow.ContainsKey("*")) {
+					if ((this.form.OpenNewWindow.Keys.Any(m => request.Url.ToString().ToLower().Contains(m.ToLower())) || this.form.OpenNewWindow.ContainsKey("*")) && this.form.url != request.Url.ToString()) {
 						var key = this.form.OpenNewWindow.Keys.SingleOrDefault(m => request.Url.ToString().ToLower().Contains(m.ToLower())) ?? "*";
-						var child = new PluginController(this.controller);
-						FormBrowser childForm = new FormBrowser(this.form, child);
-						child.Browser = childForm;
-						childForm.Execute(request.Url.ToString(), this.form.OpenNewWindow[key]);
+						var url = request.Url.ToString();
+						// The engine calls this handler off the UI thread: the new window is opened on the form's thread.
+						this.form.BeginInvoke(new Action(() => {
+							var child = new PluginController(this.controller);
+							FormBrowser childForm = new FormBrowser(this.form, child);
+							child.Browser = childForm;
+							childForm.Execute(url, this.form.OpenNewWindow[key]);
+						}));
 						return true;
 					}
 				}

@@ -90,6 +90,14 @@ namespace Prideren.Tests.Cloning
         public long ShapeID { get; set; }
         [ValueConverter(typeof(MyTypeToDiscriminatorConverter))] public string Kind { get; set; } = "?";
     }
+    public class BlankToNullConverter : IValueConverter
+    {
+        public object Convert(object value, Type toType, ConvertArgs args) => "".Equals(value) ? new NullValue() : null;
+    }
+    public class NoteDto
+    {
+        [ValueConverter(typeof(BlankToNullConverter))] public string Name { get; set; }
+    }
     public class ShapeDto
     {
         public long ShapeID { get; set; }
@@ -226,6 +234,12 @@ namespace Prideren.Tests.Cloning
             Assert.Same(entity, new CopyHelper(entity, dto).ToSource());
             Assert.Equal(new object[] { 9L, "new", null }, new object[] { entity.CustomerID, entity.Name, entity.Country });
             Assert.Equal(new[] { "1:A:False", "2:b:True", "3:c:False" }, entity.Items.Select(m => m.ItemID + ":" + m.Text + ":" + m.Deleted));
+            // a converter's explicit null is written as null; a null source list is made anew
+            new CopyHelper(entity, new NoteDto { Name = "" }).ToSource();
+            Assert.Null(entity.Name);
+            var bare = new Customer { Items = null };
+            new CopyHelper(bare, new CustomerDto { Items = { new ItemDto { ItemID = 3, Text = "c" } } }).ToSource();
+            Assert.Equal("3:c", bare.Items.Select(m => m.ItemID + ":" + m.Text).Single());
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -40,9 +41,13 @@ namespace Prideren.Tests.Plugin
             var controller = new PluginController(StartupParameters.FromParameters(new[] { "vendor=ACME" }), new Settings());
             string title = null;
             bool navigation = false, closeButton = false, addressBar = false;
+            int windows = 0;
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
             {
+                var forms = Application.OpenForms.OfType<FormBrowser>().ToList();
+                windows = Math.Max(windows, forms.Count);
+                if (forms.Count > 1) { timer.Stop(); forms.ForEach(f => f.Close()); return; }
                 var form = controller.Browser;
                 if (form == null || form.Text != "Titel") return;
                 timer.Stop();
@@ -59,6 +64,10 @@ namespace Prideren.Tests.Plugin
             try
             {
                 Assert.True(FormBrowser.Navigate(controller, null, host + "plugin/page", "Lade...", null));
+                // a wildcard new-window map opens no window for the form's own start page
+                timer.Start();
+                Assert.True(FormBrowser.Navigate(controller, null, host + "plugin/page", "Lade...", new Dictionary<string, string> { { "*", "Lade..." } }));
+                Assert.Equal(1, windows);
             }
             finally
             {

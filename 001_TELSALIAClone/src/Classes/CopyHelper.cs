@@ -418,7 +418,7 @@ namespace TELSALIA.Clone.Classes
                 if (newValue != null)
                 {
                     copied(fromFi, toFi, fromValue, toValue);
-                    setValue(fromFi, from, newValue);
+                    setValue(fromFi, from, newValue is NullValue ? null : newValue);
                 }
                 else if (toValue is string)
                 {
@@ -429,6 +429,14 @@ namespace TELSALIA.Clone.Classes
                 {
                     var toItems = new List<object>();
                     var fromItems = new List<object>();
+
+                    // A null source list gets a fresh instance of the property type, as a null
+                    // source object does below.
+                    if (fromValue == null)
+                    {
+                        fromValue = Activator.CreateInstance(fromFi.PropertyType);
+                        setValue(fromFi, from, fromValue);
+                    }
 
                     foreach (var v in toValue as IEnumerable)
                     {
