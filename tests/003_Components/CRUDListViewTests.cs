@@ -71,6 +71,11 @@ namespace Prideren.Tests.Components
                 form.Controls.Add(list);
                 form.Show();
 
+                // Repopulate without populate params yet still runs the caller's callback.
+                var repopulated = false;
+                list.Repopulate(() => repopulated = true);
+                Assert.True(waitFor(() => repopulated));
+
                 // Lists and pages in a worker thread.
                 list.Populate();
                 Assert.True(waitFor(() => shown(list).SequenceEqual(names("P", 1, 10))));

@@ -227,6 +227,21 @@ namespace Prideren.Tests.Components
                 Assert.Equal(new[] { "undo A", "delete" }, calls);
                 Assert.Equal(new[] { "Fehler beim Löschen: gesperrt" }, errors);
                 Assert.Equal(new[] { "A", "B" }, names(table));
+
+                // A refresh that ends after a populate has started leaves the populate's worker.
+                var gates = new[] { new System.Threading.ManualResetEvent(false), new System.Threading.ManualResetEvent(false) };
+                var waits = 0;
+                table.PopulateList += (s, a) => gates[Math.Min(System.Threading.Interlocked.Increment(ref waits), 2) - 1].WaitOne();
+                Assert.True(table.SilentRepopulate());
+                for (var end = DateTime.Now.AddSeconds(5); waits < 1 && DateTime.Now < end;) Application.DoEvents();
+                table.Populate(0, null, true);
+                for (var end = DateTime.Now.AddSeconds(5); waits < 2 && DateTime.Now < end;) Application.DoEvents();
+                gates[0].Set();
+                System.Threading.Thread.Sleep(500);
+                var again = table.SilentRepopulate();
+                gates[1].Set();
+                for (var end = DateTime.Now.AddSeconds(1); DateTime.Now < end;) Application.DoEvents();
+                Assert.False(again);
             }
             ExceptionHandler.HandleErrorHandler = null;
         }

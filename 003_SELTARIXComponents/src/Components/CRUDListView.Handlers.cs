@@ -294,7 +294,7 @@ namespace SELTARIX.Components.Components
 		public void Repopulate(Action finished = null)
 		{
 			if (breadcrumbNavigation1.Current.Tag == null)
-				Populate(0, null, true, true);
+				Populate(0, null, true, true, finished);
 			else
 				Populate(breadcrumbNavigation1.Current.Tag as PopulateParams, true, finished);
 		}

@@ -150,9 +150,10 @@ namespace SELTARIX.Components.Components
         #region Populate
 
         /// <summary>
-        /// Lists a page of the current path with the current filter and advanced search.
+        /// Lists a page of the current path with the current filter and advanced search; finished
+        /// runs once the list shows it.
         /// </summary>
-        public void Populate(int pageIndex = 0, string search = null, bool inThread = true, bool refresh = false)
+        public void Populate(int pageIndex = 0, string search = null, bool inThread = true, bool refresh = false, Action finished = null)
         {
             checkParentForm();
             asyncQueued.Clear();
@@ -176,7 +177,7 @@ namespace SELTARIX.Components.Components
                 CheckBoxes = cbCheckBoxes.SelectedItem as ListCheckboxes
             };
 
-            Populate(param, refresh);
+            Populate(param, refresh, finished);
         }
 
         /// <summary>

@@ -552,9 +552,11 @@ namespace SELTARIX.Components.Components {
             }
 
             // Clearing the worker reference lets SilentRepopulate start the next refresh; it runs
-            // after the try block so it happens even when populating throws.
+            // after the try block so it happens even when populating throws. A populate started
+            // meanwhile keeps its own worker.
             lock (currentPopulateWorkerLock) {
-                currentPopulateWorker = null;
+                if (currentPopulateWorker == data)
+                    currentPopulateWorker = null;
             }
         }
 

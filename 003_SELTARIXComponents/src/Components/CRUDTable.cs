@@ -1190,10 +1190,12 @@ namespace SELTARIX.Components.Components
                     }
                 }
 
-                // Clearing the worker lets SilentRepopulate start the next refresh.
+                // Clearing the worker lets SilentRepopulate start the next refresh; a populate
+                // started meanwhile keeps its own worker.
                 lock (currentPopulateWorkerLock)
                 {
-                    currentPopulateWorker = null;
+                    if (currentPopulateWorker == pw)
+                        currentPopulateWorker = null;
                 }
 
             }
