@@ -207,6 +207,8 @@ namespace SELTARIX.Locale
 
 		public bool SaveToXml(XmlElement xmlElement, XmlDocument document)
 		{
+			// Texts not yet loaded from the file are loaded first, so they are not lost.
+			checkDictionary();
 			xmlElement.SetAttribute("application", application);
 			xmlElement.SetAttribute("version", version);
 			xmlElement.SetAttribute("comment", comment);
@@ -256,6 +258,7 @@ namespace SELTARIX.Locale
 
 		public bool SaveToFile(string fileName)
 		{
+			checkDictionary();
 			// Sorting changes the order of texts in memory, not only in the saved file.
 			SortByOriginal();
 			XmlDocument document = new XmlDocument();
@@ -433,6 +436,7 @@ namespace SELTARIX.Locale
 			set
 			{
 				texts = value;
+				loaded = true;
 
 				Invalidate();
 			}

@@ -544,13 +544,23 @@ namespace SELTARIX.Locale
 
 						break;
 					// A "--" inside the string skips the rest of that line and any following line
-					// breaks, so that text never reaches the result.
+					// breaks, so that text never reaches the result; a closing quote on that line
+					// still ends the string, while a doubled or escaped quote is skipped with the text.
 					case TokenType.Minus:
 					{
 						if (peekNextToken(code, pos).type == TokenType.Minus)
 						{
-							jumpEndOfLine(code, ref pos);
 							token = getNextToken(code, ref pos);
+							while (token.type != TokenType.EndOfLine && token.type != TokenType.EndOfString)
+							{
+								if (token.type == TokenType.QuotationMarks)
+								{
+									if (escaping || peekNextToken(code, pos).type != TokenType.QuotationMarks) break;
+									getNextToken(code, ref pos);
+								}
+								else if (escaping && token.type == TokenType.Backslash) getNextToken(code, ref pos, true);
+								token = getNextToken(code, ref pos);
+							}
 
 							while (token.type == TokenType.EndOfLine)
 							{

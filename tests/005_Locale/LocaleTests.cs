@@ -101,6 +101,9 @@ namespace Prideren.Tests.Locale
             Assert.Equal("Schließen", loaded.FindOriginalWithoutId_CaseInsensitive("CLOSE").Translation);
             Assert.Equal("A.b.Text", loaded.FindOriginal_CaseInsensitive("open").Id);
             Assert.Null(packs.FindCulture("en-US"));
+            // saving a pack whose texts were never read keeps them in the file
+            Assert.True(new LangPack(Path.Combine(folder, "de.xml")).Save());
+            Assert.Equal(3, new LangPack(Path.Combine(folder, "de.xml"), false).Texts.Count);
         }
 
         [Fact]
@@ -183,6 +186,9 @@ namespace Prideren.Tests.Locale
         {
             var f = write(dir(), "Sql.cs", "var sql = @\"SELECT a,\r\n      b   FROM t -- all\r\n    WHERE x = \"\"y\"\"\";\r\nvar mail = \"user@\"; var c = '\"'; var z = @\"k  \r\n l\";\r\n");
             Assert.Equal("var sql = @\"SELECT a, b FROM t WHERE x = \"\"y\"\"\";\r\nvar mail = \"user@\"; var c = '\"'; var z = @\"k l\";\r\n", new SourceFileCondenser(f).Execute());
+            // a "--" comment ends at the closing quote on its own line
+            f = write(dir(), "Dash.cs", "var at = \"@\"; var q = @\"a -- b \"\"c\"\"\"; x();\r\n");
+            Assert.Equal("var at = \"@\"; var q = @\"a\"; x();\r\n", new SourceFileCondenser(f).Execute());
         }
 
         [Fact]
