@@ -687,8 +687,8 @@ namespace SELTARIX.Library
             {
                 get
                 {
-                    // Nodes is null when no arguments were given.
-                    return pars;
+                    // Nodes is empty when no arguments were given.
+                    return pars ?? new EvalNode[0];
                 }
             }
         }
@@ -1027,7 +1027,10 @@ namespace SELTARIX.Library
                 // parseBlock usually returns an operator node, which is an OperandNode. A bare
                 // literal is also an OperandNode, so the cast keeps the node in both of these
                 // cases.
-                operand = new ConsoleExpressionParser.OperandBlockNode(parseBlock(parseContext, code, ref pos, TokenType.ClosingBracket) as OperandNode);
+                ConsoleExpressionParser.EvalNode block = parseBlock(parseContext, code, ref pos, TokenType.ClosingBracket);
+                if (block == null)
+                    return null;
+                operand = new ConsoleExpressionParser.OperandBlockNode(block as OperandNode);
             }
             // "\""
             else if (peekNextNonSpacesToken(code, pos).type == TokenType.QuotationMarks)

@@ -971,9 +971,11 @@ namespace SELTARIX.Library
 			var daysOffset = DayOfWeek.Monday - firstDayOfTheYear.DayOfWeek;
 			var firstMonday = firstDayOfTheYear.AddDays(daysOffset);
 
-			// If that Monday falls in the previous year's last ISO week, firstWeek is 52 or 53,
-			// and the offset below still lands on the right Monday.
-			var firstWeek = cal.GetWeekOfYear(firstMonday, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
+			// The Thursday of a week decides its year. If that Monday's week is the previous
+			// year's last one (52 or 53), it counts as week 0, so week 1 starts 7 days later.
+			var firstWeek = cal.GetWeekOfYear(firstMonday.AddDays(3), CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
+			if (firstWeek > 1)
+				firstWeek = 0;
 			return firstMonday.AddDays((weekNum - firstWeek)*7);
 		}
 

@@ -925,9 +925,9 @@ namespace SELTARIX.Library {
                 return sb.ToString();
             }
             /// <summary>
-            /// This can be null, and AllNodes then throws on Where.
+            /// Empty when no arguments were given.
             /// </summary>
-            public override EvalNode[] Nodes { get { return pars; } }
+            public override EvalNode[] Nodes { get { return pars ?? new EvalNode[0] { }; } }
         }
 
         //
@@ -1077,7 +1077,9 @@ namespace SELTARIX.Library {
                 getNextNonSpacesToken(code, ref pos);
                 // The block is cast to OperandNode, and operators derive from it, so bracketed
                 // conditions survive the cast. A bare field inside brackets becomes null here.
-                operand = new OperandBlockNode(parseBlock(parseContext, code, ref pos, TokenType.ClosingBracket) as OperandNode);
+                EvalNode block = parseBlock(parseContext, code, ref pos, TokenType.ClosingBracket);
+                if (block == null) return null;
+                operand = new OperandBlockNode(block as OperandNode);
             }
             else if (peekNextNonSpacesToken(code, pos).type == TokenType.QuotationMarks) {
                 getNextNonSpacesToken(code, ref pos);

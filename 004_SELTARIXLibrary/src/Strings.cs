@@ -478,6 +478,8 @@ namespace SELTARIX.Library
                         break;
                 }
             }
+            // Flushes a final word that is not followed by a separator.
+            if (!string.IsNullOrEmpty(cur)) ret.Add(cur);
             return ret.ToArray();
         }
 

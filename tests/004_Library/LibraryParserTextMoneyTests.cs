@@ -28,6 +28,7 @@ namespace Prideren.Tests.Library
             Assert.Equal(5, new ConsoleExpressionParser().Parse("add 2 3").Invoke(item));
             var call = new ConsoleExpressionParser.MethodOperandNode(null, "Add", new ConsoleExpressionParser.LiteralOperandNode(2), new ConsoleExpressionParser.LiteralOperandNode(3));
             Assert.Equal(5L, call.Execute(new ConsoleExpressionParser.EvalArgs(item)));
+            Assert.Single(new ConsoleExpressionParser.MethodOperandNode(null, "Add").AllNodes);
             Assert.Contains("nothing", Assert.Throws<Exception>(() => new ConsoleExpressionParser().Parse("nothing").Usage(item)).Message);
 
             // a pattern taken from the model: each model with its own
@@ -74,6 +75,8 @@ namespace Prideren.Tests.Library
             Assert.Equal("Buß- und Bettag(2)", DateUtils.GetHoliday("de", new DateTime(2030, 11, 20)));
             Assert.Equal(new DateTime(2024, 3, 4), DateUtils.CreateByCalendarweek(2024, 10));
             Assert.Equal(new DateTime(2024, 3, 4), DateUtils.FirstDayOfWeek(2024, 10));
+            Assert.Equal(new DateTime(2021, 1, 4), DateUtils.GetFirstWeekDay(2021, 1));
+            Assert.Equal(new DateTime(2019, 12, 30), DateUtils.GetFirstWeekDay(2020, 1));
             Assert.Equal(new DateTime(2024, 5, 3, 0, 0, 0), DateUtils.DateSpan.FromInterval(DateUtils.Interval.Daily2Times, new DateTime(2024, 5, 3, 11, 59, 59, 500)).FromDate);
         }
 

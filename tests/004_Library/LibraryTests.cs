@@ -35,6 +35,8 @@ namespace Prideren.Tests.Library
             Assert.Equal("HALLO EVA", command.Invoke(shell));
             Assert.Equal("Hallo Eva", new ConsoleExpressionParser().Parse("greet \"Eva\"").Invoke(shell));
             Assert.StartsWith("greet <name>", command.Usage(shell).UsageInfo);
+            // a bracketed argument with a syntax error is a parse error
+            Assert.Throws<Exception>(() => new ConsoleExpressionParser().Parse("greet (a = b)"));
         }
 
         [Fact]
@@ -58,6 +60,9 @@ namespace Prideren.Tests.Library
             Assert.Equal(true, expression.Evaluate(new Person { Name = "Eva", Age = 31 }));
             Assert.Equal(false, expression.Evaluate(new Person { Name = "Udo", Age = 31 }));
             Assert.True(expression.HasProperty("Age"));
+            // a call without arguments; a bracket with a syntax error
+            Assert.False(new StringExpressionParser().Parse("Count() > 1").HasProperty("Age"));
+            Assert.Throws<Exception>(() => new StringExpressionParser().Parse("Age > 3 && (Age = 3)"));
         }
 
         [Fact]
@@ -137,6 +142,7 @@ namespace Prideren.Tests.Library
         {
             Assert.Equal("a, b", Strings.strCombine("a", "b", ", "));
             Assert.Equal("a,b", Strings.strListCombine(new[] { "a", null, "b" }, ","));
+            Assert.Equal(new[] { "Hallo ", "Welt" }, Strings.SplitWordsForDraw("Hallo Welt"));
             Assert.Equal("x;y", new[] { "x", "y" }.ListStringCombine(m => m, ";"));
             Assert.Equal("abc", "  abc ".cutRandStr());
             Assert.Equal(1.5, ConvertEx.ToDoubleFromDeDE("1,5"));
