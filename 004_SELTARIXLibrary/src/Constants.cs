@@ -723,7 +723,7 @@ namespace SELTARIX.Library {
                 case LanguageDutch:
                     return CountryNetherlands;
                 case LanguageRussian:
-                    return CountryBelarus;
+                    return CountryRussianFederation;
                 case LanguageSwissFrench:
                     return CountrySwitzerland;
                 case LanguagePolish:

@@ -331,10 +331,8 @@ namespace SELTARIX.Library
                 index = pagecount * pageIndex.Value;
                 actualMaxCount = Math.Min(count, index + pagecount);
             }
-            // td is computed with the old threadCount and then recomputed while it is below 1. It
-            // is also recomputed when the first value was 0, even if maxThreadCount would give
-            // more.
-            int td = (actualMaxCount - index) / threadCount;
+            // td is the share per thread at maxThreadCount and is recomputed while it is below 1.
+            int td = (actualMaxCount - index) / maxThreadCount;
             threadCount = maxThreadCount;
             // Reduces the thread count until each thread has at least one item: 5 items and
             // maxThreadCount 8 give 5 threads.

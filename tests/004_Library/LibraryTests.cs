@@ -172,6 +172,7 @@ namespace Prideren.Tests.Library
         {
             var countries = new CountriesList();
             Assert.Equal("Deutschland", countries.Single(m => m.ISO == "DE").Name);
+            Assert.Equal(Constants.CountryRussianFederation, Constants.GetCountryID(Constants.LanguageRussian));
         }
 
         [Fact]
@@ -236,6 +237,9 @@ namespace Prideren.Tests.Library
             Assert.True(worker.Execute(info => { for (int i = info.StartIndex; i < info.EndIndex; i++) { System.Threading.Interlocked.Add(ref sum, i); info.StepDone(i); } return true; },
                 () => null, log => true, 10));
             Assert.Equal(45, sum);
+            int calls = 0;
+            Assert.True(new MultiThreadedWorker().ExecuteAuto(64, info => { System.Threading.Interlocked.Increment(ref calls); return true; }, () => null, log => true, 20));
+            Assert.Equal(20, calls);
             int forks = 0;
             Assert.True(new ForkWorker().Execute(TimeSpan.FromSeconds(5), () => null, f => { System.Threading.Interlocked.Increment(ref forks); return true; }, f => { System.Threading.Interlocked.Increment(ref forks); return true; }));
             Assert.Equal(2, forks);
