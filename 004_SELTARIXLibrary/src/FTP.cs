@@ -81,7 +81,7 @@ namespace SELTARIX.Library
             try
             {
                 FtpWebRequest request = getRequest(destFile);
-                FileStream fs = new FileStream(sourceFile, FileMode.Open);
+                FileStream fs = new FileStream(sourceFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 // The whole file is read into memory at once; Convert.ToInt32 throws
                 // OverflowException for files of 2 GB or more, which the catch turns into a false
                 // result.
@@ -122,8 +122,8 @@ namespace SELTARIX.Library
                 // A size query is used as a cheap existence probe; any WebException, including
                 // login or network failures, reads as "does not exist".
                 FtpWebRequest request = getRequest(filename, WebRequestMethods.Ftp.GetFileSize);
-                FtpWebResponse response = (FtpWebResponse)request.GetResponse();
-                return true;
+                using (FtpWebResponse response = (FtpWebResponse)request.GetResponse())
+                    return true;
             }
             catch (WebException)
             {
@@ -139,7 +139,8 @@ namespace SELTARIX.Library
             try
             {
                 FtpWebRequest request = getRequest(filename, WebRequestMethods.Ftp.GetFileSize);
-                return request.GetResponse().ContentLength;
+                using (var response = request.GetResponse())
+                    return response.ContentLength;
             }
             catch (WebException)
             {

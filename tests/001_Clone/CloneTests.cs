@@ -220,6 +220,8 @@ namespace Prideren.Tests.Cloning
             // a property list copies the named ones and the keys
             var part = (CustomerDto)new CopyHelper(src, new CustomerDto(), new Settings()).FromSource(new[] { "Name" });
             Assert.Equal(new object[] { 9L, "Eva", null, 0 }, new object[] { part.CustomerID, part.Name, part.Country, part.Items.Count });
+            var nested = (CustomerDto)new CopyHelper(src, new CustomerDto(), new Settings()).FromSource(new[] { "Items*" });
+            Assert.Equal("1:a", nested.Items.Select(m => m.ItemID + ":" + m.Text).Single());
         }
 
         [Fact]

@@ -125,6 +125,7 @@ namespace Prideren.Tests.Library
             var properties = new PropertyList<Item>();
             properties.Add(m => m.Qty, 5);
             Assert.Equal(5, properties.GetValueOrDefault(m => m.Qty, 0));
+            Assert.Equal(5, new PropertyList<Item>(properties).GetValueOrDefault(m => m.Qty, 0));
         }
     }
 }

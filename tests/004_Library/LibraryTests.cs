@@ -105,6 +105,8 @@ namespace Prideren.Tests.Library
             string builtHtml = new HtmlWriter().Execute(built);
             Assert.Contains("Preise", builtHtml);
             Assert.Contains("text-align:left", builtHtml);
+            Assert.True(built.Elements.AddHeadlineAndTable(1, "Mobil", new object[,] { { "Stück", 3 }, { "Rest", null } }, mobile: true));
+            Assert.Contains("<br />3<br />", new HtmlWriter().Execute(built));
         }
 
         [Fact]

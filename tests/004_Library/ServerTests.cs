@@ -63,7 +63,8 @@ namespace Prideren.Tests.Library
                 var ftp = new FTP(Host + ":" + port, "ftpuser", "geheim", true);
                 File.WriteAllText(Path.Combine(local, "a.txt"), "Hallo FTP");
                 string error = null;
-                Assert.True(ftp.UploadFile(Path.Combine(local, "a.txt"), "a.txt", ref error), error);
+                using (File.OpenRead(Path.Combine(local, "a.txt")))
+                    Assert.True(ftp.UploadFile(Path.Combine(local, "a.txt"), "a.txt", ref error), error);
                 Assert.True(ftp.FileExists("a.txt", ref error));
                 Assert.False(ftp.FileExists("b.txt", ref error));
                 Assert.Equal(9, ftp.FileSize("a.txt"));

@@ -261,8 +261,9 @@ namespace TELSALIA.Clone.Classes
                                             cp.NotAllowedTypes = this.NotAllowedTypes;
                                             // Paths are narrowed for the nested copy: with
                                             // properties {"Items.Name"} and property Items, the
-                                            // child receives {"Name"}.
-                                            newItem = cp.FromSource(properties == null ? null : properties.Where(m => m.StartsWith(toFi.Name + ".")).ToList().ConvertAll(m => m.Replace(toFi.Name + ".", null)).ToArray());
+                                            // child receives {"Name"}; with {"Items*"} it
+                                            // receives null and copies all.
+                                            newItem = cp.FromSource(properties == null || properties.Contains(toFi.Name + "*") ? null : properties.Where(m => m.StartsWith(toFi.Name + ".")).ToList().ConvertAll(m => m.Replace(toFi.Name + ".", null)).ToArray());
                                         }
                                     }
 
@@ -292,7 +293,7 @@ namespace TELSALIA.Clone.Classes
                             try
                             {
                                 checkOwner(value, dataSettings, this.logger);
-                                var x = cp.FromSource(properties == null ? null : properties.Where(m => m.StartsWith(toFi.Name + ".")).ToList().ConvertAll(m => m.Replace(toFi.Name + ".", null)).ToArray());
+                                var x = cp.FromSource(properties == null || properties.Contains(toFi.Name + "*") ? null : properties.Where(m => m.StartsWith(toFi.Name + ".")).ToList().ConvertAll(m => m.Replace(toFi.Name + ".", null)).ToArray());
                                 copied(fi, toFi, value, x);
                                 setValue(toFi, to, x);
                             }

@@ -40,7 +40,7 @@ namespace SELTARIX.Library.Classes
 
         }
 
-        public PropertyList(PropertyList<T> other)
+        public PropertyList(PropertyList<T> other) : base(other.OfType<I>())
         {
             this.ResolveProperty = other.ResolveProperty;
         }

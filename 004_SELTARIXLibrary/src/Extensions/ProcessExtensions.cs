@@ -70,9 +70,9 @@ namespace SELTARIX.Library.Extensions
 
             CloseHandle(h);
 
-            // GetProcessById throws if the parent has already exited.
+            // A parent that has already exited gives null.
             if (parentPid > 0)
-                return Process.GetProcessById(parentPid);
+                try { return Process.GetProcessById(parentPid); } catch (ArgumentException) { }
 
             return null;
         }

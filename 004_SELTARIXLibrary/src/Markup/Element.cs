@@ -431,12 +431,13 @@ namespace SELTARIX.Library.Markup
                 {
                     var tc = row[1] as TableCol;
                     // A TableCol cell must hold exactly one Text element, otherwise Single throws.
-                    // Values other than TableCol or string are not supported.
+                    // Other elements are not supported; other values are written as text, null as
+                    // an empty one.
                     Add(tc.Elements.OfType<Text>().Single());
                 }
-                else if (row[1] is string)
+                else if (!(row[1] is Element))
                 {
-                    var s = row[1].ToString();
+                    var s = row[1] != null ? row[1].ToString() : "";
                     AddText(s);
                 }
                 else
