@@ -176,6 +176,11 @@ namespace Prideren.Tests.Components
                 Assert.Contains("Neu\t40", lines);
                 Assert.Equal(names(table).Length + 1, lines.Length);
                 Assert.Empty(errors);
+
+                // Loading all records stops at the handler's last page when fewer are left than
+                // last shown.
+                people.RemoveRange(0, 5);
+                Assert.Equal(people, table.GetPopulateItems<Person>());
             }
             ExceptionHandler.HandleErrorHandler = null;
             File.Delete(file);
@@ -242,6 +247,16 @@ namespace Prideren.Tests.Components
                 gates[1].Set();
                 for (var end = DateTime.Now.AddSeconds(1); DateTime.Now < end;) Application.DoEvents();
                 Assert.False(again);
+
+                // A refresh that fails, here on records without a primary key, lets the next one
+                // start; Clear removes the rows.
+                people.Add(a1);
+                table.Populate(0, null, false);
+                Assert.True(table.SilentRepopulate());
+                for (var end = DateTime.Now.AddSeconds(1); DateTime.Now < end;) Application.DoEvents();
+                Assert.True(table.SilentRepopulate());
+                table.Clear();
+                Assert.Empty(names(table));
             }
             ExceptionHandler.HandleErrorHandler = null;
         }

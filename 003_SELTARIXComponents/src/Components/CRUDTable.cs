@@ -1190,17 +1190,17 @@ namespace SELTARIX.Components.Components
                     }
                 }
 
-                // Clearing the worker lets SilentRepopulate start the next refresh; a populate
-                // started meanwhile keeps its own worker.
-                lock (currentPopulateWorkerLock)
-                {
-                    if (currentPopulateWorker == pw)
-                        currentPopulateWorker = null;
-                }
-
             }
             catch (Exception)
             {
+            }
+
+            // Clearing the worker lets SilentRepopulate start the next refresh, also after an
+            // error; a populate started meanwhile keeps its own worker.
+            lock (currentPopulateWorkerLock)
+            {
+                if (currentPopulateWorker == data)
+                    currentPopulateWorker = null;
             }
 
         }
@@ -2632,6 +2632,7 @@ namespace SELTARIX.Components.Components
         {
             queueWorker.AbortAll(this);
             asyncQueued.Clear();
+            clearRows();
             updateRows();
         }
 
@@ -3197,8 +3198,9 @@ namespace SELTARIX.Components.Components
         /// <summary>
         /// Loads records of the current list directly through PopulateList on the calling thread,
         /// in chunks of at most 500. With all, fetching starts at chunk 0 and continues until
-        /// TotalCount or maxCount is reached; otherwise only the current page is loaded. Example:
-        /// TotalCount 1200 and maxCount 1000 give two chunks of 500, and 1000 records are returned.
+        /// TotalCount or maxCount is reached or the returned list has no next page; otherwise only
+        /// the current page is loaded. Example: TotalCount 1200 and maxCount 1000 give two chunks
+        /// of 500, and 1000 records are returned.
         /// Needs a paginated list in pnlTable.Tag.
         /// </summary>
         public IEnumerable<T> GetPopulateItems<T>(bool all = true, int maxCount = 1000) where T : class
@@ -3228,7 +3230,7 @@ namespace SELTARIX.Components.Components
             List<T> items = new List<T>();
             items.AddRange(args.Items.Cast<T>());
 
-            while (items.Count < count && items.Count < maxCount)
+            while (items.Count < count && items.Count < maxCount && (args.Items as IPaginatedList)?.HasNextPage == true)
             {
                 args.PageIndex++;
                 OnPopulateList(args);
@@ -3274,7 +3276,7 @@ namespace SELTARIX.Components.Components
             List<T> items = new List<T>();
             items.AddRange(args.Items.Cast<T>());
 
-            while (items.Count < count & hasPages)
+            while (items.Count < count & hasPages && (args.Items as IPaginatedList)?.HasNextPage == true)
             {
                 args.PageIndex++;
                 OnPopulateList(args);
