@@ -205,6 +205,11 @@ namespace Prideren.Tests.Components
             Assert.Equal(first, list.GetGlyph("pencil", Color.Red));
             Assert.NotEqual(first, list.GetGlyph("times", Color.Red));
             Assert.True(drawn((Bitmap)list.GetImage("times", Color.Red)));
+            // Another brush is another image; a solid brush of the same colour is the same one.
+            int red = list.GetGlyph("pencil", Brushes.Red, "A", Brushes.Black);
+            Assert.NotEqual(red, list.GetGlyph("pencil", Brushes.Blue, "A", Brushes.Black));
+            Assert.NotEqual(red, list.GetGlyph("pencil", Brushes.Red, "A", Brushes.Blue));
+            Assert.Equal(red, list.GetGlyph("pencil", new SolidBrush(Color.Red), "A", Brushes.Black));
         }
     }
 }

@@ -98,6 +98,11 @@ namespace Prideren.Tests.Components
                     worker.QueueAction(this, (s, e) => done = true, control, "b" + i, m => { Thread.Sleep(1); return 2; });
                     check(waitFor(() => done), i);
                 }
+
+                // A null result and a null tag are reported too.
+                object[] got = null;
+                worker.QueueAction(this, (s, e) => got = new[] { e.Tag, e.Value }, control, null, m => null);
+                Assert.True(waitFor(() => got != null));
             }
 
             // A mouse wheel over a list while a text box beside it has the focus goes to the list,

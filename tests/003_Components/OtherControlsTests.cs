@@ -196,6 +196,17 @@ namespace Prideren.Tests.Components
                 log.Clear();
                 log.DrawToBitmap(bitmap, new Rectangle(0, 0, 400, 200));
                 Assert.Equal(0, count(bitmap, c => green(c) || red(c)));
+                // A wrapped entry keeps its last character, and with seconds shown its lines end
+                // left of the edge.
+                Func<Color, bool> lit = c => c.G > 100;
+                log.Log(new string(' ', 93) + "X");
+                log.DrawToBitmap(bitmap, new Rectangle(0, 0, 400, 200));
+                Assert.True(count(bitmap.Clone(new Rectangle(60, 0, 340, 200), bitmap.PixelFormat), lit) > 0);
+                log.Clear();
+                log.ShowSeconds = true;
+                log.Log(new string('X', 150));
+                log.DrawToBitmap(bitmap, new Rectangle(0, 0, 400, 200));
+                Assert.Equal(0, count(bitmap.Clone(new Rectangle(390, 0, 10, 200), bitmap.PixelFormat), lit));
             }
         }
 

@@ -75,9 +75,8 @@ namespace SELTARIX.Components.Classes
 				// Aborted items are never reported, even when their action has already run.
 				if (!item.Aborted)
 				{
-					// Tag and the result must not be null, or the trace throws and the result is
-					// dropped silently.
-					System.Diagnostics.Trace.WriteLine("Item finished: " + item.Tag.ToString() + " Result:" + result.ToString());
+					// A null tag or result is traced as empty text.
+					System.Diagnostics.Trace.WriteLine("Item finished: " + item.Tag + " Result:" + result);
 					onFinished(item, result);
 				}
 			}
@@ -111,7 +110,7 @@ namespace SELTARIX.Components.Classes
 
 		void queueItem(object context, Item item, FinishedEventHandler handler, Control control, object tag )
 		{
-			System.Diagnostics.Trace.WriteLine("Queue Item " + tag.ToString());
+			System.Diagnostics.Trace.WriteLine("Queue Item " + tag);
 			lock (Items)
 			{
 				if (Items.Count == 0)

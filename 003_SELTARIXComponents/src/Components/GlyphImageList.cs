@@ -67,9 +67,9 @@ namespace SELTARIX.Components.Components
         }
         public int GetGlyph(string glyph, Brush brush, string text, Brush textBrush)
         {
-            // Brushes are not part of this key, so the same glyph and text drawn with different
-            // brushes share one image.
-            string key = glyph + "-" + text;
+            // A solid brush is keyed by its colour, any other brush by the instance, so each
+            // brush gets its own image.
+            string key = glyph + "-" + text + "-" + ((brush as SolidBrush)?.Color.ToString() ?? brush.GetHashCode().ToString()) + "-" + ((textBrush as SolidBrush)?.Color.ToString() ?? textBrush.GetHashCode().ToString());
             if (glyphs.ContainsKey(key))
                 return glyphs[key];
             else

@@ -126,10 +126,13 @@ namespace SELTARIX.Components.Components
 			{
 				var logInfo = this.log[i] as LogInfo;
 				var s1 = logInfo?.ToString() ?? "";
-				// Wrapped line count is the ceiling of length over columns. For example, 95
-				// characters at 40 columns gives 3 lines.
-				var linecount = s1.Length / numCols;
-				if ((s1.Length % numCols) != 0)
+				// A line holds the columns right of the date, which takes 14 character widths with
+				// seconds and 4 without, turned into measured columns, and one more.
+				var nc = logInfo == null ? numCols : Math.Max(1, numCols - charWidth * (showSeconds ? 14 : 4) * numCols / lineWidth - 1);
+				// Wrapped line count is the ceiling of length over the line's columns. For
+				// example, 95 characters at 40 columns gives 3 lines.
+				var linecount = s1.Length / nc;
+				if ((s1.Length % nc) != 0)
 				{
 					linecount++;
 				}
@@ -139,7 +142,6 @@ namespace SELTARIX.Components.Components
 				// ending where the newer entry began.
 				y -= charheight * linecount;
 
-				var nc = numCols;
 				if (logInfo != null)
 				{
 					if (showSeconds)
@@ -151,8 +153,6 @@ namespace SELTARIX.Components.Components
 						e.Graphics.DrawString(logInfo.Date.ToString("HH:mm"), font, logInfo.Color.HasValue ? new SolidBrush(logInfo.Color.Value) : Brushes.Gray, new Point(ox + 2, y + 2));
 						ox += charWidth * 4;
 					}
-
-					nc -= 5;
 				}
 
 				for (var j = 0; j < linecount; j++)
