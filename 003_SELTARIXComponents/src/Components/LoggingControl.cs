@@ -127,8 +127,8 @@ namespace SELTARIX.Components.Components
 				var logInfo = this.log[i] as LogInfo;
 				var s1 = logInfo?.ToString() ?? "";
 				// A line holds the columns right of the date, which takes 14 character widths with
-				// seconds and 4 without, turned into measured columns, and one more.
-				var nc = logInfo == null ? numCols : Math.Max(1, numCols - charWidth * (showSeconds ? 14 : 4) * numCols / lineWidth - 1);
+				// seconds and 4 without, and one more.
+				var nc = logInfo == null ? numCols : numCols - (showSeconds ? 15 : 5);
 				// Wrapped line count is the ceiling of length over the line's columns. For
 				// example, 95 characters at 40 columns gives 3 lines.
 				var linecount = s1.Length / nc;
