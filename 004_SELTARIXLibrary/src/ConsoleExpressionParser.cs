@@ -299,8 +299,8 @@ namespace SELTARIX.Library
                 object p2 = Operand2.Execute(new EvalArgs(args, args.Model));
                 foreach (object o in p1 as System.Collections.IEnumerable)
                 {
-                    // An element that is null makes Equals throw a NullReferenceException.
-                    if (o.Equals(p2))
+                    // Elements are unified like the literal; a null element equals only null.
+                    if (Equals(unify(o), p2))
                         return true;
                 }
                 return false;
@@ -656,9 +656,9 @@ namespace SELTARIX.Library
                     target = args.Model;
                 if (target == null)
                     return null;
-                // GetMethod by name throws AmbiguousMatchException on overloads. It also needs an
-                // exact case match, unlike command lookup.
-                MethodInfo mi = target.GetType().GetMethod(name);
+                // Overloads are told apart by the number of arguments. The name needs an exact
+                // case match, unlike command lookup.
+                MethodInfo mi = target.GetType().GetMethods().FirstOrDefault(m => m.Name == name && m.GetParameters().Length == Nodes.Length);
                 if (mi == null)
                     return unify(args.OnPropertyFound(name, new PropertyArgs(args.Model, args.OnPropertyNotFound(name, new PropertyArgs(args.Model)))));
                 if (pars == null || !pars.Any())

@@ -284,7 +284,7 @@ namespace SELTARIX.Library
                     return false;
                 object value0 = Operand2.Execute(new EvalArgs(args, args.Model));
                 foreach (var value in (value1 as IEnumerable))
-                    if (value.Equals(value0))
+                    if (Equals(unify(value), value0))
                         return true;
                 return false;
             }
@@ -566,7 +566,7 @@ namespace SELTARIX.Library
                 object value0 = parent != null ? parent.Execute(args) : args.Model;
                 if (value0 == null)
                     return null;
-                MethodInfo method = value0.GetType().GetMethod(name);
+                MethodInfo method = value0.GetType().GetMethods().FirstOrDefault(m => m.Name == name && m.GetParameters().Length == Nodes.Length);
                 if (method == null)
                 {
                     PropertyArgs parArgs = new PropertyArgs(args.Model);
@@ -578,7 +578,8 @@ namespace SELTARIX.Library
                     throw new Exception("Method not found: " + name);
                 if (pars == null || !pars.Any())
                     return unify(args.OnMethodFound(name, new PropertyArgs(args.Model, method.Invoke(value0, null))));
-                return unify(args.OnMethodFound(name, new PropertyArgs(args.Model, method.Invoke(value0, pars.ToList().ConvertAll(m => unify(m.Execute(args))).ToArray()))));
+                ParameterInfo[] infos = method.GetParameters();
+                return unify(args.OnMethodFound(name, new PropertyArgs(args.Model, method.Invoke(value0, pars.Select(m => unify(m.Execute(args))).Select((v, i) => v is IConvertible && i < infos.Length && !infos[i].ParameterType.IsInstanceOfType(v) ? Convert.ChangeType(v, infos[i].ParameterType) : v).ToArray()))));
             }
 
             public override string ToString()
@@ -601,7 +602,7 @@ namespace SELTARIX.Library
             public MethodInfo GetMethod(EvalArgs args) { 
                 object value0 = parent != null ? parent.Execute(args) : args.Model;
                 if (value0 == null) return null;
-                MethodInfo method = value0.GetType().GetMethod(name);
+                MethodInfo method = value0.GetType().GetMethods().FirstOrDefault(m => m.Name == name && m.GetParameters().Length == Nodes.Length);
                 if (method == null)
                 {
                     PropertyArgs parArgs = new PropertyArgs(args.Model);
@@ -756,7 +757,11 @@ namespace SELTARIX.Library
             if (peekNextNonSpacesToken(code, pos).type == TokenType.OpenBracket)
             {
                 t = getNextNonSpacesToken(code, ref pos);
-                node = new OperandBlockNode(parseBlock(parseContext, code, ref pos, TokenType.ClosingBracket) as OperandNode);
+                bool empty = peekNextNonSpacesToken(code, pos).type == TokenType.ClosingBracket;
+                EvalNode block = parseBlock(parseContext, code, ref pos, TokenType.ClosingBracket);
+                if (block == null && !empty)
+                    return null;
+                node = new OperandBlockNode(block as OperandNode);
             }
             else
             if (peekNextNonSpacesToken(code, pos).type == TokenType.Apostrophe)
@@ -974,6 +979,7 @@ namespace SELTARIX.Library
         {
             Token token = null;
             EvalNode resultNode = null;
+            OperatorOrNode orNode = null;
             do
             {
                 EvalNode conditionNode = parseCondition(parseContext, code, ref pos);
@@ -988,7 +994,7 @@ namespace SELTARIX.Library
                         return null;
                     }
                     (resultNode as Operator2Node).Operand2 = conditionNode;
-                    conditionNode = resultNode;
+                    conditionNode = orNode ?? resultNode;
                 }
                 token = getNextNonSpacesTokenGreedy(code, ref pos, TokenType.LetterOrDigit);
                 switch (token.type)
@@ -997,9 +1003,13 @@ namespace SELTARIX.Library
                         switch (token.s)
                         {
                             case "and":
-                                resultNode = new OperatorAndNode(conditionNode);
+                                // and binds tighter than or: it takes the right operand of a pending or
+                                orNode = conditionNode as OperatorOrNode;
+                                resultNode = new OperatorAndNode(orNode != null ? orNode.Operand2 : conditionNode);
+                                if (orNode != null) orNode.Operand2 = resultNode;
                                 break;
                             case "or":
+                                orNode = null;
                                 resultNode = new OperatorOrNode(conditionNode);
                                 break;
                         }
@@ -1072,7 +1082,12 @@ namespace SELTARIX.Library
                     foreach (var o in (args.Value as IEnumerable)) c++;
                     if (c == 0) {
                         Type type = args.Value.GetType();
-                        type.GetMethod("Add").Invoke(args.Value as IEnumerable, new Object[] { Activator.CreateInstance(type.GetGenericArguments().First()) });
+                        Type itemType = type.IsArray ? type.GetElementType() : type.GetGenericArguments().FirstOrDefault();
+                        if (itemType == null) return;
+                        // a copy with one default element, so the model stays unchanged
+                        Array items = Array.CreateInstance(itemType, 1);
+                        if (itemType.GetConstructor(Type.EmptyTypes) != null) items.SetValue(Activator.CreateInstance(itemType), 0);
+                        args.Value = type.IsArray ? items : Activator.CreateInstance(type, new object[] { items });
                     }
                 }
             };

@@ -450,11 +450,11 @@ namespace SELTARIX.Library {
             public override object Execute(EvalArgs args) {
                 object operand1 = Operand1.Execute(args);
                 if (!(operand1 is System.Collections.IEnumerable)) return false;
-                // The right side is evaluated against the same model, not each element. An element
-                // equal to null throws when Equals is called on it.
+                // The right side is evaluated against the same model, not each element. Elements
+                // are unified like the literal, and a null element equals only null.
                 object operand2 = Operand2.Execute(new EvalArgs(args, args.Model));
                 foreach (object o in (operand1 as System.Collections.IEnumerable)) {
-                    if (o.Equals(operand2)) return true;
+                    if (Equals(unify(o), operand2)) return true;
                 }
                 return false;
             }
@@ -906,14 +906,16 @@ namespace SELTARIX.Library {
             public override object Execute(EvalArgs args) {
                 object target = parent != null ? parent.Execute(args) : args.Model;
                 if (target == null) return null;
-                // GetMethod by name alone throws AmbiguousMatchException when the type has
-                // overloads of that name.
-                System.Reflection.MethodInfo method = target.GetType().GetMethod(name);
+                // Overloads are told apart by the number of arguments.
+                System.Reflection.MethodInfo method = target.GetType().GetMethods().FirstOrDefault(m => m.Name == name && m.GetParameters().Length == Nodes.Length);
                 // A missing method is handled like a missing property: not-found handlers first,
                 // then found handlers with the value they supplied.
                 if (method == null) return unify(args.OnPropertyFound(name, new PropertyArgs(args.Model, args.OnPropertyNotFound(name, new PropertyArgs(args.Model)))));
                 else if (pars == null || !pars.Any()) return unify(args.OnPropertyFound(name, new PropertyArgs(args.Model, method.Invoke(target, null))));
-                else return unify(args.OnPropertyFound(name, new PropertyArgs(args.Model, method.Invoke(target, pars.ToList().ConvertAll (m => unify(m.Execute(args))).ToArray()))));
+                // Arguments are unified, so int arguments arrive as long and are converted to the
+                // parameter's type when they differ.
+                System.Reflection.ParameterInfo[] infos = method.GetParameters();
+                return unify(args.OnPropertyFound(name, new PropertyArgs(args.Model, method.Invoke(target, pars.Select(m => unify(m.Execute(args))).Select((v, i) => v is IConvertible && i < infos.Length && !infos[i].ParameterType.IsInstanceOfType(v) ? Convert.ChangeType(v, infos[i].ParameterType) : v).ToArray()))));
             }
             public override string ToString() {
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
@@ -1306,6 +1308,7 @@ namespace SELTARIX.Library {
         protected EvalNode parseBlock(ParseContext parseContext, string code, ref int pos, TokenType endToken = TokenType.EndOfString) {
             Token token = null;
             EvalNode operation = null;
+            OperatorOrNode orNode = null;
             do {
                 EvalNode op = parseCondition(parseContext, code, ref pos);
                 if (op == null) return null;
@@ -1316,7 +1319,7 @@ namespace SELTARIX.Library {
                         return null;
                     }
                     (operation as Operator2Node).Operand2 = op;
-                    op = operation;
+                    op = orNode ?? operation;
                 }
 
                 token = getNextNonSpacesToken(code, ref pos);
@@ -1327,7 +1330,10 @@ namespace SELTARIX.Library {
                             setLastError(TokenType.Ampersand, code, pos);
                             return null;
                         }
-                        operation = new OperatorAndNode(op);
+                        // && binds tighter than ||: it takes the right operand of a pending ||
+                        orNode = op as OperatorOrNode;
+                        operation = new OperatorAndNode(orNode != null ? orNode.Operand2 : op);
+                        if (orNode != null) orNode.Operand2 = operation;
                         break;
                     case TokenType.Score:
                         token = getNextNonSpacesToken(code, ref pos);
@@ -1335,6 +1341,7 @@ namespace SELTARIX.Library {
                             setLastError(TokenType.Score, code, pos);
                             return null;
                         }
+                        orNode = null;
                         operation = new OperatorOrNode(op);
                         break;
                     case TokenType.ClosingBracket:
@@ -1422,11 +1429,16 @@ namespace SELTARIX.Library {
                     foreach (object o in args.Value as System.Collections.IEnumerable) retVal++;
                     if (retVal == 0) {
                         Type type = args.Value.GetType();
-                        // An empty list gets one default element so the right side of
-                        // any/all/where is still evaluated once and missing fields inside it get
-                        // reported. This changes the model and needs a generic type with a public
-                        // Add and a parameterless element constructor.
-                        type.GetMethod("Add").Invoke(args.Value as System.Collections.IEnumerable, new object[] { Activator.CreateInstance(type.GetGenericArguments().First()) });
+                        // An empty list or array is replaced, for this evaluation only, by a copy
+                        // with one default element so the right side of any/all/where is still
+                        // evaluated once and missing fields inside it get reported. The model is
+                        // not changed. A non-generic collection has no element type and stays
+                        // empty; an element type without a parameterless constructor gives null.
+                        Type itemType = type.IsArray ? type.GetElementType() : type.GetGenericArguments().FirstOrDefault();
+                        if (itemType == null) return;
+                        Array items = Array.CreateInstance(itemType, 1);
+                        if (itemType.GetConstructor(Type.EmptyTypes) != null) items.SetValue(Activator.CreateInstance(itemType), 0);
+                        args.Value = type.IsArray ? items : Activator.CreateInstance(type, new object[] { items });
                     }
                 }
             };

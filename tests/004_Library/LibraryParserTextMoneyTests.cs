@@ -19,6 +19,7 @@ namespace Prideren.Tests.Library
             public State Status { get; set; }
             public long Stock { get; set; }
             public int Qty { get; set; }
+            public System.Collections.IList Tags { get; set; }
         }
 
         [Fact]
@@ -55,6 +56,20 @@ namespace Prideren.Tests.Library
             Assert.False(string.IsNullOrEmpty(error));
             Assert.False(strings.Validate(new Item(), "Stock = 3", out error));
             Assert.False(string.IsNullOrEmpty(error));
+
+            // int parameters, overloaded methods, int and null elements in contains
+            var eva = new Item { Name = "Eva", Tags = new System.Collections.ArrayList { null, 2 } };
+            Assert.Equal(true, strings.Parse("Add(2, 3) == 5 && Name.ToString() == \"Eva\" && Tags contains 2").Evaluate(eva));
+            Assert.True(odata.Parse("Add(2, 3) eq 5 and Name.ToString() eq 'Eva'").Matches(eva));
+            Assert.Equal("Eva", new ConsoleExpressionParser.MethodOperandNode(new ConsoleExpressionParser.PropertyOperandNode("Name"), "ToString").Execute(new ConsoleExpressionParser.EvalArgs(eva)));
+            Assert.Equal(true, new ConsoleExpressionParser.OperatorContainsNode { Operand1 = new ConsoleExpressionParser.PropertyOperandNode("Tags"), Operand2 = new ConsoleExpressionParser.LiteralOperandNode(2) }.Execute(new ConsoleExpressionParser.EvalArgs(eva)));
+            Assert.Equal(true, new ODataExpressionParser.OperatorContainsNode { Operand1 = new ODataExpressionParser.PropertyOperandNode("Tags"), Operand2 = new ODataExpressionParser.LiteralOperandNode(2) }.Execute(new ODataExpressionParser.EvalArgs(eva)));
+            // validating empty lists, arrays and non-generic collections leaves them empty
+            foreach (var tags in new System.Collections.IList[] { new System.Collections.Generic.List<object>(), new object[0], new System.Collections.ArrayList() })
+            {
+                Assert.True(strings.Validate(new Item { Tags = tags }, "Tags contains 2", out error) && odata.Validate(new Item { Tags = tags }, "Tags/any()", out error));
+                Assert.Empty(tags);
+            }
 
             var replacer = new ReplaceDictionaryParser();
             replacer.AddSource("cities", "Berlin", null);

@@ -51,6 +51,9 @@ namespace Prideren.Tests.Library
             Assert.Equal(2, filter.Get<ODataExpressionParser.PropertyOperandNode>().Count());
             string error;
             Assert.True(parser.TryParse("Age le 3 or Name ne 'x'", out error));
+            // and binds tighter than or; a bracket with a syntax error is a parse error
+            Assert.True(parser.Parse("Age eq 31 or Name eq 'Udo' and Age eq 1").Matches(new Person { Name = "Eva", Age = 31 }));
+            Assert.False(parser.TryParse("Age gt 3 and (Age eq)", out error));
         }
 
         [Fact]
@@ -63,6 +66,8 @@ namespace Prideren.Tests.Library
             // a call without arguments; a bracket with a syntax error
             Assert.False(new StringExpressionParser().Parse("Count() > 1").HasProperty("Age"));
             Assert.Throws<Exception>(() => new StringExpressionParser().Parse("Age > 3 && (Age = 3)"));
+            // && binds tighter than ||
+            Assert.Equal(true, new StringExpressionParser().Parse("Age > 30 || Name == \"Udo\" && Age < 3").Evaluate(new Person { Name = "Eva", Age = 31 }));
         }
 
         [Fact]
