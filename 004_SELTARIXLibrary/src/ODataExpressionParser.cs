@@ -1070,12 +1070,12 @@ namespace SELTARIX.Library
 
         public bool Validate(object model, Expression expression, out string error) {
             string propertyError = null;
-            expression.PropertyNotFound += (object sender, string propertyName, ODataExpressionParser.PropertyArgs args) =>
+            PropertyNotFoundHandler notFound = (object sender, string propertyName, ODataExpressionParser.PropertyArgs args) =>
             {
                 if (!args.Found)
                     propertyError = Texts.Format("Feld nicht gefunden: {0}", propertyName);
             };
-            expression.PropertyFound += (object sender, string propertyName, PropertyArgs args) =>
+            PropertyHandler found = (object sender, string propertyName, PropertyArgs args) =>
             {
                 if (args.Value is IEnumerable && !(args.Value is string)) {
                     int c = 0;
@@ -1091,7 +1091,14 @@ namespace SELTARIX.Library
                     }
                 }
             };
-            expression.Evaluate(model);
+            expression.PropertyNotFound += notFound;
+            expression.PropertyFound += found;
+            try {
+                expression.Evaluate(model);
+            } finally {
+                expression.PropertyNotFound -= notFound;
+                expression.PropertyFound -= found;
+            }
             error = propertyError;
             return string.IsNullOrEmpty(error);
         }

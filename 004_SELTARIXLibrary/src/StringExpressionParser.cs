@@ -1416,12 +1416,12 @@ namespace SELTARIX.Library {
         //
         public bool Validate(object model, Expression expression, out string error) {
             string propertyError = null;
-            expression.PropertyNotFound += (object sender, string propertyName, PropertyArgs args) => {
+            PropertyNotFoundHandler notFound = (object sender, string propertyName, PropertyArgs args) => {
                 // The error is only set when no PropertyNotFound handler marked the name as found.
                 // A later missing field overwrites an earlier one, so only the last is reported.
                 if (!args.Found) propertyError = Texts.Format("Feld nicht gefunden: {0}", propertyName);
             };
-            expression.PropertyFound += (object sender, string propertyName, PropertyArgs args) => {
+            PropertyHandler found = (object sender, string propertyName, PropertyArgs args) => {
                 // Strings are IEnumerable of char, so they are excluded here and never padded.
                 if (args.Value is System.Collections.IEnumerable && !(args.Value is string)) {
                     int retVal = 0;
@@ -1442,9 +1442,16 @@ namespace SELTARIX.Library {
                     }
                 }
             };
-            // The result is not used. Evaluation only drives the two handlers above, and both stay
-            // attached to the expression after this returns.
-            expression.Evaluate(model);
+            // The result is not used. Evaluation only drives the two handlers above, which are
+            // detached again afterwards.
+            expression.PropertyNotFound += notFound;
+            expression.PropertyFound += found;
+            try {
+                expression.Evaluate(model);
+            } finally {
+                expression.PropertyNotFound -= notFound;
+                expression.PropertyFound -= found;
+            }
             error = propertyError;
             return string.IsNullOrEmpty(error);
         }

@@ -70,6 +70,12 @@ namespace Prideren.Tests.Library
                 Assert.True(strings.Validate(new Item { Tags = tags }, "Tags contains 2", out error) && odata.Validate(new Item { Tags = tags }, "Tags/any()", out error));
                 Assert.Empty(tags);
             }
+            // a validated expression evaluates later models without the validation's padding
+            var stringsExpression = strings.Parse("Tags contains 0");
+            var odataExpression = odata.Parse("Tags/any()");
+            Assert.True(strings.Validate(eva, stringsExpression, out error) && odata.Validate(eva, odataExpression, out error));
+            Assert.Equal(false, stringsExpression.Evaluate(new Item { Tags = new System.Collections.Generic.List<int>() }));
+            Assert.False(odataExpression.Matches(new Item { Tags = new System.Collections.Generic.List<int>() }));
 
             var replacer = new ReplaceDictionaryParser();
             replacer.AddSource("cities", "Berlin", null);
